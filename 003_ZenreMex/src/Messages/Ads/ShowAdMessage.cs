@@ -1,0 +1,9 @@
+namespace ZenreMex.Messages.Ads
+{
+    public class ShowAdMessage : MessageBase
+    {
+        public ShowAdMessage()
+        {
+        }
+    }
+}

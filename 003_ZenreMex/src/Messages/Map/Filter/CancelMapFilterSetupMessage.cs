@@ -1,0 +1,10 @@
+namespace ZenreMex.Messages.Map.Filter
+{
+    /// <summary>
+    /// IsManual defaults to false unless the sender sets it.
+    /// </summary>
+    public class CancelMapFilterSetupMessage : MessageBase
+    {
+        public bool IsManual { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZenreMex.Messages.Map.Filter
+{
+    /// <summary>
+    /// Carries no data; the message type alone is the signal.
+    /// </summary>
+    public class StartedMapFilterSetupMessage : MessageBase
+    {
+        public StartedMapFilterSetupMessage()
+        {
+        }
+    }
+}

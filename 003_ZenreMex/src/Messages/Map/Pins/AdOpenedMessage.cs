@@ -1,0 +1,15 @@
+namespace ZenreMex.Messages.Map.Pins
+{
+    /// <summary>
+    /// Carries the id of the flat whose ad was opened.
+    /// </summary>
+    public class AdOpenedMessage : MessageBase
+    {
+        public string FlatId { get; set; }
+
+        public AdOpenedMessage(string id)
+        {
+            FlatId = id;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZenreMex.Messages.Map.Pins
+{
+    /// <summary>
+    /// Both flags default to false unless set by the sender.
+    /// </summary>
+    public class ClearPinsMessage : MessageBase
+    {
+        public bool ReloadPage { get; set; }
+        public bool Interrupted { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZenreMex.Messages.Map
+{
+    /// <summary>
+    /// Carries no data; the message type alone is the signal.
+    /// </summary>
+    public class ShowFlatImageMessage : MessageBase
+    {
+    }
+}

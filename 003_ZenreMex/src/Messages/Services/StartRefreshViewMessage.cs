@@ -1,0 +1,9 @@
+namespace ZenreMex.Messages.Services
+{
+    /// <summary>
+    /// Carries no data; the message type alone is the signal.
+    /// </summary>
+    public class StartRefreshViewMessage : MessageBase
+    {
+    }
+}

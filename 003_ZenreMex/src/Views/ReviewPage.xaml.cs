@@ -1,0 +1,69 @@
+using ZenreMex.Utils;
+using ZenreMex.ViewModel;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Animations;
+using Rg.Plugins.Popup.Pages;
+
+namespace ZenreMex.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ReviewPage : PopupPage
+	{
+		protected BaseViewModel MViewModel;
+
+        /// <summary>
+        /// Null when MViewModel holds some other BaseViewModel subclass; every handler then does
+        /// nothing because of the ?. chain.
+        /// </summary>
+        ReviewPageViewModel ViewModelCasted => MViewModel as ReviewPageViewModel;
+
+        public ReviewPage (ReviewPageViewModel viewModel)
+		{
+			InitializeComponent ();
+
+            var viewModelBase = viewModel as BaseViewModel;
+
+            MViewModel = viewModel;
+            BindingContext = viewModelBase;
+		}
+
+        void NoTapped(object sender, EventArgs e)
+        {
+            ViewModelCasted?.NoCommand?.Execute(null);
+        }
+
+        void LaterTapped(object sender, EventArgs e)
+        {
+            ViewModelCasted?.LaterCommand?.Execute(null);
+        }
+
+        void Button_YesOnClicked(object sender, EventArgs e)
+        {
+            // Yes keeps Header but swaps the question and icon for Stars and the WannaRate panel,
+            // which both bind MarketCommand.
+            DoYouLike.IsVisible = false;
+            WolfPic.IsVisible = false;
+            Stars.IsVisible = true;
+            WannaRate.IsVisible = true;
+        }
+
+        void Button_NoOnClicked(object sender, EventArgs e)
+        {
+            // No hides Header too, so Stars and the intro text stay hidden while the WhatIsWrong
+            // form shows.
+            Header.IsVisible = false;
+            DoYouLike.IsVisible = false;
+            WhatIsWrong.IsVisible = true;
+        }
+
+        void Button_SendOnClicked(object sender, EventArgs e)
+        {
+            // ReviewText reaches the view model through the Editor binding, so the command runs
+            // without a parameter.
+            ViewModelCasted?.ReviewCommand?.Execute(null);
+        }
+
+    }
+}

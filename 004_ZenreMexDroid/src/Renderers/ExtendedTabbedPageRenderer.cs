@@ -1,0 +1,111 @@
+using System;
+using Android.Content;
+using Android.Support.Design.Internal;
+using Android.Support.Design.Widget;
+using Android.Views;
+using ZenreMex.Droid.Renderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms.Platform.Android.AppCompat;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using TabbedPage = Xamarin.Forms.TabbedPage;
+using Color = Android.Graphics.Color;
+
+namespace ZenreMex.Droid.Renderers
+{
+    public class ExtendedTabbedPageRenderer : TabbedPageRenderer
+    {
+        private TabbedPage _tabbedPage;
+        private BottomNavigationView _bottomNavigationView;
+        private IMenuItem _lastItemSelected;
+        private bool _firstTime = true;
+        private Color unselectedColor;
+        private Color selectedColor;
+
+        public ExtendedTabbedPageRenderer(Context context) : base(context)
+        {
+
+        }
+
+        /// <summary>
+        /// Tints icons only once, after the first layout, because the menu items exist only after
+        /// the base layout has run.
+        /// </summary>
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            base.OnLayout(changed, l, t, r, b);
+
+            // Remove color of selection by default
+            if (_bottomNavigationView != null)
+                _bottomNavigationView.ItemIconTintList = null;
+
+            if (_firstTime && _bottomNavigationView != null)
+            {
+                // Assumes one menu item per child page; GetItem may return null for an index
+                // beyond the menu, which is skipped.
+                for (int i = 0; i < Element.Children.Count; i++)
+                {
+                    var item = _bottomNavigationView.Menu.GetItem(i);
+
+                    if (item != null)
+                    {
+                        if (_bottomNavigationView.SelectedItemId == item.ItemId)
+                        {
+                            SetColorFilter(item.Icon, selectedColor);
+                            // Remembered so the next selection can reset this icon to the
+                            // unselected colour.
+                            _lastItemSelected = item;
+                        }
+
+                        else
+                        {
+                            SetColorFilter(item.Icon, unselectedColor);
+                        }
+                    }
+                }
+
+                _firstTime = false;
+            }
+        }
+
+        private void BottomNavigationView_NavigationItemSelected(object sender, BottomNavigationView.NavigationItemSelectedEventArgs e)
+        {
+            // Relies on the first layout having set the last selected item; a selection before
+            // that would dereference null.
+            SetColorFilter(_lastItemSelected.Icon, unselectedColor);
+            SetColorFilter(e.Item.Icon, selectedColor);
+            _lastItemSelected = e.Item;
+            base.OnNavigationItemSelected(e.Item);
+        }
+
+        // It is obsolete in API 29, but needed for previous versions
+        public static void SetColorFilter(Android.Graphics.Drawables.Drawable drawable, Color color)
+        {
+            // API 29 and above use the blend-mode filter; older versions fall back to the
+            // PorterDuff overload.
+            if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+                drawable.SetColorFilter(new Android.Graphics.BlendModeColorFilter(color, Android.Graphics.BlendMode.SrcIn));
+            else
+                drawable.SetColorFilter(color, Android.Graphics.PorterDuff.Mode.SrcIn);
+        }
+
+        static void RemoveLabels(ViewGroup bottomNavigationView)
+        {
+            // Any failure while changing the menu view is swallowed, leaving the labels as they
+            // were.
+            try
+            {
+                var menuView = bottomNavigationView.GetChildAt(0) as BottomNavigationMenuView;
+                if (menuView == null)
+                    return;
+
+                // Unlabeled
+                menuView.LabelVisibilityMode = 2;
+                menuView.UpdateMenuView();
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using ZenreMex.Droid.Implementation;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Android.App;
+using ZenreMex.Controls.Toggle;
+
+namespace ZenreMex.Droid.Renderers
+{
+    public class TouchAwareViewRenderer : ViewRenderer<ZenreMex.Controls.Toggle.TouchAwareView, Android.Views.View>
+    {
+        private readonly DimenUtil mDimenUtil = new DimenUtil();
+
+        private bool mEventInProgress = false;
+
+        private bool CanHandleEvents
+        {
+            get
+            {
+                // Events are handled only while an element is attached and it asks for
+                // coordinates.
+                return Element != null && Element.EventsCoords != TouchAwareView.ReportedEventsCoords.None;
+            }
+        }
+
+        private TouchAwareView.ReportedEventsUnit EventUnit
+        {
+            get
+            {
+                var el = Element;
+
+                if (el != null)
+                    return el.EventsUnit;
+
+                // With no element attached, values pass through unconverted.
+                return TouchAwareView.ReportedEventsUnit.Raw;
+            }
+        }
+
+        private double ConvertUnit(double raw)
+        {
+            switch (EventUnit)
+            {
+                case TouchAwareView.ReportedEventsUnit.Dp:
+                    {
+                        // Dp requests convert raw pixel positions to scaled units; Px requests
+                        // apply the opposite conversion.
+                        return mDimenUtil.PxToScaled(raw);
+                    }
+
+                case TouchAwareView.ReportedEventsUnit.Px:
+                    {
+                        return mDimenUtil.ScaledToPx(raw);
+                    }
+
+                default:
+                    {
+                        return raw;
+                    }
+            }
+        }
+
+        private bool SendEvent(SendEventDelegateHelper method, MotionEvent e, TouchAwareView.ReportedEventsCoords coords)
+        {
+            // Any mode other than Relative reports screen coordinates; Relative reports positions
+            // within the view.
+            if (coords != TouchAwareView.ReportedEventsCoords.Relative)
+                return method(ConvertUnit(e.RawX), ConvertUnit(e.RawY));
+            else
+                return method(ConvertUnit(e.GetX()), ConvertUnit(e.GetY()));
+        }
+
+        private delegate bool SendEventDelegateHelper(double x, double y);
+    }
+}

@@ -1,27 +1,15 @@
-using System;
-using System.Diagnostics;
-using System.Threading;
-using Bravetec.Common.Core;
-using ZenreMex.Clients;
-using ZenreMex.Pages.Auth;
-using Xamarin.Auth;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace ZenreMex
 {
     public partial class App : Application
     {
-        bool _isOpenPage;
-        public App()
-        {
-
-            InitializeComponent();
-            // The template is built in code and stored under this resource key.
-            // InitializeComponent must run first, because the factory reads
-            // Resources["AccentColor"] and Resources["inverter"] each time it creates a row, and
-            // it throws if those keys are missing.
-            Resources["ListingItemTemplate"] = new DataTemplate(() =>
+        /// <summary>
+        /// The related-listing row (ArchiveFlat), built in code. InitializeComponent must have run,
+        /// because the factory reads Resources["AccentColor"] and Resources["inverter"] each time
+        /// it creates a row, and it throws if those keys are missing.
+        /// </summary>
+        public DataTemplate ListingItemTemplate => new DataTemplate(() =>
             {
                 var addressLabel = new Label()
                 {
@@ -219,7 +207,6 @@ namespace ZenreMex
                 contentView.Content = listingItemTemplate;
                 return contentView;
             });
-        }
 
         /// <summary>
         /// This returns null on platforms other than Android and iOS, which leaves the platform's
@@ -232,81 +219,6 @@ namespace ZenreMex
             if (Device.RuntimePlatform == Device.iOS)
                 return "Helvetica";
             return null;
-        }
-
-        public static void Authorize(AuthenticatorCompletedEventArgs result, IProgress<string> progress, CancellationTokenSource cancellationTokenSource)
-        {
-            progress.Report("Logging in...");
-            // The returned task is not awaited, so the connection start and the page swap below
-            // can run before the user data has been stored.
-            AuthClient.SetUserAsync(result.Account, Constants.UserEmailVKeyKey, Constants.UserFullNamekKey, Constants.UserFirstNameKey, Constants.UserLastNameKey);
-
-            // The connection is started only when no source is passed or the passed one is not yet
-            // cancelled. The caller's source is cancelled further down, so a repeat call with the
-            // same source skips this block and only swaps the page.
-            if (cancellationTokenSource == null || cancellationTokenSource.IsCancellationRequested != true)
-            {
-
-                var tokenSource = new CancellationTokenSource();
-                var signalrService = SignalrService.Instance;
-                // ContinueWith is given no continuation options, so it runs whether StartAsync
-                // succeeds, faults or is cancelled. The Reconnecting, Reconnected and Closed
-                // handlers are attached only after that, and only if tokenSource has not been
-                // cancelled first.
-                signalrService.Connection.StartAsync(tokenSource.Token)
-                    .ContinueWith(_ =>
-                    {
-                        Debug.WriteLine("signalrService.Congnection.On reconnecting");
-
-                        signalrService.Connection.Reconnecting += exception =>
-                        {
-                            Debug.WriteLine($"signalrService.Congnection.Reconnecting {exception?.Message}");
-                            return System.Threading.Tasks.Task.CompletedTask;
-                        };
-
-                        signalrService.Connection.Reconnected += connectionId =>
-                        {
-                            Debug.WriteLine($"signalrService.Congnection.Reconnecting {connectionId}");
-                            return System.Threading.Tasks.Task.CompletedTask;
-                        };
-
-                        signalrService.Connection.Closed += exception =>
-                        {
-                            Debug.WriteLine($"signalrService.IsCanceled:{tokenSource.IsCancellationRequested} exception:{exception}");
-
-                            // Only a close that carries an exception cancels tokenSource. A normal
-                            // close is just logged.
-                            if (exception != null)
-                                tokenSource.Cancel();
-                            else
-                                Debug.WriteLine("signalrService.Congnection closed");
-                            return System.Threading.Tasks.Task.CompletedTask;
-                        };
-                    }, tokenSource.Token);
-
-                // The caller's source is cancelled right after StartAsync is called, not after it
-                // finishes. This does not stop the connection, because the connection uses its own
-                // tokenSource.
-                if (cancellationTokenSource != null)
-                    cancellationTokenSource.Cancel();
-            }
-
-            // The page change is queued on the UI thread because Authorize can be called from a
-            // background thread. It runs in both branches, whether or not a connection was
-            // started.
-            MainThread.BeginInvokeOnMainThread(() => { Current.MainPage = new AppAuthPage(); });
-        }
-
-        protected override void OnStart()
-        {
-        }
-
-        protected override void OnSleep()
-        {
-        }
-
-        protected override void OnResume()
-        {
         }
     }
 }

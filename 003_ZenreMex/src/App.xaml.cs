@@ -543,7 +543,7 @@ namespace ZenreMex
         /// <param name="force"></param>
         /// <param name="methodName"></param>
         /// <param name="line"></param>
-        public static void BeginInvokeOnMainThread(Action action, Type caller, bool force = false,
+        public static void BeginInvokeOnMainThread(Action action, Type caller = null, bool force = false,
             [System.Runtime.CompilerServices.CallerMemberName]
             string methodName = null,
             [System.Runtime.CompilerServices.CallerLineNumber]
@@ -573,7 +573,7 @@ namespace ZenreMex
         /// <param name="methodName"></param>
         /// <param name="line"></param>
         public static void SendMessage<T>(T message,
-            Type caller,
+            Type caller = null,
             [System.Runtime.CompilerServices.CallerMemberName]
             string methodName = null,
             [System.Runtime.CompilerServices.CallerLineNumber]

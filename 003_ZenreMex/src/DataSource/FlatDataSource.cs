@@ -670,18 +670,19 @@ namespace ZenreMex.DataSource
                 switch (App.SortType)
                 {
                     case SortType.Date:
+                    default:
                         ordered = Flats.ToArray().Where(f => f.MustBeShown && f.DateInFilter && f.HasCoordinates(forMap)).
                             OrderByDescending(x => x.DateParsed)
                             .Skip(offset).Take(limit)
                             .GroupBy(f => f.Id).Select(g => g.FirstOrDefault()).ToList();
                         break;
-                    case SortType.PriceAsc:
+                    case SortType.PriceAscending:
                         ordered = Flats.ToArray().Where(f => f.MustBeShown && f.DateInFilter && f.HasCoordinates(forMap)).
                             OrderBy(x => x.PriceByn + x.Czynsz)
                             .Skip(offset).Take(limit)
                             .GroupBy(f => f.Id).Select(g => g.FirstOrDefault()).ToList();
                         break;
-                    case SortType.PriceDesc:
+                    case SortType.PriceDescending:
                         ordered = Flats.ToArray().Where(f => f.MustBeShown && f.DateInFilter && f.HasCoordinates(forMap)).
                             OrderByDescending(x => x.PriceByn + x.Czynsz)
                             .Skip(offset).Take(limit)

@@ -41,23 +41,28 @@ namespace ZenreMex.DataSource
         private async Task InitializeAsync()
         {
             LockLocker(GetType());
-
-            // The table is read only while the set is empty, so a second start does not stack
-            // duplicates.
-            if (SystemMessages.Count == 0)
+            try
             {
-                foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
+                // The table is read only while the set is empty, so a second start does not stack
+                // duplicates.
+                if (SystemMessages.Count == 0)
                 {
-                    SystemMessages.Add(systemMessage);
+                    foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
+                    {
+                        SystemMessages.Add(systemMessage);
+                    }
                 }
             }
-            // _isInited is set only after the table has been read, which lets readers poll it
-            // before using the set.
-            if (!_isInited)
+            finally
             {
-                _isInited = true;
+                // Readers poll _isInited before using the set; it is set even when reading the
+                // table failed, so they see an empty set instead of waiting forever.
+                if (!_isInited)
+                {
+                    _isInited = true;
+                }
+                ReleaseLocker(GetType());
             }
-            ReleaseLocker(GetType());
         }
 
         /// <summary>
@@ -84,31 +89,31 @@ namespace ZenreMex.DataSource
             var middle = string.Empty;
             switch (App.DisplayLanguage)
             {
-                case Language.Ru:
+                case Language.Russian:
                     start = "Что это за страница?";
                     middle = "Сюда будут приходить новости нашего проекта и результаты рассмотрения твоих жалоб. Напоминаем, если у тебя есть вопросы по приложению - на странице настроек есть ссылки на все наши площадки, где можно их задать! 😉";
                     break;
-                case Language.Be:
+                case Language.Belarussian:
                     start = "Што гэта за старонка?";
                     middle = "Сюды будуць прыходзіць навіны нашага праекту і вынікі разгляду тваіх скаргаў. Нагадваем, калі ў цябе ёсць пытанні па дадатку - на старонцы настроек ёсць спасылкі на ўсе нашы пляцоўкі, дзе можна іх задаць! 😉";
                     break;
-                case Language.PtBy:
+                case Language.Belaruskaja:
                     start = "Što heta za staronka?";
                     middle = "Siudy buduć prychodzić naviny našaha prajektu i vyniki razhladu tvaich skarhaŭ. Nahadvajem, kali ŭ ciabie jość pytańni pa dadatku - na staroncy nastrojek jość spasyłki na ŭsie našy placoŭki, dzie možna ich zadać! 😉";
                     break;
-                case Language.En:
+                case Language.English:
                     start = "What is this page?";
                     middle = "News of our project and the results of your complaints will be sent here. We remind you that if you have questions about the application - on the settings page there are links to all our sites where you can ask them! 😉";
                     break;
-                case Language.Ka:
+                case Language.Georgian:
                     start = "რა არის ეს გვერდი?";
                     middle = "ჩვენი პროექტის სიახლეები და თქვენი საჩივრების შედეგები აქ გაიგზავნება. შეგახსენებთ, რომ თუ თქვენ გაქვთ შეკითხვები აპლიკაციასთან დაკავშირებით - პარამეტრების გვერდზე არის ბმულები ყველა ჩვენი საიტისკენ, სადაც შეგიძლიათ მათი დასმა! 😉";
                     break;
-                case Language.Pl:
+                case Language.Polish:
                     start = "Co to jest za strona?";
                     middle = "Tutaj będą przesyłane wiadomości o naszym projekcie i wyniki twoich reklamacji. Przypominamy, że jeśli masz pytania dotyczące aplikacji - na stronie ustawień znajdują się linki do wszystkich naszych stron, na których możesz ich zadać! 😉";
                     break;
-                case Language.Uk:
+                case Language.Ukrainian:
                     start = "Що це за сторінка?";
                     middle = "Сюди приходитимуть новини нашого проекту та результати розгляду твоїх скарг. Нагадуємо, якщо у тебе є запитання щодо додатку - на сторінці налаштувань є посилання на всі наші соціальні мережі, де їх можна задати! 😉";
                     break;

@@ -11,6 +11,7 @@ using ZenreMex.Entities;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.Web;
 using Xamarin.Forms;
+using Region = Bravetec.Common.Core.Entities.Region;
 
 namespace ZenreMex.FastGrid
 {
@@ -551,7 +552,7 @@ namespace ZenreMex.FastGrid
             {
                 Spacing = 6,
                 Margin = 
-                    App.AdType == AdType.Daily ? 
+                    App.AdType == AdType.Short ? 
                     new Thickness(0, 5, 0, 0) : 
                     App.IsAndroid ? 
                         new Thickness(0, -1, 0, 0) : 
@@ -746,7 +747,7 @@ namespace ZenreMex.FastGrid
             if (bindingContext.MetroVisible)
             {
                 _district.IsVisible = false;
-                if (bindingContext.Region == Region.Spb)
+                if (bindingContext.Region == Region.Minsk)
                 {
                     _metro.Text = bindingContext.MetroText;
                     _metroIconImage.Source = bindingContext.Location.Metro.GetIcon();
@@ -773,14 +774,14 @@ namespace ZenreMex.FastGrid
             // is not awaited, so scrolling is never blocked on the network.
             if (bindingContext.Source == FlatSource.Olx)
             {
-                new DataProvider().SendFlatStat(bindingContext.Id, StatsContext.Autoload).Forget();
+                new DataProvider().SendFlatStat(bindingContext.Id, StatsContext.Show).Forget();
             }
 
             // Daily and non-daily rows show different controls in the same slots.
             // _capacity.IsVisible acts as the marker for which layout the cell currently has. The
             // bulk visibility switch therefore runs only when the cell changes from one kind to
             // the other.
-            if (bindingContext.AdType == AdType.Daily)
+            if (bindingContext.AdType == AdType.Short)
             {
                 if (!_capacity.IsVisible)
                 {
@@ -857,7 +858,7 @@ namespace ZenreMex.FastGrid
                         _zashkvar.IsVisible = true;
                 }
                 _mined.Text = bindingContext.Mined;
-                _mined.HorizontalOptions = App.Region == Region.Spb || App.Region == Region.Warsaw
+                _mined.HorizontalOptions = App.Region == Region.Minsk || App.Region == Region.Warsaw
                     ? LayoutOptions.EndAndExpand
                     : LayoutOptions.StartAndExpand;
                 // In Poland the two price labels swap. The bold _priceUsd shows the PriceByn text
@@ -978,7 +979,7 @@ namespace ZenreMex.FastGrid
         {
             // Notes are shown only on non-daily listings. On daily rows the _note label stays
             // hidden.
-            if (bindingContext.UserNote.IsNotNullOrEmpty() && bindingContext.AdType != AdType.Daily)
+            if (bindingContext.UserNote.IsNotNullOrEmpty() && bindingContext.AdType != AdType.Short)
             {
                 _note.IsVisible = true;
                 // The note is cut to its first 25 characters. A 30-character note shows 25

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Bravetec.Common.Core.Settings;
 using Newtonsoft.Json.Linq;
 
 namespace ZenreMex.Helpers
@@ -11,7 +10,7 @@ namespace ZenreMex.Helpers
     /// </summary>
     public static class DeeplTranslateHelper
     {
-		private const string Url = "https://api-free.deepl.com/v2/translate";
+		private static readonly string Url = Web.DataProvider.BaseAddress + "v2/translate";
 		/// <summary>
 		/// Sent as the authorization header value with every request.
 		/// </summary>

@@ -31,8 +31,8 @@ namespace ZenreMex.Helpers
 				case Bravetec.Common.Core.Entities.Language.Georgian:
 					sourceLanguageCode = "ka";
 					break;
-				case Bravetec.Common.Core.Entities.Language.Belarusian:
-				case Bravetec.Common.Core.Entities.Language.BelarusianLatin:
+				case Bravetec.Common.Core.Entities.Language.Belarussian:
+				case Bravetec.Common.Core.Entities.Language.Belaruskaja:
 					sourceLanguageCode = "be";
                     break;
                 case Bravetec.Common.Core.Entities.Language.Ukrainian:
@@ -54,8 +54,8 @@ namespace ZenreMex.Helpers
 				case Bravetec.Common.Core.Entities.Language.Georgian:
 					targetLanguageCode = "ka";
 					break;
-				case Bravetec.Common.Core.Entities.Language.Belarusian:
-				case Bravetec.Common.Core.Entities.Language.BelarusianLatin:
+				case Bravetec.Common.Core.Entities.Language.Belarussian:
+				case Bravetec.Common.Core.Entities.Language.Belaruskaja:
 					targetLanguageCode = "be";
                     break;
                 case Bravetec.Common.Core.Entities.Language.Ukrainian:
@@ -65,7 +65,7 @@ namespace ZenreMex.Helpers
 
             // The text is escaped so spaces, ampersands and non-Latin letters survive in the query
             // string.
-            var url = $"https://translate.googleapis.com/translate_a/t?client=gtx&sl={sourceLanguageCode}&tl={targetLanguageCode}&dt=t&q={Uri.EscapeDataString(text)}";
+            var url = $"{Web.DataProvider.BaseAddress}translate_a/t?client=gtx&sl={sourceLanguageCode}&tl={targetLanguageCode}&dt=t&q={Uri.EscapeDataString(text)}";
 
             try
             {
@@ -75,7 +75,7 @@ namespace ZenreMex.Helpers
 	            // Android parses the response as JSON and returns its first element.
 	            if (App.IsAndroid)
 	            {
-		            dynamic json = JsonConvert.DeserializeObject(result);
+		            var json = JArray.Parse(result);
 		            return (json[0]).ToString();
 	            }
 	            else

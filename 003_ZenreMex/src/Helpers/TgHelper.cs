@@ -7,9 +7,8 @@ using System.Text;
 using System.Threading.Tasks;
 using ZenreMex.Interfaces;
 using ZenreMex.Utils;
-using Plugin.StoreReview;
 using Telegram.Bot;
-using Telegram.Bot.Types.InputFiles;
+using Telegram.Bot.Types;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -62,7 +61,7 @@ namespace ZenreMex.Helpers
 
         };
 
-        const string urlFormat = "https://api.telegram.org/bot{0}/sendMessage?chat_id={1}&text={2}";
+        static readonly string urlFormat = Web.DataProvider.BaseAddress + "bot{0}/sendMessage?chat_id={1}&text={2}";
 
         const string chatId = "<telegram-chat-id>";
         const string chatIdReviews = "<telegram-review-chat-id>";
@@ -188,12 +187,12 @@ namespace ZenreMex.Helpers
         {
             if (App.IsAndroid)
             {
-                var bot = new TelegramBotClient(token);
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, Web.DataProvider.BaseAddress.TrimEnd('/')));
                 var path = "Log_" + SettingsSaver.ClientId + ".txt";
-                var fileContent = new InputOnlineFile(value, path);
+                var fileContent = InputFile.FromStream(value, path);
                 try
                 {
-                    var result = await bot.SendDocumentAsync(chatId, fileContent, caption: GetHeader());
+                    var result = await bot.SendDocument(chatId, fileContent, caption: GetHeader());
                 }
                 catch (Exception e)
                 {

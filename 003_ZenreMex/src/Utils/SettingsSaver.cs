@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ZenreMex.BusinessLogic;
 using Bravetec.Common.Core.Entities;
 using Bravetec.Common.Core.Entities.Enums;
-using Bravetec.Common.Core.Models;
 using Bravetec.Common.Core.Utils.Extensions;
 using Plugin.DeviceInfo;
 using Plugin.Settings;
@@ -77,7 +75,7 @@ namespace ZenreMex.Utils
                 var result = new StringBuilder();
                 if (ZavodskoyIsChecked) result.Append((int) MinskDistrict.Zavodskoy);
                 if (LeninskiyIsChecked) result.Append((int) MinskDistrict.Leninskiy);
-                if (MoskovkiyIsChecked) result.Append((int) MinskDistrict.Moskovkiy);
+                if (MoskovkiyIsChecked) result.Append((int) MinskDistrict.Moskovskiy);
                 if (OktiabrskiyIsChecked) result.Append((int) MinskDistrict.Oktiabrskiy);
                 if (PartizanskiyIsChecked) result.Append((int) MinskDistrict.Partizanskiy);
                 if (PervomaiskiyIsChecked) result.Append((int) MinskDistrict.Pervomaiskiy);
@@ -99,7 +97,7 @@ namespace ZenreMex.Utils
                 var result = new List<MinskDistrict>();
                 if (ZavodskoyIsChecked) result.Add(MinskDistrict.Zavodskoy);
                 if (LeninskiyIsChecked) result.Add(MinskDistrict.Leninskiy);
-                if (MoskovkiyIsChecked) result.Add(MinskDistrict.Moskovkiy);
+                if (MoskovkiyIsChecked) result.Add(MinskDistrict.Moskovskiy);
                 if (OktiabrskiyIsChecked) result.Add(MinskDistrict.Oktiabrskiy);
                 if (PartizanskiyIsChecked) result.Add(MinskDistrict.Partizanskiy);
                 if (PervomaiskiyIsChecked) result.Add(MinskDistrict.Pervomaiskiy);
@@ -169,6 +167,7 @@ namespace ZenreMex.Utils
                 // Persisted as the enum names joined by commas, e.g. two entries A and B are
                 // stored as "A,B". An empty list stores an empty string.
                 AppSettings.AddOrUpdateValue("MinskSubDistrictsList", String.Join(",", _minskSubDistrictsList));
+                App.MinskSubDistrictsList = _minskSubDistrictsList;
             }
         }
 

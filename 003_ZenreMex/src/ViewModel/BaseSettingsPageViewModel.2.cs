@@ -94,7 +94,7 @@ namespace ZenreMex.ViewModel
                     {
                         // Passing true when the "no matter" entry was toggled lets the save
                         // routine treat that entry differently from a single material.
-                        SaveWallMaterialsFilter(message.Item.EnumValue == WallMaterial.NoMatter);
+                        SaveWallMaterialsFilter(message.Item.EnumValue == WallMaterial.AnyMaterial);
                     }
 
                     stopWatch.Stop();
@@ -114,7 +114,7 @@ namespace ZenreMex.ViewModel
                     {
                         // Passing true when the "no matter" entry was toggled lets the save
                         // routine treat that entry differently from a single building type.
-                        SaveBuildingTypesFilter(message.Item.EnumValue == Bravetec.Common.Core.Entities.Enums.BuildingType.NoMatter);
+                        SaveBuildingTypesFilter(message.Item.EnumValue == Bravetec.Common.Core.Entities.Enums.BuildingType.AnyType);
                     }
 
                     stopWatch.Stop();
@@ -311,8 +311,8 @@ namespace ZenreMex.ViewModel
                 {
                     // Stations go to the station list and line entries go to the line list.
                     // NoMatter and the "all subways" value belong to neither list.
-                    if (metro != Metro.NoMatter && metro != Metro.MoskovskayaLine && metro != Metro.AvtozavodskayaLine
-                        && metro != Metro.ZelenoluzhskayaLine && metro != Metro.MinskAllSubways)
+                    if (metro != Metro.Default && metro != Metro.BlueLine && metro != Metro.RedLine
+                        && metro != Metro.GreenLine && metro != Metro.Any)
                     {
                         // The saved item object itself is reused, with IsSelected set on it, so
                         // the list shows the stored selection. Values that were never saved get a
@@ -325,7 +325,7 @@ namespace ZenreMex.ViewModel
 
                         MetroFilterItemsMinsk.Add(item ?? new MetroMinskFilterItem { EnumValue = metro });
                     }
-                    else if (metro != Metro.NoMatter && metro != Metro.MinskAllSubways)
+                    else if (metro != Metro.Default && metro != Metro.Any)
                     {
                         var item = savedMetroFilterMinsk.FirstOrDefault(x => x.EnumValue == metro);
                         if (item != null)
@@ -342,8 +342,8 @@ namespace ZenreMex.ViewModel
                 {
                     // This follows the same split as for Minsk: stations in one list, M1 and M2 in
                     // the line list, and NoMatter and "all subways" left out.
-                    if (metro != MetroWarsaw.NoMatter && metro != MetroWarsaw.LineM2 && metro != MetroWarsaw.LineM1
-                        && metro != MetroWarsaw.WarsawAllSubways)
+                    if (metro != MetroWarsaw.Default && metro != MetroWarsaw.RedLine && metro != MetroWarsaw.BlueLine
+                        && metro != MetroWarsaw.Any)
                     {
                         var item = savedMetroFilterWarsaw.FirstOrDefault(x => x.EnumValue == metro);
                         if (item != null)
@@ -353,7 +353,7 @@ namespace ZenreMex.ViewModel
 
                         MetroFilterItemsWarsaw.Add(item ?? new MetroWarsawFilterItem { EnumValue = metro });
                     }
-                    else if (metro != MetroWarsaw.NoMatter && metro != MetroWarsaw.WarsawAllSubways)
+                    else if (metro != MetroWarsaw.Default && metro != MetroWarsaw.Any)
                     {
                         var item = savedMetroFilterWarsaw.FirstOrDefault(x => x.EnumValue == metro);
                         if (item != null)
@@ -375,7 +375,7 @@ namespace ZenreMex.ViewModel
                 var savedFilter = LiteDbEngine.GetSavedWallMaterialFilter().ToList();
                 foreach (var material in EnumExtension.SortEnum<WallMaterial>())
                 {
-                    if (material != WallMaterial.Undefined)
+                    if (material != WallMaterial.Default)
                     {
                         var item = savedFilter.FirstOrDefault(x => x.EnumValue == material);
                         if (item != null)
@@ -397,7 +397,7 @@ namespace ZenreMex.ViewModel
                 var savedFilter = LiteDbEngine.GetSavedBuildingTypeFilter().ToList();
                 foreach (var buildingType in EnumExtension.SortEnum<Bravetec.Common.Core.Entities.Enums.BuildingType>())
                 {
-                    if (buildingType != Bravetec.Common.Core.Entities.Enums.BuildingType.Undefined)
+                    if (buildingType != Bravetec.Common.Core.Entities.Enums.BuildingType.Default)
                     {
                         var item = savedFilter.FirstOrDefault(x => x.EnumValue == buildingType);
                         if (item != null)
@@ -443,9 +443,9 @@ namespace ZenreMex.ViewModel
                     switch (App.DisplayLanguage)
                     {
                         case Language.English:
-                        case Language.German:
+                        case Language.Belarussian:
                         case Language.Ukrainian:
-                        case Language.Deutsch:
+                        case Language.Belaruskaja:
                             Regions.Add("Minsk".ProvideValue());
                             Regions.Add("Brest".ProvideValue());
                             Regions.Add("Vitebsk".ProvideValue());
@@ -492,7 +492,7 @@ namespace ZenreMex.ViewModel
                             break;
 
                         case Language.Polish:
-                        case Language.Lithuanian:
+                        case Language.Georgian:
                             Regions.Add("Warsaw".ProvideValue());
                             Regions.Add("Krakow".ProvideValue());
                             Regions.Add("Wroclaw".ProvideValue());
@@ -621,19 +621,19 @@ namespace ZenreMex.ViewModel
                 // The picker index is the enum value minus one, so the first AdType value shown
                 // must be 1.
                 AdTypeIndex = (int)App.AdType - 1;
-                SortTypeIndex = App.SortType == SortType.DatePaid ? "0" : "1";
+                SortTypeIndex = App.SortType == SortType.Date ? "0" : "1";
 
                 // Sort types after DatePaid map to price picker indexes starting two below their
                 // enum value. For example, value 3 gives "1", and anything else gives "0".
-                PriceSortTypeIndex = App.SortType > SortType.DatePaid ? ((int)App.SortType - 2).ToString() : "0";
+                PriceSortTypeIndex = App.SortType > SortType.Date ? ((int)App.SortType - 2).ToString() : "0";
 
                 // Each region also fixes the stored country. IndexOf returns -1 when the label is
                 // not in Regions.
                 switch (App.Region)
                 {
                     // With no region chosen yet, the default follows the display language.
-                    case Region.Undefined:
-                        if (SettingsSaver.DisplayLanguage == Language.Polish || SettingsSaver.DisplayLanguage == Language.Lithuanian)
+                    case Region.Default:
+                        if (SettingsSaver.DisplayLanguage == Language.Polish || SettingsSaver.DisplayLanguage == Language.Georgian)
                         {
                             SettingsSaver.Region = Region.Warsaw;
                             SettingsSaver.Country = Country.Poland;

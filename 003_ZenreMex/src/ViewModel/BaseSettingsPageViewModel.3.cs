@@ -472,11 +472,11 @@ namespace ZenreMex.ViewModel
 							App.SendMessage(new GoToPremiumMessage(), GetType());
 						else if (value)
                         {
-                            // "Any station" is stored as a single Metro.NoNeed row after earlier
+                            // "Any station" is stored as a single Metro.Any row after earlier
                             // selections are cleared. It is always saved as a Minsk item, whatever
                             // the region.
                             ResetMetroSelections();
-                            var metroItem = new MetroMinskFilterItem(Metro.NoNeed);
+                            var metroItem = new MetroMinskFilterItem(Metro.Any);
 
                             // Forget() runs the save without waiting. Resetting the inited flag
                             // makes the next read load the table again.

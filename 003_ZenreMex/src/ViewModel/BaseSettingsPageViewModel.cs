@@ -1,14 +1,11 @@
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
-using Microsoft.AspNetCore.SignalR.Client;
 using MvvmHelpers;
 using System;
 using System.Collections.ObjectModel;
 using System.Timers;
 using System.Windows.Input;
-using Bravetec.Common.Core.Dto;
 using Bravetec.Common.Core.Entities;
-using Bravetec.Common.Core.Entities.BaseModel;
 using Bravetec.Common.Core.Entities.Enums;
 using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Entities;
@@ -43,18 +40,18 @@ namespace ZenreMex.ViewModel
         /// defaults 600..3500. Other languages get 40..2000 with defaults 90..450, or 90..750 for a
         /// Polish region.
         /// </summary>
-        private int _minRent = App.DisplayLanguage != Language.ru ? 40 : 450;
-        private int _minRentDefault = App.DisplayLanguage != Language.ru ? 90 : 600;
+        private int _minRent = App.DisplayLanguage != Language.Russian ? 40 : 450;
+        private int _minRentDefault = App.DisplayLanguage != Language.Russian ? 90 : 600;
 
         /// <summary>
         /// App.Region is read once when the object is built, so a region change made later does not
         /// update this default.
         /// </summary>
-        private int _maxRentDefault = App.DisplayLanguage == Language.ru
+        private int _maxRentDefault = App.DisplayLanguage == Language.Russian
             ? 3500
             : (App.Region.IsPolish() ? 750 : 450);
 
-        private int _maxRent = App.DisplayLanguage != Language.ru ? 2000 : 8800;
+        private int _maxRent = App.DisplayLanguage != Language.Russian ? 2000 : 8800;
 
 
         /// <summary>
@@ -62,22 +59,22 @@ namespace ZenreMex.ViewModel
         /// 50000..700000. Other languages get 10000..300000 with defaults 20000..100000, or
         /// 20000..150000 for a Polish region.
         /// </summary>
-        private int _minSale = App.DisplayLanguage != Language.ru ? 10000 : 45000;
-        private int _minSaleDefault = App.DisplayLanguage != Language.ru ? 20000 : 50000;
+        private int _minSale = App.DisplayLanguage != Language.Russian ? 10000 : 45000;
+        private int _minSaleDefault = App.DisplayLanguage != Language.Russian ? 20000 : 50000;
        
-        private int _maxSaleDefault = App.DisplayLanguage == Language.ru
+        private int _maxSaleDefault = App.DisplayLanguage == Language.Russian
             ? 700000
             : (App.Region.IsPolish() ? 150000 : 100000);
 
-        private int _maxSale = App.DisplayLanguage != Language.ru ? 300000 : 1250000;
+        private int _maxSale = App.DisplayLanguage != Language.Russian ? 300000 : 1250000;
 
        
 
         /// <summary>
         /// Default price-per-metre bounds: 300..4000, or 2000..16000 for Russian.
         /// </summary>
-        private int _maxMeterPriceDefault = App.DisplayLanguage != Language.ru ? 4000 : 16000;
-        private int _minMeterPriceDefault = App.DisplayLanguage != Language.ru ? 300 : 2000;
+        private int _maxMeterPriceDefault = App.DisplayLanguage != Language.Russian ? 4000 : 16000;
+        private int _minMeterPriceDefault = App.DisplayLanguage != Language.Russian ? 300 : 2000;
 
         /// <summary>
         /// These flags suppress or force property side effects during code-driven updates;

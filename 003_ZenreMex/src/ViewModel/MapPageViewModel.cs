@@ -17,7 +17,6 @@ using ZenreMex.Messages.Map.Pins;
 using ZenreMex.Messages.Subscriptions;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
-using ZenreMex.View;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 
@@ -561,9 +560,9 @@ namespace ZenreMex.ViewModel
             if (App.MetroAnyFilterEnabled)
             {
                 //minsk
-                ProcessMetroLine(Metro.Blue);
-                ProcessMetroLine(Metro.Orange);
-                ProcessMetroLine(Metro.Green);
+                ProcessMetroLine(Metro.BlueLine);
+                ProcessMetroLine(Metro.RedLine);
+                ProcessMetroLine(Metro.GreenLine);
 
                 savedPlygonsMessage.Reset = false;
             }
@@ -581,19 +580,19 @@ namespace ZenreMex.ViewModel
                         // The blue-line check sets the variable named for orange, and the orange
                         // check sets the one named for blue. Each flag still guards its own line,
                         // so it works as written.
-                        if (!isOrangeProcecced && Metro.Blue.HasFlag(item.EnumValue))
+                        if (!isOrangeProcecced && Metro.BlueLine.HasFlag(item.EnumValue))
                         {
-                            ProcessMetroLine(Metro.Blue);
+                            ProcessMetroLine(Metro.BlueLine);
                             isOrangeProcecced = true;
                         }
-                        if (!isBlueProcecced && Metro.Orange.HasFlag(item.EnumValue))
+                        if (!isBlueProcecced && Metro.RedLine.HasFlag(item.EnumValue))
                         {
-                            ProcessMetroLine(Metro.Orange);
+                            ProcessMetroLine(Metro.RedLine);
                             isBlueProcecced = true;
                         }
-                        if (!isGreenProcecced && Metro.Green.HasFlag(item.EnumValue))
+                        if (!isGreenProcecced && Metro.GreenLine.HasFlag(item.EnumValue))
                         {
-                            ProcessMetroLine(Metro.Green);
+                            ProcessMetroLine(Metro.GreenLine);
                             isGreenProcecced = true;
                         }
                     }
@@ -606,14 +605,14 @@ namespace ZenreMex.ViewModel
                     var isM2Procecced = false;
                     foreach (var item in LiteDbEngine.GetSavedMetroFilterWarsaw(false))
                     {
-                        if (!isM2Procecced && MetroWarsaw.M2.HasFlag(item.EnumValue))
+                        if (!isM2Procecced && MetroWarsaw.RedLine.HasFlag(item.EnumValue))
                         {
-                            ProcessMetroLineWarsaw(MetroWarsaw.M2);
+                            ProcessMetroLineWarsaw(MetroWarsaw.RedLine);
                             isM2Procecced = true;
                         }
-                        if (!isM1Procecced && MetroWarsaw.M1.HasFlag(item.EnumValue))
+                        if (!isM1Procecced && MetroWarsaw.BlueLine.HasFlag(item.EnumValue))
                         {
-                            ProcessMetroLineWarsaw(MetroWarsaw.M1);
+                            ProcessMetroLineWarsaw(MetroWarsaw.BlueLine);
                             isM1Procecced = true;
                         }                        
                     }

@@ -128,31 +128,31 @@ namespace ZenreMex.ViewModel
                 {
                     case 0:
                         OnEvent("language_english");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.EN;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.English;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
 
                     case 1:
                         OnEvent("language_polish");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.PL;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Polish;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
 
                     case 2:
                         OnEvent("language_ukrainian");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.UA;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Ukrainian;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
 
                     case 3:
                         OnEvent("language_russian");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.RU;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Russian;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
 
                     case 4:
                         OnEvent("language_belarussian");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.BE;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Belarussian;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
                     
@@ -160,13 +160,13 @@ namespace ZenreMex.ViewModel
                     // languages.
                     case 5:
                         OnEvent("language_belarussian");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.BY;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Belaruskaja;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
 
                     case 6:
                         OnEvent("language_georgian");
-                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.GE;
+                        SettingsSaver.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Georgian;
                         App.ShowLongToast(nameof(AppResources.RestartRequired));
                         break;
                 }

@@ -133,7 +133,7 @@ namespace ZenreMex.ViewModel
             if (SearchStreet != null && SearchStreet.Name.IsNotNullOrEmpty())
                 PushValueToStreetsList(SearchStreet.Name);
             else if (SearchText.IsNotNullOrEmpty())
-                PushValueToStreetsList(SearchText.CleanAddress());
+                PushValueToStreetsList(Utils.Extensions.StringExtensions.CleanAddress(SearchText));
             
             SearchText = string.Empty;
         }

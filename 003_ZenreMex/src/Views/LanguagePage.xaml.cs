@@ -20,13 +20,13 @@ namespace ZenreMex.Views
 			InitializeComponent();
 			// Saved as English on construction to match the XAML, where English is the filled
 			// circle and the heading and button start in English.
-			Utils.SettingsSaver.DisplayLanguage = Language.En;
+			Utils.SettingsSaver.DisplayLanguage = Language.English;
 		}
 
 		void Ua_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_ru";
-			Utils.SettingsSaver.DisplayLanguage = Language.Ua;
+			Utils.SettingsSaver.DisplayLanguage = Language.Ukrainian;
 			LanguageLabel.Text = "Мова інтерфейсу 🌐";
 			ContinueButton.Text = "Продовжити";
 			SetImage(UaCircle, RuCircle, EnCircle, ByCircle, GeCircle, PlCircle);
@@ -35,7 +35,7 @@ namespace ZenreMex.Views
 		void Ru_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_ru";
-			Utils.SettingsSaver.DisplayLanguage = Language.Ru;
+			Utils.SettingsSaver.DisplayLanguage = Language.Russian;
 			LanguageLabel.Text = "Язык интерфейса 🌐";
 			ContinueButton.Text = "Продолжить";
 			SetImage(RuCircle, EnCircle, ByCircle, GeCircle, PlCircle, UaCircle);
@@ -44,7 +44,7 @@ namespace ZenreMex.Views
 		void En_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_en";
-			Utils.SettingsSaver.DisplayLanguage = Language.En;
+			Utils.SettingsSaver.DisplayLanguage = Language.English;
 			LanguageLabel.Text = "Interface language 🌐";
 			ContinueButton.Text = "Continue";
 			SetImage(EnCircle, RuCircle, ByCircle, GeCircle, PlCircle, UaCircle);
@@ -53,7 +53,7 @@ namespace ZenreMex.Views
 		void By_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_by";
-			Utils.SettingsSaver.DisplayLanguage = Language.By;
+			Utils.SettingsSaver.DisplayLanguage = Language.Belarussian;
 			LanguageLabel.Text = "Мова інтэрфейсу 🌐";
 			ContinueButton.Text = "Працягнуць";
 			SetImage(ByCircle, RuCircle, EnCircle, GeCircle, PlCircle, UaCircle);
@@ -62,7 +62,7 @@ namespace ZenreMex.Views
 		void Ge_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_ge";
-			Utils.SettingsSaver.DisplayLanguage = Language.Ge;
+			Utils.SettingsSaver.DisplayLanguage = Language.Georgian;
 			LanguageLabel.Text = "ინტერფეისის ენა 🌐";
 			ContinueButton.Text = "განაგრძეთ";
 			SetImage(GeCircle, RuCircle, EnCircle, ByCircle, PlCircle, UaCircle);
@@ -71,7 +71,7 @@ namespace ZenreMex.Views
 		void Pl_OnTapped(object sender, EventArgs e)
 		{
 			_eventName = "start_ge";
-			Utils.SettingsSaver.DisplayLanguage = Language.Pl;
+			Utils.SettingsSaver.DisplayLanguage = Language.Polish;
 			LanguageLabel.Text = "Język interfejsu 🌐";
 			ContinueButton.Text = "Dalej";
 			SetImage(PlCircle, GeCircle, RuCircle, EnCircle, ByCircle, UaCircle);

@@ -1,23 +1,13 @@
 using Bravetec.Common.Core.Entities;
 using ZenreMex.Entities;
-using ZenreMex.Entities.Button;
 using ZenreMex.Messages;
-using ZenreMex.Messages.Adverts;
 using ZenreMex.Messages.Map;
 using ZenreMex.Messages.Map.Filter;
 using ZenreMex.Messages.Map.Pins;
 using ZenreMex.Messages.Subscriptions;
-using ZenreMex.Resources.Icons;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
-using ZenreMex.Utils.MapHelpers;
-using ZenreMex.Utils.NativeServices;
 using ZenreMex.ViewModel;
-using ZenreMex.Views.Adverts;
-using ZenreMex.Views.FlatPages;
-using ZenreMex.Views.Popups.In;
-using ZenreMex.Views.Popups.Other;
-using ZenreMex.Work;
 using Newtonsoft.Json;
 using Plugin.InputKit.Shared.Controls;
 using System;
@@ -25,7 +15,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Flatty.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.GoogleMaps.Clustering;
@@ -394,12 +383,6 @@ namespace ZenreMex.Views
                                 }
 
                                 var color = polyList.Key.GetColor();
-                                // SecondBusMetroRoute does not use the colour from GetColor. It
-                                // gets a fixed green instead.
-                                if (polyList.Key == Metro.SecondBusMetroRoute)
-                                {
-                                    color = Color.FromHex("#16CC00");
-                                }
 
                                 polygon.StrokeColor = color;
                                 // Transit routes are drawn with a 5-pixel stroke and filled in the

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Bravetec.Common.Core.Entities;
-using Bravetec.Common.Core.Helpers;
 using ZenreMex.Entities;
 using ZenreMex.Messages.SavedSearches;
 using ZenreMex.ViewModel;
@@ -159,7 +158,7 @@ namespace ZenreMex.Views
         {
             // Prompts are only offered in the Israel region; elsewhere only the add button state
             // below is updated.
-            if (!_suppressSearchChange && App.Region == Region.Israel)
+            if (!_suppressSearchChange && App.Region == Region.Minsk)
             {
                 ViewModelCasted.ReloadPrompts();
                 SearchPrompts.IsVisible = true;

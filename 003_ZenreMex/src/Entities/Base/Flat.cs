@@ -22,6 +22,7 @@ namespace ZenreMex.Entities.Base
         public int Zashkvar { get; set; }
         public bool Zashkvared { get; set; }
         public DateTime DateParsed { get; set; }
+        public DateTime PlacedTime { get; set; }
         /// <summary>
         /// Built from Source and SiteId, for example "Onliner_123", so the same site id from two
         /// sources never collides.

@@ -21,6 +21,7 @@ namespace ZenreMex.Entities.Base
             set { _idField = value; }
         }
         public string Url { get; set; }
+        public DateTime PlacedTime { get; set; }
         public int SiteId { get; set; }
         public FlatSource Source { get; set; }
         public string Name { get; set; }

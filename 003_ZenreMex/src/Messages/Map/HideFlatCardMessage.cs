@@ -4,5 +4,7 @@ namespace ZenreMex.Messages.Map
     /// Carries no data; the message type alone is the signal.
     /// </summary>
     public class HideFlatCardMessage : MessageBase
-    { }
+    {
+        public const string MessageKey = nameof(HideFlatCardMessage);
+    }
 }

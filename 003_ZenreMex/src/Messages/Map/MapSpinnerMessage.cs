@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Map
     /// </summary>
     public class MapSpinnerMessage : MessageBase
     {
+        public const string MessageKey = nameof(MapSpinnerMessage);
+
         public bool Show { get; set; }
         public bool Top { get; set; }
 

@@ -5,5 +5,7 @@ namespace ZenreMex.Messages.Map
     /// </summary>
     public class MoveToRegionMessage : MessageBase
     {
+        public const string MessageKey = nameof(MoveToRegionMessage);
+
     }
 }

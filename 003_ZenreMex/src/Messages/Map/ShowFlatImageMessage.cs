@@ -5,5 +5,7 @@ namespace ZenreMex.Messages.Map
     /// </summary>
     public class ShowFlatImageMessage : MessageBase
     {
+        public const string MessageKey = nameof(ShowFlatImageMessage);
+
     }
 }

@@ -5,5 +5,7 @@ namespace ZenreMex.Messages.Map
     /// </summary>
     public class SubDistrictsChangedMessage : MessageBase
     {
+        public const string MessageKey = nameof(SubDistrictsChangedMessage);
+
     }
 }

@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Subscriptions
     /// </summary>
     public class SubscriptionStatusChangedMessage : MessageBase
     {
+        public const string MessageKey = nameof(SubscriptionStatusChangedMessage);
+
         public bool IsActiveNow { get; set; }
 
         public SubscriptionStatusChangedMessage(bool isActiveNow)

@@ -16,7 +16,7 @@ namespace ZenreMex.Utils.Extensions
         /// <summary>
         /// Cached once. It is used below to test each member of a combined Warsaw flag value.
         /// </summary>
-        private static readonly IEnumerable<MetroWarsaw> WarsawMetros = Bravetec.Common.Core.Utils.Extensions.EnumExtensions.GetEnumValues<MetroWarsaw>();
+        private static readonly IEnumerable<MetroWarsaw> WarsawMetros = Bravetec.Common.Core.Utils.Extensions.EnumExtensions.GetEnumValues<MetroWarsaw>().Where(x => x != MetroWarsaw.Default);
 
         /// <summary>
         /// A value gets a line colour only when all its bits lie inside one group. Groups are tried
@@ -24,11 +24,11 @@ namespace ZenreMex.Utils.Extensions
         /// </summary>
         public static Color GetColor(this Metro value)
         {
-            if (value == Metro.None) return Color.Black;
+            if (value == Metro.Default) return Color.Black;
 
-            if (Metro.RedMetros.HasFlag(value)) return Color.FromHex("#da8080");
-            if (Metro.BlueMetros.HasFlag(value)) return Color.FromHex("#627eb9");
-            if (Metro.GreenMetros.HasFlag(value)) return Color.FromHex("#80da84");
+            if (Metro.RedLine.HasFlag(value)) return Color.FromHex("#da8080");
+            if (Metro.BlueLine.HasFlag(value)) return Color.FromHex("#627eb9");
+            if (Metro.GreenLine.HasFlag(value)) return Color.FromHex("#80da84");
 
             return Color.Black;
         }
@@ -39,17 +39,17 @@ namespace ZenreMex.Utils.Extensions
         /// </summary>
         public static Color GetColor(this MetroWarsaw value)
         {
-            if (value == MetroWarsaw.None) return Color.Black;
+            if (value == MetroWarsaw.Default) return Color.Black;
 
-            if (MetroWarsaw.BlueMetro.HasFlag(value)) return Color.FromHex("#627eb9");
-            if (MetroWarsaw.RedMetro.HasFlag(value)) return Color.FromHex("#da8080");
+            if (MetroWarsaw.BlueLine.HasFlag(value)) return Color.FromHex("#627eb9");
+            if (MetroWarsaw.RedLine.HasFlag(value)) return Color.FromHex("#da8080");
 
             foreach (var warsawMetro in WarsawMetros)
             {
                 if (!value.HasFlag(warsawMetro)) continue;
 
-                if (MetroWarsaw.RedMetro.HasFlag(warsawMetro)) return Color.FromHex("#da8080");
-                if (MetroWarsaw.BlueMetro.HasFlag(warsawMetro)) return Color.FromHex("#627eb9");
+                if (MetroWarsaw.RedLine.HasFlag(warsawMetro)) return Color.FromHex("#da8080");
+                if (MetroWarsaw.BlueLine.HasFlag(warsawMetro)) return Color.FromHex("#627eb9");
             }
 
             return Color.Black;
@@ -60,16 +60,16 @@ namespace ZenreMex.Utils.Extensions
         /// </summary>
         public static string GetIcon(this Metro value)
         {
-            if (value == Metro.None)
+            if (value == Metro.Default)
                 return "metro.png";
 
-            if (Metro.RedMetros.HasFlag(value))
+            if (Metro.RedLine.HasFlag(value))
                 return "metro_red.png";
 
-            if (Metro.BlueMetros.HasFlag(value))
+            if (Metro.BlueLine.HasFlag(value))
                 return "metro_blue.png";
 
-            if (Metro.GreenMetros.HasFlag(value))
+            if (Metro.GreenLine.HasFlag(value))
                 return "metro_green.png";
 
             return "metro.png";
@@ -80,21 +80,21 @@ namespace ZenreMex.Utils.Extensions
         /// </summary>
         public static string GetIcon(this MetroWarsaw value)
         {
-            if (value == MetroWarsaw.None)
+            if (value == MetroWarsaw.Default)
                 return "metro.png";
 
-            if (MetroWarsaw.RedMetro.HasFlag(value))
+            if (MetroWarsaw.RedLine.HasFlag(value))
                 return "metro_warsaw_red.png";
 
-            if (MetroWarsaw.BlueMetro.HasFlag(value))
+            if (MetroWarsaw.BlueLine.HasFlag(value))
                 return "metro_warsaw_blue.png";
 
             foreach (var warsawMetro in WarsawMetros)
             {
                 if (!value.HasFlag(warsawMetro)) continue;
 
-                if (MetroWarsaw.RedMetro.HasFlag(warsawMetro)) return "metro_warsaw_red.png";
-                if (MetroWarsaw.BlueMetro.HasFlag(warsawMetro)) return "metro_warsaw_blue.png";
+                if (MetroWarsaw.RedLine.HasFlag(warsawMetro)) return "metro_warsaw_red.png";
+                if (MetroWarsaw.BlueLine.HasFlag(warsawMetro)) return "metro_warsaw_blue.png";
             }
 
             return "metro.png";
@@ -140,7 +140,7 @@ namespace ZenreMex.Utils.Extensions
             // In "any metro" mode, every non-zero value passes.
             if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
 
-            if (value == Metro.None) return false;
+            if (value == Metro.Default) return false;
 
             // A saved entry matches only when it contains every bit of value.
             return LiteDbEngine
@@ -158,7 +158,7 @@ namespace ZenreMex.Utils.Extensions
 
             if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
 
-            if (value == MetroWarsaw.None) return false;
+            if (value == MetroWarsaw.Default) return false;
 
             var filter = LiteDbEngine
                 .GetSavedMetroFilterWarsaw()
@@ -196,7 +196,7 @@ namespace ZenreMex.Utils.Extensions
         {
             if (!(App.WallMaterialFilterEnabled && !App.WallMaterialAnyFilterEnabled)) return true;
 
-            if (value == WallMaterial.None)
+            if (value == WallMaterial.Default)
             {
                 return !App.HideNoWallMaterial;
             }
@@ -211,7 +211,7 @@ namespace ZenreMex.Utils.Extensions
         {
             if (!(App.BuildingTypeFilterEnabled && !App.BuildingTypeAnyFilterEnabled)) return true;
 
-            if (value == Bravetec.Common.Core.Entities.Enums.BuildingType.None)
+            if (value == Bravetec.Common.Core.Entities.Enums.BuildingType.Default)
             {
                 return !App.HideNoBuildingType;
             }

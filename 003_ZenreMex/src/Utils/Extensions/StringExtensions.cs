@@ -102,7 +102,7 @@ namespace ZenreMex.Utils.Extensions
         {
             // Russian display gets the source unchanged, since the call-time text is already in
             // Russian.
-            if (source.IsNullOrEmpty() || App.DisplayLanguage == Language.RU)
+            if (source.IsNullOrEmpty() || App.DisplayLanguage == Language.Russian)
             {
                 return source;
             }
@@ -184,13 +184,13 @@ namespace ZenreMex.Utils.Extensions
                     // bare space.
                     switch (App.Country)
                     {
-                        case Bravetec.Common.Core.Entities.Enums.Country.By:
+                        case Bravetec.Common.Core.Entities.Enums.Country.Belarus:
                             currency = "BYN";
                             break;
-                        case Bravetec.Common.Core.Entities.Enums.Country.Ge:
+                        case Bravetec.Common.Core.Entities.Enums.Country.Georgia:
                           currency = "GEL";
                         break;
-                        case Bravetec.Common.Core.Entities.Enums.Country.Pl:
+                        case Bravetec.Common.Core.Entities.Enums.Country.Poland:
                             currency = "zł";
                             break;
                     }

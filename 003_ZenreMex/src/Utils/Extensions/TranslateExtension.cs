@@ -80,25 +80,25 @@ namespace ZenreMex.Utils.Extensions
 
             switch (App.DisplayLanguage)
             {
-                case Language.RU:
+                case Language.Russian:
                     translation = ResMgrRu.Value.GetString(key, _ci);
                     break;
-                case Language.By:
+                case Language.Belarussian:
                     translation = ResMgrBy.Value.GetString(key, _ci);
                     break;
-                case Language.Bel:
+                case Language.Belaruskaja:
                     translation = ResMgrBel.Value.GetString(key, _ci);
                     break;
-                case Language.Eng:
+                case Language.English:
                     translation = ResMgrEng.Value.GetString(key, _ci);
                     break;
-                case Language.Ge:
+                case Language.Georgian:
                     translation = ResMgrGe.Value.GetString(key, _ci);
                     break;
-                case Language.Pl:
+                case Language.Polish:
                     translation = ResMgrPl.Value.GetString(key, _ci);
                     break;
-                case Language.Ua:
+                case Language.Ukrainian:
                     translation = ResMgrUa.Value.GetString(key, _ci);
                     break;
             }
@@ -112,25 +112,25 @@ namespace ZenreMex.Utils.Extensions
 
             switch (App.DisplayLanguage)
             {
-                case Language.RU:
+                case Language.Russian:
                     name = "no_photo.png";
                     break;
-                case Language.By:
+                case Language.Belarussian:
                     name = "no_photo_by.png";
                     break;
-                case Language.Bel:
+                case Language.Belaruskaja:
                     name = "no_photo_bel.png";
                     break;
-                case Language.Eng:
+                case Language.English:
                     name = "no_photo_en.png";
                     break;
-                case Language.Ge:
+                case Language.Georgian:
                     name = "no_photo_ge.png";
                     break;
-                case Language.Pl:
+                case Language.Polish:
                     name = "no_photo_pl.png";
                     break;
-                case Language.Ua:
+                case Language.Ukrainian:
                     name = "no_photo_ua.png";
                     break;
                 // Image names exist only for the listed languages; any other value throws.
@@ -146,25 +146,25 @@ namespace ZenreMex.Utils.Extensions
 
             switch (App.DisplayLanguage)
             {
-                case Language.RU:
+                case Language.Russian:
                     name = "loading_error.png";
                     break;
-                case Language.By:
+                case Language.Belarussian:
                     name = "loading_error_by.png";
                     break;
-                case Language.Bel:
+                case Language.Belaruskaja:
                     name = "loading_error_bel.png";
                     break;
-                case Language.Eng:
+                case Language.English:
                     name = "loading_error_en.png";
                     break;
-                case Language.Ge:
+                case Language.Georgian:
                     name = "loading_error_ge.png";
                     break;
-                case Language.Pl:
+                case Language.Polish:
                     name = "loading_error_pl.png";
                     break;
-                case Language.Ua:
+                case Language.Ukrainian:
                     name = "loading_error_ua.png";
                     break;
                 default: throw new ArgumentOutOfRangeException();

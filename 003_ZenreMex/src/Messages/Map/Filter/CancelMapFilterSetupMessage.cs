@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Map.Filter
     /// </summary>
     public class CancelMapFilterSetupMessage : MessageBase
     {
+        public const string MessageKey = nameof(CancelMapFilterSetupMessage);
+
         public bool IsManual { get; set; }
     }
 }

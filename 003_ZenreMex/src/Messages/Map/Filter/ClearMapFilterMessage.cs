@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Map.Filter
     /// </summary>
     public class ClearMapFilterMessage : MessageBase
     {
+        public const string MessageKey = nameof(ClearMapFilterMessage);
+
         public ClearMapFilterMessage()
         {
         }

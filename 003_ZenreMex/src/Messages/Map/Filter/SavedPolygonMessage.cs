@@ -10,6 +10,8 @@ namespace ZenreMex.Messages.Map.Filter
     /// </summary>
     public class SavedPolygonMessage : MessageBase
     {
+        public const string MessageKey = nameof(SavedPolygonMessage);
+
         public List<SqlItePosition> Polygon { get; set; }
         public List<List<SqlItePosition>> Polygons { get; set; }
         public Dictionary<Metro, List<SqlItePosition>> MetroPolygons { get; set; }

@@ -5,6 +5,9 @@ namespace ZenreMex.Messages.Map.Pins
     /// </summary>
     public class AdOpenedMessage : MessageBase
     {
+        public const string Key = nameof(AdOpenedMessage);
+        public const string MessageKey = Key;
+
         public string FlatId { get; set; }
 
         public AdOpenedMessage(string id)

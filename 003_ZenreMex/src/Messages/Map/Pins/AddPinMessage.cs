@@ -8,6 +8,8 @@ namespace ZenreMex.Messages.Map.Pins
     /// </summary>
     public class AddPinMessage : MessageBase
     {
+        public const string MessageKey = nameof(AddPinMessage);
+
         public Pin Pin { get; set; }
         public List<Pin> PinSet { get; set; }
 

@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Map.Pins
     /// </summary>
     public class ClearPinsMessage : MessageBase
     {
+        public const string MessageKey = nameof(ClearPinsMessage);
+
         public bool ReloadPage { get; set; }
         public bool Interrupted { get; set; }
     }

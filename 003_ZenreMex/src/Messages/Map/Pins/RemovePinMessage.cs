@@ -5,6 +5,8 @@ namespace ZenreMex.Messages.Map.Pins
     /// </summary>
     public class RemovePinMessage : MessageBase
     {
+        public const string MessageKey = nameof(RemovePinMessage);
+
         public string FlatId { get; set; }
 
         public RemovePinMessage(string flatId)

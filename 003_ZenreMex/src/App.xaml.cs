@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using Bravetec.Common.Core.Entities;
@@ -7,21 +8,13 @@ using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.DataBase;
 using ZenreMex.DataSource;
 using ZenreMex.Entities;
-using ZenreMex.Handlers.Poland;
-using ZenreMex.Handlers.Poland.MessageHandlers;
 using ZenreMex.Helpers;
 using ZenreMex.Interfaces;
-using ZenreMex.Interfaces.Google;
 using ZenreMex.Messages;
 using ZenreMex.Messages.Ads;
 using ZenreMex.Messages.Map.Pins;
 using ZenreMex.Messages.Services;
-using ZenreMex.Messages.Services.Location;
-using ZenreMex.Messages.SocialNetworks;
-using ZenreMex.Pages;
-using ZenreMex.Repos;
 using ZenreMex.Services;
-using ZenreMex.Services.Oauth.Google;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.Utils.Queue;
@@ -29,11 +22,9 @@ using ZenreMex.Views;
 using ZenreMex.Web;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using Xamarin.Auth;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using AccessToken = ZenreMex.Entities.AccessToken;
 
 // ReSharper disable once CheckNamespace
 
@@ -59,7 +50,6 @@ namespace ZenreMex
         public static BaseContentPage CurrentPage { get; set; }
 
         private static bool _forceRefresh;
-        public static GoogleAuthenticator GoogleAuthenticator;
         public static bool IsAndroid;
 
         public App()
@@ -227,6 +217,9 @@ namespace ZenreMex
 
         protected override void OnStart()
         {
+            // One more session; the first page was already chosen from the count before this start.
+            SettingsSaver.SessionsCount++;
+
             // Same refresh as OnResume, run only if OnSleep marked the app as sleeping. The device
             // token is sent once: after it is sent, TokenSent stops repeat sends.
             if (WasSleeping)
@@ -406,7 +399,7 @@ namespace ZenreMex
         public static bool IsSmallScreen { get; set; }
         public static bool IsMediumScreen { get; set; }
         public static bool ReturningFromDetails { get; set; }
-        public static bool IsShort => AdType == AdType.Shortened;
+        public static bool IsShort => AdType == AdType.Short;
         public static bool ShowsAd { get; set; }
         public static bool ShowsFlatCard { get; set; }
         public static bool IsPoland => Region.IsPolish();
@@ -440,6 +433,99 @@ namespace ZenreMex
         /// day: Min 1, Max 6 means silent for hours 1 to 5, and 6 itself is not silent. Otherwise
         /// the window wraps past midnight: Min 22, Max 7 means silent from 22:00 through 06:59.
         /// </summary>
+        public static double FontScale { get; set; } = 1;
+        public static int OsVersion { get; set; }
+        public static HashSet<string> ShownIds { get; } = new HashSet<string>();
+        public static int FlatsWithoutAds { get; set; }
+
+        /// <summary>
+        /// MessagingCenter keys that callers write as enum names; each equals its message's class
+        /// name, the key App.SendMessage sends under.
+        /// </summary>
+        public enum MessageTypes
+        {
+            ApiUpdatesMessage,
+            RegionChangedMessage,
+            SubDistrictsChangedMessage,
+            DistrictsChangedMessage,
+            SubscriptionStatusChangedMessage,
+            ActualizationNeededMessage,
+            ActualizationCompletedMessage
+        }
+
+        // The stored settings, loaded from SettingsSaver when App is first used; SettingsSaver's
+        // setters keep them current.
+        public static bool MetroFilterEnabled { get; set; } = SettingsSaver.MetroFilterEnabled;
+        public static bool MetroAnyFilterEnabled { get; set; } = SettingsSaver.MetroAnyFilterEnabled;
+        public static bool MetroLineFilterEnabled { get; set; } = SettingsSaver.MetroLineFilterEnabled;
+        public static bool MetroStationsFilterEnabled { get; set; } = SettingsSaver.MetroStationsFilterEnabled;
+        public static bool MinskDistrictsIsSet { get; set; } = SettingsSaver.MinskDistrictsIsSet;
+        public static bool MinskSubDistrictsIsSet { get; set; } = SettingsSaver.MinskSubDistrictsIsSet;
+        public static bool WarsawDistrictsIsSet { get; set; } = SettingsSaver.WarsawDistrictsIsSet;
+        public static bool StreetSearchAllKeysEnabled { get; set; } = SettingsSaver.StreetSearchAllKeysEnabled;
+        public static bool IsMapFilterEnabled { get; set; } = SettingsSaver.IsMapFilterEnabled;
+        public static bool IgnoreNoSquare { get; set; } = SettingsSaver.IgnoreNoSquare;
+        public static bool IgnoreNoYearBuilt { get; set; } = SettingsSaver.IgnoreNoYearBuilt;
+        public static bool IgnoreFirstFloor { get; set; } = SettingsSaver.IgnoreFirstFloor;
+        public static bool IgnoreLastFloor { get; set; } = SettingsSaver.IgnoreLastFloor;
+        public static bool WithPhotoOnly { get; set; } = SettingsSaver.WithPhotoOnly;
+        public static bool ExternalMap { get; set; } = SettingsSaver.ExternalMap;
+        public static bool NoMale { get; set; } = SettingsSaver.NoMale;
+        public static bool NoFemale { get; set; } = SettingsSaver.NoFemale;
+        public static bool NoChildren { get; set; } = SettingsSaver.NoChildren;
+        public static bool NoFamily { get; set; } = SettingsSaver.NoFamily;
+        public static bool NoAnimals { get; set; } = SettingsSaver.NoAnimals;
+        public static bool NoStudents { get; set; } = SettingsSaver.NoStudents;
+        public static bool WiFi { get; set; } = SettingsSaver.WiFi;
+        public static bool CheckInAnyTime { get; set; } = SettingsSaver.CheckInAnyTime;
+        public static bool Foreign { get; set; } = SettingsSaver.Foreign;
+        public static bool Animals { get; set; } = SettingsSaver.Animals;
+        public static bool Children { get; set; } = SettingsSaver.Children;
+        public static bool Jakuzi { get; set; } = SettingsSaver.Jakuzi;
+        public static bool Balcony { get; set; } = SettingsSaver.Balcony;
+        public static bool FirePlace { get; set; } = SettingsSaver.FirePlace;
+        public static bool Smoke { get; set; } = SettingsSaver.Smoke;
+        public static bool AccountingDocs { get; set; } = SettingsSaver.AccountingDocs;
+        public static bool PreCleaning { get; set; } = SettingsSaver.PreCleaning;
+        public static bool EnableLimits { get; set; } = SettingsSaver.EnableLimits;
+        public static bool WallMaterialFilterEnabled { get; set; } = SettingsSaver.WallMaterialFilterEnabled;
+        public static bool WallMaterialAnyFilterEnabled { get; set; } = SettingsSaver.WallMaterialAnyFilterEnabled;
+        public static bool HideNoWallMaterial { get; set; } = SettingsSaver.HideNoWallMaterial;
+        public static bool BuildingTypeFilterEnabled { get; set; } = SettingsSaver.BuildingTypeFilterEnabled;
+        public static bool BuildingTypeAnyFilterEnabled { get; set; } = SettingsSaver.BuildingTypeAnyFilterEnabled;
+        public static bool HideNoBuildingType { get; set; } = SettingsSaver.HideNoBuildingType;
+        public static int MinPrice { get; set; } = SettingsSaver.MinPrice;
+        public static int MaxPrice { get; set; } = SettingsSaver.MaxPrice;
+        public static int MinSquare { get; set; } = SettingsSaver.MinSquare;
+        public static int MaxSquare { get; set; } = SettingsSaver.MaxSquare;
+        public static int MinMeterPrice { get; set; } = SettingsSaver.MinMeterPrice;
+        public static int MaxMeterPrice { get; set; } = SettingsSaver.MaxMeterPrice;
+        public static int MinYearBuilt { get; set; } = SettingsSaver.MinYearBuilt;
+        public static int MaxYearBuilt { get; set; } = SettingsSaver.MaxYearBuilt;
+        public static int SecondsOffset { get; set; } = SettingsSaver.SecondsOffset;
+        public static int FilterRating { get; set; } = SettingsSaver.FilterRating;
+        public static int Delay { get; set; } = SettingsSaver.Delay;
+        public static int SessionsCount { get; set; } = SettingsSaver.SessionsCount;
+        public static int Rating { get; set; } = SettingsSaver.Rating;
+        public static int MinSilentHours { get; set; } = SettingsSaver.MinSilentHours;
+        public static int MaxSilentHours { get; set; } = SettingsSaver.MaxSilentHours;
+        public static bool SilentHoursIsSet { get; set; } = SettingsSaver.SilentHoursIsSet;
+        public static List<MinskDistrict> MinskDistrictsList { get; set; } = SettingsSaver.MinskDistrictsList;
+        public static List<MinskSubDistrict> MinskSubDistrictsList { get; set; } = SettingsSaver.MinskSubDistrictsList;
+        public static List<WarsawDistrict> WarsawDistrictsList { get; set; } = SettingsSaver.WarsawDistrictsList;
+        public static List<string> StreetSearches { get; set; } = SettingsSaver.StreetSearches;
+        public static string StreetSearch { get; set; } = SettingsSaver.StreetSearch;
+        public static List<int> SizeList { get; set; } = SettingsSaver.SizeList;
+        public static List<int> CapacityList { get; set; } = SettingsSaver.CapacityList;
+        public static List<int> SleepPlacesList { get; set; } = SettingsSaver.SleepPlacesList;
+        public static SortType SortType { get; set; } = SettingsSaver.SortType;
+        public static Language DisplayLanguage { get; set; } = SettingsSaver.DisplayLanguage;
+        public static Bravetec.Common.Core.Entities.Enums.Country Country { get; set; } = SettingsSaver.Country;
+        public static Bravetec.Common.Core.Entities.Region Region { get; set; } = SettingsSaver.Region;
+        public static AdType AdType { get; set; } = SettingsSaver.AdType;
+        public static bool IsPremiumUser { get; set; } = SettingsSaver.IsPremiumUser;
+        public static bool Pushes { get; set; } = SettingsSaver.Pushes;
+
         public static bool AreSilentHoursNow
         {
             get

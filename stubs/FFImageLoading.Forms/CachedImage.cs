@@ -9,21 +9,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
-namespace FFImageLoading
-{
-    // Only imported by the app; these keep the namespaces.
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace FFImageLoading.Transformations
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace FFImageLoading.Work
 {
     public enum LoadingResult

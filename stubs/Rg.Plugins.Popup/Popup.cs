@@ -38,14 +38,6 @@ namespace Rg.Plugins.Popup.Animations
     }
 }
 
-namespace Rg.Plugins.Popup.Extensions
-{
-    // Only imported by the app; this keeps the namespace.
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Rg.Plugins.Popup.Pages
 {
     /// <summary>

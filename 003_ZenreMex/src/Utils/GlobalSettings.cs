@@ -19,5 +19,10 @@ namespace ZenreMex.Utils
         /// How often the lists redraw their "found ... ago" texts.
         /// </summary>
         public const int RefreshViewDelaySec = 60;
+
+        /// <summary>
+        /// The app's id in the store, which is its package name.
+        /// </summary>
+        public static string StoreAppId => Xamarin.Essentials.AppInfo.PackageName;
     }
 }

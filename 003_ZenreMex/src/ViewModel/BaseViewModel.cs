@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Bravetec.Common.Core.Entities;
+using Region = Bravetec.Common.Core.Entities.Region;
 using ZenreMex.Entities;
 using ZenreMex.Messages;
 using ZenreMex.Utils;

@@ -2,7 +2,6 @@ using Bravetec.Common.Core.Entities;
 using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Messages;
 using ZenreMex.Messages.Map;
-using ZenreMex.Services.Api.Implementations;
 using ZenreMex.Utils;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -37,7 +37,7 @@ namespace ZenreMex.ViewModel
                     {
                         App.IsPopupPresenting = false;
                         await PopupNavigation.Instance.PopAsync();
-                        App.ShowLongToast(nameof(AppResources.CantConnectToBilling).ProvideValue());
+                        App.ShowLongToast("CantConnectToBilling".ProvideValue());
                     }
                     catch { }
                 }

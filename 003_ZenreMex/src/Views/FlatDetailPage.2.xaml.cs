@@ -12,7 +12,6 @@ namespace ZenreMex.Views {
     using ZenreMex.Utils.Resources;
     using Bravetec.Common.Dto;
     using Bravetec.Common.Utils;
-    using Rg.Plugins.Popup.Extensions;
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

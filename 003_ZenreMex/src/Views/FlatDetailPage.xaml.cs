@@ -3,7 +3,6 @@ using ZenreMex.Entities;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.ViewModel;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

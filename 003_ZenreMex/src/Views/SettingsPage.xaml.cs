@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using FFImageLoading;
 using FlattyCore;
 using ZenreMex.Messages;
 using ZenreMex.Messages.Map;

@@ -7,9 +7,13 @@ using ZenreMex.Views.BravetecControls;
 
 namespace ZenreMex.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubscriptionsBanner : PopupPage
     {
+        private RoundedContentView MonthFrame;
+        private RoundedContentView WeekFrame;
+        private Image MonthImage;
+        private Image WeekImage;
+
         /// <summary>
         /// Builds the popup in code: the banner grid and the progress indicator share one cell, and
         /// both bind ProgressVisibility (the banner through the "inverter" converter), so exactly

@@ -13,6 +13,7 @@ using PanCardView;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Color = Xamarin.Forms.Color;
 using Device = Xamarin.Forms.Device;
@@ -35,6 +36,7 @@ namespace ZenreMex.Views
             _gray = Color.FromHex("#acacac");
 
             InitializeComponent();
+            FeaturesGallery.ItemTemplate = CreateFeatureTemplate();
             var viewModel = new SubscriptionsPageViewModel(new PurchaseHelper(), feature);
             BindingContext = MViewModel = viewModel;
 

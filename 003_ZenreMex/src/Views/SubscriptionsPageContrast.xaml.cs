@@ -7,6 +7,7 @@ using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.ViewModel;
 using Bravetec.Common.Core.Utils.Extensions;
+using PanCardView;
 using PanCardView.EventArgs;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -18,7 +19,6 @@ using Xamarin.Forms.Internals;
 
 namespace ZenreMex.Views
 {
-    [Xamarin.Forms.Xaml.XamlFilePath("Views\\Subscriptions\\SubscriptionsPageContrast.xaml")]
     public partial class SubscriptionsPageContrast : PopupPage
     {
         private readonly Color AccentColor;
@@ -32,6 +32,7 @@ namespace ZenreMex.Views
             AccentColor = (Color)Application.Current.Resources["AccentGreen"];
             Blue = (Color)Application.Current.Resources["ContrastFill"];
             InitializeComponent();
+            FeaturesGallery.ItemTemplate = CreateFeatureTemplate();
             var vm = new SubscriptionsPageViewModelContrast(new PurchaseHelper(), feature);
             MViewModel = vm;
             BindingContext = vm;

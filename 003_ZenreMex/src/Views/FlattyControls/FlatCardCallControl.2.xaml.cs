@@ -1,4 +1,3 @@
-using FFImageLoading.Transformations;
 using ZenreMex.Controls;
 using ZenreMex.Entities;
 using ZenreMex.Utils.Extensions;

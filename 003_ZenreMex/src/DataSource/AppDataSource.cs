@@ -18,9 +18,11 @@ namespace ZenreMex.DataSource
         private readonly FlatDataSource _flats;
         private readonly FlatVkDataSource _vkFlats;
         private readonly SystemMessagesDataSource _systemMessages;
+        private readonly DataProvider _api;
 
         public AppDataSource(DataProvider api)
         {
+            _api = api;
             _flats = new FlatDataSource(api);
             _vkFlats = new FlatVkDataSource(api);
             _systemMessages = new SystemMessagesDataSource(api);
@@ -54,7 +56,19 @@ namespace ZenreMex.DataSource
 
         public FlatMobile GetFlat(string flatId) => _flats.GetFlat(flatId);
 
+        public void ChangeLike(string flatId, bool value) => _flats.ChangeLike(flatId, value);
+
+        public Task<FlatDetailsMobile> GetFlatDetailsAsync(string flatId) => _api.GetFlatDetailsAsync(flatId);
+
+        public Task<ApiRelatedResponse> GetRelatedFlats(string phone) => _flats.GetRelatedFlats(phone);
+
+        public Task<List<PriceRecord>> GetPriceHistory(string flatId) => _flats.GetPriceHistory(flatId);
+
         public FlatVk GetVkFlat(int ownerId) => _vkFlats.GetVkFlat(ownerId);
+
+        public Task<List<FlatVk>> GetVkFlatsAsync(int offset, int maxCount) => _vkFlats.GetVkFlatsAsync(offset, maxCount);
+
+        public Task<List<FlatVk>> GetVkFlatsAsync(string search) => _vkFlats.GetVkFlatsAsync(search);
 
         public Task<List<SystemMessage>> GetSystemMessagesAsync() => _systemMessages.GetSystemMessagesAsync();
 

@@ -1,6 +1,5 @@
 using Binwell.Controls.FastGrid;
 using FFImageLoading.Work;
-using Bravetec.Common.Models;
 using ZenreMex.Interfaces;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

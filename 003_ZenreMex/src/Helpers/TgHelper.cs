@@ -61,11 +61,19 @@ namespace ZenreMex.Helpers
 
         };
 
-        static readonly string urlFormat = Web.DataProvider.BaseAddress + "bot{0}/sendMessage?chat_id={1}&text={2}";
+        static string urlFormat => Web.DataProvider.BaseAddress + "bot{0}/sendMessage?chat_id={1}&text={2}";
 
-        const string chatId = "<telegram-chat-id>";
-        const string chatIdReviews = "<telegram-review-chat-id>";
-        const string token = "<telegram-bot-token>";
+        /// <summary>
+        /// The bot and its chats, at the Bot API of the server (DataProvider.BaseAddress). The Bot
+        /// API client takes only a token shaped "bot id:key" and a numeric chat id (or "@name").
+        /// </summary>
+        public static string Token { get; set; } = "1000000001:ZenreMexLogsBot";
+        public static string ChatId { get; set; } = "-1000000000001";
+        public static string ReviewsChatId { get; set; } = "-1000000000002";
+
+        static string chatId => ChatId;
+        static string chatIdReviews => ReviewsChatId;
+        static string token => Token;
 
         Exception LastKnownEx;
 
@@ -141,6 +149,14 @@ namespace ZenreMex.Helpers
 
             var escapedText = textToPost.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26");
 
+            PostEscapedReview(escapedText);
+        }
+
+        /// <summary>
+        /// Posts a review whose text is already escaped for the query string to the reviews chat.
+        /// </summary>
+        public void PostEscapedReview(string escapedText)
+        {
             var url = string.Format(urlFormat, token, chatIdReviews, escapedText);
 
             var req = WebRequest.Create(url);

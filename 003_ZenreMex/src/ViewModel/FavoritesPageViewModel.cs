@@ -1,7 +1,6 @@
 using ZenreMex.Entities;
 using ZenreMex.Messages;
 using ZenreMex.Messages.Map;
-using ZenreMex.Services.Api.Implementations;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.Views;

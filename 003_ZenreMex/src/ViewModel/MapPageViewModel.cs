@@ -19,6 +19,7 @@ using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
+using Region = Bravetec.Common.Core.Entities.Region;
 
 namespace ZenreMex.ViewModel
 {
@@ -259,8 +260,9 @@ namespace ZenreMex.ViewModel
                         }
                         // Every pin is recorded in _pins and its flat id in _tags before anything
                         // is sent. ProcessApiUpdate depends on _tags to skip duplicates, and
-                        // LoadBatchPackages depends on it to measure progress.
-                        var pins = flatsArray.Select(CreatePin).ToList();
+                        // LoadBatchPackages depends on it to measure progress. The list's fetch
+                        // also returns flats without coordinates; they get no pin.
+                        var pins = flatsArray.Where(x => x.HasCoordinates(true)).Select(CreatePin).ToList();
                         _pins.AddRange(pins);
                         pins.ForEach(x => _tags.Add(x.Tag));
                         // The first chunk of 50 pins goes out at once. The rest are sent from a

@@ -52,9 +52,8 @@ namespace ZenreMex.ViewModel
                 App.BeginInvokeOnMainThread(async () =>
                 {
                     DependencyService.Get<INotificator>().CancelNotify("");
-                    // After ConfigureAwait(false) the rest can run off the main thread, including
-                    // this AddRange and the progress change.
-                    SystemMessages.AddRange(await App.AppDataSource.GetSystemMessagesAsync().ConfigureAwait(false), NotifyCollectionChangedAction.Add);
+                    // Awaited on the main thread, so the list and the spinner change there.
+                    SystemMessages.AddRange(await App.AppDataSource.GetSystemMessagesAsync(), NotifyCollectionChangedAction.Add);
                     ProgressVisibility = false;
                 }, GetType());
 

@@ -7,6 +7,7 @@ using ZenreMex.Entities;
 using ZenreMex.Entities.Base;
 using ZenreMex.Helpers;
 using ZenreMex.Messages;
+using ZenreMex.Resources;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.Views;

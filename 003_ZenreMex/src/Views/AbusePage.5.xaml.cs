@@ -1,6 +1,8 @@
 namespace ZenreMex.Views {
     public partial class AbusePage : ZenreMex.Views.BaseContentPage {
         private sealed partial class oz {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate() {
                 // Every binding below uses MainGrid as its source and reads through
                 // "BindingContext.", so the template follows the page's view model rather than its

@@ -6,24 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenreMex.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AbusePage : BaseContentPage
     {
-        /// <summary>
-        /// Wires the page to a fresh ReportViewModel and closes the page when that model raises
-        /// ClosePageEvent.
-        /// </summary>
-        public AbusePage()
-        {
-            InitializeComponent();
-
-            BindingContext = new ReportViewModel(true);
-            // BaseBackgroundColor is read once here, so later changes to BaseBackground in the
-            // model do not reach the page.
-            BaseBackgroundColor = ((ReportViewModel)BindingContext).BaseBackground;
-            (BindingContext as ReportViewModel).ClosePageEvent += (sender, args) => CloseThisPage();
-        }
-
         /// <summary>
         /// The template builds new views on every use, and each arrow gets its own tap handler
         /// bound to this page.
@@ -43,7 +27,7 @@ namespace ZenreMex.Views
                     TextColor = Color.Black
                 };
                 // Bindings go through MainGrid's BindingContext, not the template's own, so the
-                // picker reads the page's ReportViewModel wherever the template is placed.
+                // picker reads the page's view model wherever the template is placed.
                 sizePicker.SetBinding(Picker.ItemsSourceProperty, new Binding("BindingContext.SizeItems", source: MainGrid));
                 sizePicker.SetBinding(Picker.SelectedIndexProperty, new Binding("BindingContext.SelectedSize", source: MainGrid));
 
@@ -71,17 +55,6 @@ namespace ZenreMex.Views
                 container.Children.Add(pickerRow);
                 return container;
             });
-        }
-
-        /// <summary>
-        /// async void because it is an event handler; an exception thrown after the await is not
-        /// returned to the caller.
-        /// </summary>
-        private async void SizePickerTapped(object sender, System.EventArgs e)
-        {
-            var result = await NavigationHelper.OpenPickerPage(((ReportViewModel)BindingContext).SizeItems, ((ReportViewModel)BindingContext).SelectedSize);
-            // HidePopup runs only when the picker page returns a non-null result.
-            if (result != null) HidePopup();
         }
     }
 }

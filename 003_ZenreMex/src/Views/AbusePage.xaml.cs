@@ -1,6 +1,8 @@
 namespace ZenreMex.Views {
   using System;
+  using System.Collections.Generic;
   using System.Linq;
+  using Bravetec.Common.Core.Entities;
   using Xamarin.Forms;
   using Xamarin.Forms.Xaml;
 
@@ -11,9 +13,35 @@ namespace ZenreMex.Views {
 
     public AbusePage(AbusePageViewModel pageViewModel) : base() {
       this.InitializeComponent();
+      SetOptionalPanels();
       // Set before BindingContext so the bindings resolve against the supplied view model.
       MViewModel = pageViewModel;
       BindingContext = MViewModel;
+    }
+
+    /// <summary>
+    /// The XAML triggers of OptionalView only hold placeholders: each gets the panel its
+    /// complaint type asks for, before the bindings first pick one.
+    /// </summary>
+    private void SetOptionalPanels() {
+      var panels = new Dictionary<AbuseType, Func<object>> {
+        [AbuseType.Default] = EmptyOptionalTemplate.CreateContent,
+        [AbuseType.NonActual] = NonActualOptionalTemplate.CreateContent,
+        [AbuseType.VkNonActual] = NonActualOptionalTemplate.CreateContent,
+        [AbuseType.Rent] = RentOptionalTemplate.CreateContent,
+        [AbuseType.VkRent] = RentOptionalTemplate.CreateContent,
+        [AbuseType.Agency] = LoadAgentDescriptionTemplate,
+        [AbuseType.VkAgency] = LoadAgentDescriptionTemplate,
+        [AbuseType.Price] = () => new oz { parentValues = new object[] { this } }.LoadDataTemplate(),
+        [AbuseType.Size] = CreateSizeTemplate().CreateContent,
+        [AbuseType.Phone] = CreatePhoneNumberTemplate().CreateContent,
+        [AbuseType.Other] = CreateAbuseOtherTemplate().CreateContent,
+        [AbuseType.VkOther] = CreateAbuseOtherTemplate().CreateContent,
+      };
+      foreach (var trigger in this.OptionalView.Style.Triggers.OfType<DataTrigger>()) {
+        var type = (AbuseType)Enum.Parse(typeof(AbuseType), trigger.Value.ToString());
+        trigger.Setters[0].Value = new ControlTemplate(panels[type]);
+      }
     }
 
     /// <summary>

@@ -1,10 +1,7 @@
 using Binwell.Controls.FastGrid.FastGrid;
-using Bravetec.Common.Core.Domain.Response;
-using ZenreMex.Application;
 using ZenreMex.Entities;
 using ZenreMex.FastGrid;
 using ZenreMex.ViewModel;
-using ZenreMex.Views.Flat;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 

@@ -7,17 +7,10 @@ namespace ZenreMex.Views {
     using ZenreMex.Messages;
     using ZenreMex.Utils;
     using ZenreMex.Utils.Extensions;
-    using ZenreMex.Utils.FlattyGridHelper;
-    using ZenreMex.Utils.Localization;
-    using ZenreMex.Utils.Resources;
-    using Bravetec.Common.Dto;
-    using Bravetec.Common.Utils;
     using Xamarin.Essentials;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using static ZenreMex.Utils.FlattyGridHelper.FlatGridHelper;
 
-    [XamlFilePath("Views\\FlatDetailPage.xaml")]
     public partial class FlatDetailPage : BaseContentPage {
 
         /// <summary>

@@ -23,6 +23,7 @@ namespace ZenreMex.Views
         public FlatDetailPage(BaseViewModel viewModel) : base()
         {
             InitializeComponent();
+            PhotosView.ItemTemplate = CreatePhotoTemplate();
 
             BindingContext = MViewModel = viewModel;
 

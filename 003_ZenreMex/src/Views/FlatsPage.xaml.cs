@@ -1,7 +1,5 @@
 using System;
 using Binwell.Controls.FastGrid.FastGrid;
-using Bravetec.Common.Enums;
-using Bravetec.Common.Models;
 using ZenreMex.Entities;
 using ZenreMex.FastGrid;
 using ZenreMex.Messages;

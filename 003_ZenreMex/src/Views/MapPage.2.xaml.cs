@@ -109,7 +109,7 @@ namespace ZenreMex.Views
                 // UI-bound state must be marshalled back to the main thread.
                 Task.Run(() =>
                 {
-                    ViewModelCasted.OnAppearing();
+                    ViewModelCasted.OnAppearing(null);
                 });
             }
 

@@ -5,15 +5,11 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using Bravetec.Common.Core;
-using Bravetec.Common.Core.Domain;
-using Bravetec.Common.Core.Dtos.Flats;
 using Bravetec.Common.Core.Entities;
-using Bravetec.Common.Core.Helpers.Flats;
 using Bravetec.Common.Core.Utils;
 using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Controls;
 using ZenreMex.Entities;
-using ZenreMex.Localization;
 using ZenreMex.Messages.Map;
 using ZenreMex.Utils;
 using ZenreMex.Utils.Extensions;
@@ -26,6 +22,7 @@ using Xamarin.Forms.Xaml;
 using Map = Xamarin.Forms.GoogleMaps.Map;
 using Pin = Xamarin.Forms.GoogleMaps.Pin;
 using Position = Xamarin.Forms.GoogleMaps.Position;
+using Region = Bravetec.Common.Core.Entities.Region;
 
 #endregion
 
@@ -170,7 +167,7 @@ namespace ZenreMex.Views
         {
             InitializeComponent();
 
-            var viewModel = new MapPageViewModel();
+            var viewModel = new MapPageViewModel(null);
 
             MViewModel = viewModel;
 

@@ -1,10 +1,12 @@
 using ZenreMex.Utils;
 using ZenreMex.ViewModel;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 
 namespace ZenreMex.Views
 {
@@ -18,6 +20,35 @@ namespace ZenreMex.Views
         /// nothing because of the ?. chain.
         /// </summary>
         ReviewPageViewModel ViewModelCasted => MViewModel as ReviewPageViewModel;
+
+        /// <summary>
+        /// The popup asks from this session on.
+        /// </summary>
+        private const int SessionsBeforeAsking = 3;
+
+        /// <summary>
+        /// Once a session, from the third session on, unless the user has answered (never, or a
+        /// sent review) or the "later" date is still ahead, and no other popup is open.
+        /// </summary>
+        public static bool IsDue =>
+            !App.IsReviewShowed
+            && !App.IsPopupPresenting
+            && !SettingsSaver.ReviewClicked
+            && SettingsSaver.SessionsCount >= SessionsBeforeAsking
+            && DateTime.UtcNow >= SettingsSaver.LaterReviewOn.ToUniversalTime();
+
+        /// <summary>
+        /// Shows the popup when it is due.
+        /// </summary>
+        public static async Task ShowIfDue()
+        {
+            if (!IsDue)
+                return;
+
+            App.IsReviewShowed = true;
+            App.IsPopupPresenting = true;
+            await PopupNavigation.Instance.PushAsync(new ReviewPage(new ReviewPageViewModel()));
+        }
 
         public ReviewPage (ReviewPageViewModel viewModel)
 		{

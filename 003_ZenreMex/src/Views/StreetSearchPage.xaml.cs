@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using Bravetec.Common.Core.Entities;
+using Region = Bravetec.Common.Core.Entities.Region;
 using ZenreMex.Entities;
 using ZenreMex.Messages.SavedSearches;
 using ZenreMex.ViewModel;

@@ -78,6 +78,12 @@ namespace ZenreMex.Web
         public Task<ApiFlatsResponse> GetVkFlatsAsync(string search) =>
             GetAsync<ApiFlatsResponse>($"api/vk?region={SettingsSaver.Region}&search={Uri.EscapeDataString(search ?? "")}");
 
+        /// <summary>
+        /// The listing's details, with its phones and photos.
+        /// </summary>
+        public Task<FlatDetailsMobile> GetFlatDetailsAsync(string flatId) =>
+            GetAsync<FlatDetailsMobile>($"api/flats/{Uri.EscapeDataString(flatId)}");
+
         public Task<ApiRelatedResponse> GetRelatedFlatsAsync(string phone) =>
             GetAsync<ApiRelatedResponse>("api/related?phone=" + Uri.EscapeDataString(phone ?? ""));
 
@@ -102,6 +108,26 @@ namespace ZenreMex.Web
             catch (Exception e)
             {
                 Log.E(this, "SendFlatStat " + flatId, e);
+            }
+        }
+
+        /// <summary>
+        /// Posts a complaint about a listing; false when the server did not take it.
+        /// </summary>
+        public async Task<bool> SendAbuseAsync(Abuse abuse)
+        {
+            try
+            {
+                var body = new StringContent(JsonConvert.SerializeObject(abuse), System.Text.Encoding.UTF8, "application/json");
+                using (var response = await Client.PostAsync(BaseAddress + "api/abuse", body).ConfigureAwait(false))
+                {
+                    return response.IsSuccessStatusCode;
+                }
+            }
+            catch (Exception e)
+            {
+                Log.E(this, "SendAbuse " + abuse.FlatId, e);
+                return false;
             }
         }
 

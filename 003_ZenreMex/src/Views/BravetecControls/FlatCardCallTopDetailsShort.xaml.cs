@@ -5,10 +5,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
-namespace ZenreMex.Views.BravetecControls
+namespace ZenreMex.Views.FlattyControls
 {
     public partial class FlatCardCallTopDetailsShort : ContentView
     {
+        private Grid TopAddressGrid;
+
         private void InitializeComponent()
         {
             var content = new StackLayout

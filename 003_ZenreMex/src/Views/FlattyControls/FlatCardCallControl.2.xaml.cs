@@ -1,19 +1,15 @@
 using ZenreMex.Controls;
 using ZenreMex.Entities;
 using ZenreMex.Utils.Extensions;
-using ZenreMex.ViewModels.Control;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace ZenreMex.Views.FlattyControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FlatCardCallControl : ContentView
     {
-        public FlatCardCallControl()
-        {
-            InitializeComponent();
-        }
+        private Label RelatedLabel;
+        private StackLayout RelatedLayout;
 
         private void InitializeComponent()
         {
@@ -467,30 +463,6 @@ namespace ZenreMex.Views.FlattyControls
             // ProvideValue is called with no service provider, so the extension gets nothing from
             // the XAML context; the result must be a string or the cast throws.
             return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
-        }
-
-        private void RelatedTapped(object? sender, System.EventArgs e)
-        {
-            if (sender is Label label && label.BindingContext is FlatCardCallVM viewModel)
-                viewModel.RelatedTapped(sender);
-        }
-
-        /// <summary>
-        /// Runs alongside the button's bound GoToPremiumCommand, so one click can fire both
-        /// commands.
-        /// </summary>
-        private void GoToPremium_OnClicked(object? sender, System.EventArgs e)
-        {
-            if (BindingContext is FlatCardCallVM viewModel)
-                viewModel.GoToPremiumPageCommand.Execute(PremiumFeature.Trial);
-        }
-
-        private void NewPhoneInfoTapped(object? sender, System.EventArgs e)
-        {
-            // Only reacts when the tapped layout carries a FlatCardCallVM binding context; other
-            // contexts are ignored silently.
-            if (sender is StackLayout stackLayout && stackLayout.BindingContext is FlatCardCallVM viewModel)
-                viewModel.ActiveTUTapped.Execute(Entities.Constants.Tutorial.TutorialNewPhoneDetails);
         }
     }
 }

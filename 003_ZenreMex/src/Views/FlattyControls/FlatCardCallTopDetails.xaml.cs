@@ -3,6 +3,7 @@ using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Messages;
 using ZenreMex.Messages.Ads;
 using ZenreMex.Utils.Extensions;
+using ZenreMex.Views.MainViews;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;

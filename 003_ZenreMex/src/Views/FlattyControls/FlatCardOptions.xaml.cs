@@ -1,5 +1,3 @@
-using Binwell.Extensions;
-using ZenreMex.Model;
 using ZenreMex.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

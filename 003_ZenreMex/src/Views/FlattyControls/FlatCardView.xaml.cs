@@ -2,6 +2,7 @@ using ZenreMex.Utils.Extensions;
 using Bravetec.Common.Core.Entities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Region = Bravetec.Common.Core.Entities.Region;
 
 namespace ZenreMex.Views.FlattyControls
 {

@@ -601,11 +601,19 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
                 bottomNavigation.SelectedItemId = index;
         }
 
+        Page shownTab;
+
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
             if (e.PropertyName == nameof(TabbedPage.CurrentPage))
+            {
                 SelectCurrent();
+                // As Android's renderer does: the tab left disappears and the tab shown appears.
+                shownTab?.SendDisappearing();
+                shownTab = Element.CurrentPage;
+                shownTab?.SendAppearing();
+            }
         }
 
         public virtual bool OnNavigationItemSelected(IMenuItem item)

@@ -171,7 +171,7 @@ namespace ZenreMex.ViewModel
             private set => SetProperty(ref _adRemained, value);
         }
 
-        public string AdButtonText => "Advertisement".ProvideValue();
+        public string AdButtonText => "WatchAd".ProvideValue();
 
         /// <summary>
         /// The number to call; null while the phone is protected or unknown.
@@ -298,8 +298,6 @@ namespace ZenreMex.ViewModel
         {
             base.OnDisappearing();
             App.IsDetailsScreen = false;
-            // The list below keeps what it shows when the user comes back.
-            App.ReturningFromDetails = true;
         }
 
         public void UrlTapped()

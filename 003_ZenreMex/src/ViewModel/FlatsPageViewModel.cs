@@ -258,6 +258,11 @@ namespace ZenreMex.ViewModel
         {
             IsRefreshing = true;
             OnEvent(Events.LentaPullToRefresh);
+            while (_isLoading)
+            {
+                await Task.Delay(50);
+            }
+
             await ReloadAsync(true);
             IsRefreshing = false;
         }

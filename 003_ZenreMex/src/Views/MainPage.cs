@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using ZenreMex.Utils.Extensions;
 
 namespace ZenreMex.Views
 {
@@ -11,6 +12,9 @@ namespace ZenreMex.Views
         public MainPage()
         {
             App.RootPage = this;
+            Children.Add(new FlatsPage { Title = "Feed".ProvideValue() });
+            Children.Add(new MapPage { Title = "Map".ProvideValue() });
+            Children.Add(new FavoritesPage { Title = "Favorites".ProvideValue() });
         }
     }
 }

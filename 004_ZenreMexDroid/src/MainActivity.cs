@@ -4,14 +4,17 @@ using Android.Content.PM;
 using Android.OS;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using ZenreMex.Droid.Implementation;
 using ZenreMex.Droid.Services;
+using ZenreMex.Messages;
+using ZenreMex.Messages.Ads;
 using ZenreMex.Messages.Services;
 
 namespace ZenreMex.Droid
 {
     /// <summary>
     /// The app's one activity: starts Xamarin.Forms with the screen's size and font scale, loads
-    /// App, and starts or stops the update and refresh services when the app asks for it.
+    /// App, starts or stops the update and refresh services and plays the ads when the app asks for it.
     /// </summary>
     [Activity(Label = "Flatty", Icon = "@drawable/app_icon", Theme = "@style/MainTheme", MainLauncher = true,
         ScreenOrientation = ScreenOrientation.Portrait,
@@ -43,12 +46,20 @@ namespace ZenreMex.Droid
             Subscribe<StopAutoUpdateTaskMessage>(() => StopService(new Intent(this, typeof(AutoUpdateService))));
             Subscribe<StartRefreshViewMessage>(() => StartService(new Intent(this, typeof(RefreshViewService))));
             Subscribe<StopRefreshViewMessage>(() => StopService(new Intent(this, typeof(RefreshViewService))));
+
+            // The rewarded ad of the details reports whether it was watched to the end; the ad asked
+            // for after enough listings and the banner need no answer.
+            Subscribe<ShowAdMessage>(async () => App.SendMessage(new AdWatchedMessage(await AdSdk.Play()), GetType()));
+            Subscribe<AdRequestMessage>(() => AdSdk.Play());
+            Subscribe<ShowBannerMessage>(message => AdSdk.ShowBanner(message.Show));
         }
 
-        private void Subscribe<T>(System.Action action) where T : class
+        private void Subscribe<T>(System.Action action) where T : class => Subscribe<T>(_ => action());
+
+        private void Subscribe<T>(System.Action<T> action) where T : class
         {
             MessagingCenter.Unsubscribe<T>(this, typeof(T).Name);
-            MessagingCenter.Subscribe<T>(this, typeof(T).Name, _ => action());
+            MessagingCenter.Subscribe<T>(this, typeof(T).Name, action);
         }
     }
 }

@@ -314,6 +314,28 @@ namespace Xamarin.Forms.Platform.Android
             PageRenderer.View.Layout(0, 0, metrics.WidthPixels, metrics.HeightPixels);
             page.Layout(new Rectangle(0, 0, metrics.WidthPixels / metrics.Density, metrics.HeightPixels / metrics.Density));
             page.SendAppearing();
+            if (page is NavigationPage navigation)
+            {
+                // The page on top of the navigation stack gets its own renderer, as on a phone.
+                var shown = navigation.CurrentPage;
+                navigation.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName != nameof(NavigationPage.CurrentPage) || navigation.CurrentPage == shown)
+                        return;
+                    // A push or pop: the page left disappears and the page on top appears.
+                    shown?.SendDisappearing();
+                    shown = navigation.CurrentPage;
+                    RenderCurrent(navigation);
+                    shown?.SendAppearing();
+                };
+                RenderCurrent(navigation);
+            }
+        }
+
+        void RenderCurrent(NavigationPage navigation)
+        {
+            if (navigation.CurrentPage != null && Platform.GetRenderer(navigation.CurrentPage) == null)
+                Platform.CreateRendererWithContext(navigation.CurrentPage, this);
         }
 
         void StartApplication()
@@ -575,6 +597,7 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             {
                 e.NewElement.PagesChanged += OnPagesChanged;
                 BuildMenu();
+                shownTab = e.NewElement.CurrentPage;
             }
         }
 

@@ -122,7 +122,7 @@ namespace Launcher
                 }
                 for (var element = view as Element; element is View target; element = element.Parent)
                 {
-                    var taps = target.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                    var taps = target.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.NumberOfTapsRequired == 1).ToList();
                     if (taps.Count > 0 && target.IsEnabled)
                     {
                         taps.ForEach(t => SendTapped.Invoke(t, new object[] { target }));

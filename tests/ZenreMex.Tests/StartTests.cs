@@ -138,10 +138,11 @@ namespace ZenreMex.Tests
             Assert.True(Until(() => _program.Phone.CurrentPage is PopupPage));
             var model = (SubscriptionsPageViewModelBase)OnMain(() => _program.Phone.CurrentPage.BindingContext);
 
+            var toasts = Toast.Shown.Count;
             OnMain(() => { model.BuyCommand.Execute(null); return 0; });
-            Assert.True(Until(() => Toast.Shown.Any(t => t.Text == "CantPurchase".ProvideValue())));
+            Assert.True(Until(() => Toast.Shown.Skip(toasts).Any(t => t.Text == "CantPurchase".ProvideValue())));
             OnMain(() => { model.RestoreCommand.Execute(null); return 0; });
-            Assert.True(Until(() => Toast.Shown.Any(t => t.Text == "RestoreFailed".ProvideValue())));
+            Assert.True(Until(() => Toast.Shown.Skip(toasts).Any(t => t.Text == "RestoreFailed".ProvideValue())));
 
             Assert.False(SettingsSaver.IsPremiumUser);
             Assert.False(App.IsPremiumUser);

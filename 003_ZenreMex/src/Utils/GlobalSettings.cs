@@ -23,6 +23,6 @@ namespace ZenreMex.Utils
         /// <summary>
         /// The app's id in the store, which is its package name.
         /// </summary>
-        public static string StoreAppId => Xamarin.Essentials.AppInfo.PackageName;
+        public const string StoreAppId = "com.zenremex.app";
     }
 }

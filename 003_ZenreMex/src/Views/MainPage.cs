@@ -14,7 +14,16 @@ namespace ZenreMex.Views
             App.RootPage = this;
             Children.Add(new FlatsPage { Title = "Feed".ProvideValue() });
             Children.Add(new MapPage { Title = "Map".ProvideValue() });
+            Children.Add(new VKFlatsPage { Title = "VK".ProvideValue() });
             Children.Add(new FavoritesPage { Title = "Favorites".ProvideValue() });
+            Children.Add(new SettingsPage { Title = "Settings".ProvideValue() });
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The review popup opens when its own rules say it is due.
+            ReviewPage.ShowIfDue();
         }
     }
 }

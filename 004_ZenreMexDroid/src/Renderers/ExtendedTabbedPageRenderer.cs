@@ -11,6 +11,8 @@ using NavigationPage = Xamarin.Forms.NavigationPage;
 using TabbedPage = Xamarin.Forms.TabbedPage;
 using Color = Android.Graphics.Color;
 
+[assembly: ExportRenderer(typeof(TabbedPage), typeof(ExtendedTabbedPageRenderer))]
+
 namespace ZenreMex.Droid.Renderers
 {
     public class ExtendedTabbedPageRenderer : TabbedPageRenderer
@@ -25,6 +27,44 @@ namespace ZenreMex.Droid.Renderers
         public ExtendedTabbedPageRenderer(Context context) : base(context)
         {
 
+        }
+
+        /// <summary>
+        /// Finds the bottom bar and takes the page's tab colours; the icons are tinted only when the
+        /// page sets them (SelectedTabColor, UnselectedTabColor).
+        /// </summary>
+        protected override void OnElementChanged(ElementChangedEventArgs<TabbedPage> e)
+        {
+            base.OnElementChanged(e);
+
+            if (_bottomNavigationView != null)
+                _bottomNavigationView.NavigationItemSelected -= BottomNavigationView_NavigationItemSelected;
+            _bottomNavigationView = null;
+            _tabbedPage = e.NewElement;
+            if (_tabbedPage == null || _tabbedPage.SelectedTabColor.IsDefault && _tabbedPage.UnselectedTabColor.IsDefault)
+                return;
+
+            selectedColor = _tabbedPage.SelectedTabColor.ToAndroid();
+            unselectedColor = _tabbedPage.UnselectedTabColor.ToAndroid();
+            _bottomNavigationView = FindBottomNavigationView(this);
+            if (_bottomNavigationView != null)
+            {
+                _bottomNavigationView.NavigationItemSelected += BottomNavigationView_NavigationItemSelected;
+                _firstTime = true;
+            }
+        }
+
+        static BottomNavigationView FindBottomNavigationView(ViewGroup group)
+        {
+            for (int i = 0; i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                if (child is BottomNavigationView found)
+                    return found;
+                if (child is ViewGroup inner && FindBottomNavigationView(inner) is BottomNavigationView deeper)
+                    return deeper;
+            }
+            return null;
         }
 
         /// <summary>
@@ -70,9 +110,9 @@ namespace ZenreMex.Droid.Renderers
 
         private void BottomNavigationView_NavigationItemSelected(object sender, BottomNavigationView.NavigationItemSelectedEventArgs e)
         {
-            // Relies on the first layout having set the last selected item; a selection before
-            // that would dereference null.
-            SetColorFilter(_lastItemSelected.Icon, unselectedColor);
+            // Before the first layout no item is remembered yet.
+            if (_lastItemSelected != null)
+                SetColorFilter(_lastItemSelected.Icon, unselectedColor);
             SetColorFilter(e.Item.Icon, selectedColor);
             _lastItemSelected = e.Item;
             base.OnNavigationItemSelected(e.Item);
@@ -81,6 +121,10 @@ namespace ZenreMex.Droid.Renderers
         // It is obsolete in API 29, but needed for previous versions
         public static void SetColorFilter(Android.Graphics.Drawables.Drawable drawable, Color color)
         {
+            // A tab without an icon has nothing to tint.
+            if (drawable == null)
+                return;
+
             // API 29 and above use the blend-mode filter; older versions fall back to the
             // PorterDuff overload.
             if ((int)Android.OS.Build.VERSION.SdkInt >= 29)

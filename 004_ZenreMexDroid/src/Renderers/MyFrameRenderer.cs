@@ -4,6 +4,8 @@ using ZenreMex.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MyFrame), typeof(ZenreMex.Droid.Renderers.MyFrameRenderer))]
+
 namespace ZenreMex.Droid.Renderers
 {
     public class MyFrameRenderer : FrameRenderer
@@ -45,7 +47,7 @@ namespace ZenreMex.Droid.Renderers
                 secondStrokePaint.Color = customFrame.BackColor.ToAndroid();
 
             //Getting size of drawing area
-            var rect = new Rect();
+            var rect = new Android.Graphics.Rect();
             canvas.GetClipBounds(rect);
 
             RectF rectF = new RectF(rect);

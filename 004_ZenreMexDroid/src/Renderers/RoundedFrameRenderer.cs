@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
 
+[assembly: ExportRenderer(typeof(RoundedFrame), typeof(ZenreMex.Droid.Renderers.RoundedFrameRenderer))]
+
 namespace ZenreMex.Droid.Renderers
 {
     public class RoundedFrameRenderer : ViewRenderer<RoundedFrame, View>

@@ -8,6 +8,8 @@ using Xamarin.Forms.Platform.Android;
 using Android.App;
 using ZenreMex.Controls.Toggle;
 
+[assembly: ExportRenderer(typeof(TouchAwareView), typeof(ZenreMex.Droid.Renderers.TouchAwareViewRenderer))]
+
 namespace ZenreMex.Droid.Renderers
 {
     public class TouchAwareViewRenderer : ViewRenderer<ZenreMex.Controls.Toggle.TouchAwareView, Android.Views.View>
@@ -74,5 +76,36 @@ namespace ZenreMex.Droid.Renderers
         }
 
         private delegate bool SendEventDelegateHelper(double x, double y);
+
+        /// <summary>
+        /// A touch reaches the element as down, move and up (a cancel ends it as up); moves and the
+        /// up count only after a down that the element took.
+        /// </summary>
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (!CanHandleEvents)
+                return base.OnTouchEvent(e);
+
+            var coords = Element.EventsCoords;
+            switch (e.ActionMasked)
+            {
+                case MotionEventActions.Down:
+                    mEventInProgress = SendEvent(Element.SendTouchDown, e, coords);
+                    return mEventInProgress;
+
+                case MotionEventActions.Move:
+                    return mEventInProgress && SendEvent(Element.SendTouchMove, e, coords);
+
+                case MotionEventActions.Up:
+                case MotionEventActions.Cancel:
+                    if (!mEventInProgress)
+                        return false;
+                    mEventInProgress = false;
+                    return SendEvent(Element.SendTouchUp, e, coords);
+
+                default:
+                    return base.OnTouchEvent(e);
+            }
+        }
     }
 }

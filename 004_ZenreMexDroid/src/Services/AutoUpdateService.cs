@@ -3,17 +3,23 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Services;
+using ZenreMex.Web;
 
 namespace ZenreMex.Droid.Services
 {
     /// <summary>
-    /// Runs AutoUpdateTaskProcessor (an auto-update message every 15 minutes) while the service runs.
+    /// Runs AutoUpdateTaskProcessor (an auto-update message every 15 minutes) and keeps the live-update
+    /// client connected to the server while the service runs.
     /// </summary>
     [Service]
     public class AutoUpdateService : Service
     {
         private CancellationTokenSource _cts;
+
+        /// <summary>The live-update client; null while the service is not running.</summary>
+        public static SignalRClient _signalRClient;
 
         public override IBinder OnBind(Intent intent) => null;
 
@@ -25,6 +31,9 @@ namespace ZenreMex.Droid.Services
                 _cts = new CancellationTokenSource();
                 var token = _cts.Token;
                 Task.Run(() => AutoUpdateTaskProcessor.Run(token));
+                var client = new SignalRClient(DataProvider.BaseAddress);
+                _signalRClient = client;
+                client.ConnectAsync().Forget();
             }
             return StartCommandResult.Sticky;
         }
@@ -33,6 +42,8 @@ namespace ZenreMex.Droid.Services
         {
             _cts?.Cancel();
             _cts = null;
+            _signalRClient?.DisposeAsync().Forget();
+            _signalRClient = null;
             base.OnDestroy();
         }
     }

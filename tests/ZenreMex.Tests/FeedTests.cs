@@ -1,0 +1,335 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Binwell.Controls.FastGrid.FastGrid;
+using Bravetec.Common.Core.Entities;
+using Region = Bravetec.Common.Core.Entities.Region;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+using ZenreMex.Entities;
+using ZenreMex.FastGrid;
+using ZenreMex.Messages;
+using ZenreMex.Messages.Ads;
+using ZenreMex.Utils;
+using ZenreMex.ViewModel;
+using ZenreMex.Views;
+using static ZenreMex.Tests.ProgramFixture;
+
+namespace ZenreMex.Tests
+{
+    /// <summary>
+    /// The feed and favourites tabs and the listing details (issue 7), played through the program
+    /// as the launcher starts it.
+    /// </summary>
+    [Collection("Program")]
+    public class FeedTests
+    {
+        readonly ProgramFixture _program;
+
+        public FeedTests(ProgramFixture program)
+        {
+            _program = program;
+        }
+
+        static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        /// <summary>Plays the first run up to the main page and waits for the feed to fill.</summary>
+        FlatsPageViewModel StartOnFeed()
+        {
+            var phone = _program.Start();
+            Assert.True(phone.Tap("Polski"));
+            Assert.True(phone.Tap("Dalej"));
+            Assert.True(Until(() => phone.CurrentPage is DisclaimerPage));
+            Assert.True(phone.Tap("Dalej"));
+            Assert.True(Until(() => phone.CurrentPage is FirstRunPage));
+            Assert.True(phone.Tap("Dalej"));
+            Assert.True(Until(() => phone.CurrentPage is FlatsPage));
+            var feed = Feed;
+            Assert.True(Until(() => OnMain(() => feed.Flats.Count) > 0, 20000));
+            return feed;
+        }
+
+        static FlatsPage FeedPage => OnMain(() => App.RootPage.Children.OfType<FlatsPage>().Single());
+
+        static FlatsPageViewModel Feed => (FlatsPageViewModel)OnMain(() => FeedPage.BindingContext);
+
+        static FastGridView FeedGrid => Field<FastGridView>(FeedPage, "FastGridView");
+
+        static List<string> FeedIds(FlatsPageViewModel feed) => OnMain(() => feed.Flats.Select(f => f.Id).ToList());
+
+        /// <summary>Selects a tab as the tab bar does.</summary>
+        static void ShowTab<T>() where T : Page
+        {
+            OnMain(() =>
+            {
+                App.RootPage.CurrentPage = App.RootPage.Children.OfType<T>().Single();
+                return 0;
+            });
+            Launcher.Phone.Settle();
+        }
+
+        /// <summary>The server's live listings of the stored region and deal type, newest first.</summary>
+        List<string> ServerIds() =>
+            JObject.Parse(_program.Get($"api/flats?region={(int)App.Region}&adType={(int)App.AdType}"))["NewFlats"]
+                .Select(f => $"{(FlatSource)(int)f["Source"]}_{f["SiteId"]}").ToList();
+
+        void AddListing(int siteId, string region, string phone, int price, string info = "Новое объявление")
+        {
+            _program.Post("admin/flats", $"{{\"Source\":\"Kufar\",\"SiteId\":{siteId},\"AdType\":\"{App.AdType}\",\"Region\":\"{region}\"," +
+                $"\"Size\":1,\"PriceUsd\":{price},\"PriceByn\":{price * 3},\"Location\":{{\"Address\":\"ул. Тестовая, {siteId}\"}}," +
+                $"\"Details\":{{\"Name\":\"Хозяин\",\"Phones\":[\"{phone}\"],\"Info\":\"{info}\"}}}}");
+        }
+
+        void PullToRefresh()
+        {
+            OnMain(() =>
+            {
+                FeedGrid.Refresh();
+                return 0;
+            });
+            Assert.True(Until(() => !OnMain(() => Feed.IsRefreshing), 20000));
+        }
+
+        FlatDetailViewModel OpenDetails(string id)
+        {
+            var flat = OnMain(() => Feed.Flats.Single(f => f.Id == id));
+            OnMain(() =>
+            {
+                FeedGrid.SelectItem(flat);
+                return 0;
+            });
+            Assert.True(Until(() => _program.Phone.CurrentPage is FlatDetailPage));
+            var details = (FlatDetailViewModel)OnMain(() => _program.Phone.CurrentPage.BindingContext);
+            Assert.True(Until(() => OnMain(() => details.FlatDetails) != null));
+            return details;
+        }
+
+        [Fact]
+        public void Feed_ShowsTheServersListingsOfTheFilters_NewestFirst_AndANewOneAfterPullToRefresh()
+        {
+            var feed = StartOnFeed();
+            var expected = ServerIds();
+            Assert.True(Until(() => FeedIds(feed).SequenceEqual(expected), 20000));
+            var dates = OnMain(() => feed.Flats.Select(f => f.DateParsed).ToList());
+            Assert.Equal(dates.OrderByDescending(d => d), dates);
+
+            var otherRegion = App.Region == Region.Minsk ? "Warsaw" : "Minsk";
+            AddListing(9701, App.Region.ToString(), "+375297001111", 333);
+            AddListing(9702, otherRegion, "+375297002222", 344);
+            PullToRefresh();
+
+            Assert.True(Until(() => FeedIds(feed).FirstOrDefault() == "Kufar_9701"));
+            Assert.DoesNotContain("Kufar_9702", FeedIds(feed));
+        }
+
+        [Fact]
+        public void Feed_ChangingTheSort_ReordersIt()
+        {
+            var feed = StartOnFeed();
+
+            SettingsSaver.SortType = SortType.PriceAscending;
+            ShowTab<FavoritesPage>();
+            ShowTab<FlatsPage>();
+
+            Assert.True(Until(() =>
+            {
+                var prices = OnMain(() => feed.Flats.Select(f => f.PriceByn + f.Czynsz).ToList());
+                return prices.SequenceEqual(prices.OrderBy(p => p)) && !prices.SequenceEqual(prices.OrderByDescending(p => p));
+            }));
+        }
+
+        [Fact]
+        public void Details_ShowTheListingsFields_AndLikeAddsItToFavourites_UnlikeRemovesIt()
+        {
+            var feed = StartOnFeed();
+            var id = FeedIds(feed).First();
+            var server = JObject.Parse(_program.Get($"api/flats/{id}"));
+
+            var details = OpenDetails(id);
+            Assert.Equal((string)server["Name"], OnMain(() => details.FlatDetails.Name));
+            var texts = _program.Phone.Texts();
+            Assert.Contains(OnMain(() => details.FlatIncluded.Location.Address), texts);
+            Assert.Contains((string)server["Info"], texts);
+
+            OnMain(() =>
+            {
+                details.LikeCommand.Execute(null);
+                return 0;
+            });
+            Assert.Contains(id, SettingsSaver.Likes);
+            ShowTab<FavoritesPage>();
+            var favourites = (FavoritesPageViewModel)OnMain(() => App.RootPage.Children.OfType<FavoritesPage>().Single().BindingContext);
+            Assert.True(Until(() => OnMain(() => favourites.FavoritesFlats.Any(f => f.Id == id))));
+
+            OnMain(() =>
+            {
+                details.LikeCommand.Execute(null);
+                return 0;
+            });
+            Assert.True(Until(() => OnMain(() => favourites.FavoritesFlats.All(f => f.Id != id))));
+            Assert.DoesNotContain(id, SettingsSaver.Likes);
+        }
+
+        [Fact]
+        public void Details_ANoteIsSavedAndShownInTheFeedCell_ThenDeleted_AndHideRemovesItFromTheFeed()
+        {
+            var feed = StartOnFeed();
+            var id = FeedIds(feed).First();
+            var details = OpenDetails(id);
+
+            OnMain(() =>
+            {
+                details.AddNoteTapped();
+                details.NoteText = "звонить вечером";
+                details.SaveNoteCommand.Execute(null);
+                return 0;
+            });
+            var cell = OnMain(() => FeedGrid.Cells.OfType<FlatCell>().Single(c => ((FlatMobile)c.BindingContext).Id == id));
+            Assert.Contains("звонить вечером", OnMain(() => Field<Label>(cell, "_note").Text));
+            Assert.True(Until(() => ZenreMex.DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result.Single(f => f.Id == id).UserNote == "звонить вечером"));
+
+            OnMain(() =>
+            {
+                details.DeleteNoteCommand.Execute(null);
+                return 0;
+            });
+            Assert.Null(OnMain(() => feed.Flats.Single(f => f.Id == id).UserNote));
+
+            OnMain(() =>
+            {
+                details.Hide(false);
+                return 0;
+            });
+            Assert.True(Until(() => !FeedIds(feed).Contains(id)));
+            Assert.True(Until(() => _program.Phone.CurrentPage is FlatsPage));
+            PullToRefresh();
+            Assert.DoesNotContain(id, FeedIds(feed));
+        }
+
+        [Fact]
+        public void Details_RelatedListingsAndPriceHistoryComeFromTheServer_AndTranslateShowsItsAnswer()
+        {
+            var feed = StartOnFeed();
+            AddListing(9711, App.Region.ToString(), "+375297110000", 400, "Квартира у парка");
+            AddListing(9712, App.Region.ToString(), "+375297110000", 420);
+            AddListing(9711, App.Region.ToString(), "+375297110000", 380, "Квартира у парка");
+            PullToRefresh();
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9711")));
+
+            var details = OpenDetails("Kufar_9711");
+
+            Assert.True(Until(() => OnMain(() => details.RelatedFlats.Any(f => f.Id == "Kufar_9712"))));
+            Assert.DoesNotContain("Kufar_9711", OnMain(() => details.RelatedFlats.Select(f => f.Id).ToList()));
+            Assert.True(Until(() => OnMain(() => details.PriceRecords.Count) == 2));
+            Assert.Equal(new[] { 400f, 380f }, OnMain(() => details.PriceRecords.Select(p => p.Price).ToArray()));
+
+            OnMain(() =>
+            {
+                details.TranslateCommand.Execute(null);
+                return 0;
+            });
+            Assert.True(Until(() => OnMain(() => details.TranslatedInfo) == "[PL] Квартира у парка"));
+            Assert.Contains("[PL] Квартира у парка", _program.Phone.Texts());
+        }
+
+        [Fact]
+        public void Details_ThePhoneStaysBehindTheAdProtection_UntilTheAdIsWatched()
+        {
+            var feed = StartOnFeed();
+            SettingsSaver.EnableAds = true;
+            AddListing(9721, App.Region.ToString(), "+375297210000", 390);
+            PullToRefresh();
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9721")));
+            var details = OpenDetails("Kufar_9721");
+
+            Assert.True(OnMain(() => details.AdProtected));
+            Assert.Null(OnMain(() => details.Phone));
+            OnMain(() =>
+            {
+                details.CallCommand.Execute(null);
+                return 0;
+            });
+            Assert.False(OnMain(() => details.IsCalled));
+
+            // The ad network: the ad asked for is watched to the end.
+            var asked = 0;
+            OnMain(() =>
+            {
+                MessagingCenter.Subscribe<ShowAdMessage>(this, nameof(ShowAdMessage), m =>
+                {
+                    asked++;
+                    App.SendMessage(new AdWatchedMessage(true));
+                });
+                details.ShowAdCommand.Execute(null);
+                return 0;
+            });
+
+            Assert.True(Until(() => !OnMain(() => details.AdProtected)));
+            Assert.Equal(1, asked);
+            Assert.Equal("+375297210000", OnMain(() => details.Phone));
+        }
+
+        [Fact]
+        public void Favourites_ListTheLikedListings_AndOpenTheirDetails()
+        {
+            var feed = StartOnFeed();
+            var ids = FeedIds(feed).Take(2).ToList();
+            foreach (var id in ids)
+            {
+                var details = OpenDetails(id);
+                OnMain(() =>
+                {
+                    details.LikeCommand.Execute(null);
+                    _program.Phone.Activity.OnBackPressed();
+                    return 0;
+                });
+                Assert.True(Until(() => _program.Phone.CurrentPage is FlatsPage));
+            }
+
+            ShowTab<FavoritesPage>();
+            var page = OnMain(() => App.RootPage.Children.OfType<FavoritesPage>().Single());
+            var favourites = (FavoritesPageViewModel)OnMain(() => page.BindingContext);
+            Assert.True(Until(() => OnMain(() => favourites.FavoritesFlats.Select(f => f.Id).OrderBy(x => x).SequenceEqual(ids.OrderBy(x => x)))));
+
+            var grid = Field<FastGridView>(page, "fastGridView");
+            OnMain(() =>
+            {
+                grid.SelectItem(favourites.FavoritesFlats.First(f => f.Id == ids[1]));
+                return 0;
+            });
+            Assert.True(Until(() => _program.Phone.CurrentPage is FlatDetailPage));
+            var opened = (FlatDetailViewModel)OnMain(() => _program.Phone.CurrentPage.BindingContext);
+            Assert.Equal(ids[1], OnMain(() => opened.FlatIncluded.Id));
+        }
+
+        [Fact]
+        public void ShownListings_AskForAnAd_EveryEightDistinctOnes()
+        {
+            StartOnFeed();
+            SettingsSaver.EnableAds = true;
+            var requests = 0;
+            var counts = OnMain(() =>
+            {
+                MessagingCenter.Subscribe<AdRequestMessage>(this, nameof(AdRequestMessage), m => requests++);
+                App.FlatsWithoutAds = 0;
+                var seen = new List<int>();
+                for (var i = 0; i < 20; i++)
+                {
+                    App.TryInsertShownId("ad-test-" + i);
+                    App.TryInsertShownId("ad-test-" + i);
+                    seen.Add(App.FlatsWithoutAds);
+                }
+
+                return seen;
+            });
+            Launcher.Phone.Settle();
+
+            // A repeat never counts; the eighth and the sixteenth new listing ask for an ad.
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 0, 1, 2, 3, 4, 5, 6, 7, 0, 1, 2, 3, 4 }, counts);
+            Assert.True(requests >= 2);
+        }
+    }
+}

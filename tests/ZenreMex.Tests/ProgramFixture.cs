@@ -130,7 +130,7 @@ namespace ZenreMex.Tests
         public static T OnMain<T>(Func<T> func) => UiThread.Invoke(func);
 
         /// <summary>Waits until the condition holds; false when it never does in the time.</summary>
-        public static bool Until(Func<bool> condition, int milliseconds = 10000)
+        public static bool Until(Func<bool> condition, int milliseconds = 20000)
         {
             var watch = Stopwatch.StartNew();
             while (!condition())

@@ -47,9 +47,14 @@ namespace ZenreMex.Droid
             Subscribe<StartRefreshViewMessage>(() => StartService(new Intent(this, typeof(RefreshViewService))));
             Subscribe<StopRefreshViewMessage>(() => StopService(new Intent(this, typeof(RefreshViewService))));
 
-            // The rewarded ad of the details reports whether it was watched to the end; the ad asked
-            // for after enough listings and the banner need no answer.
-            Subscribe<ShowAdMessage>(async () => App.SendMessage(new AdWatchedMessage(await AdSdk.Play()), GetType()));
+            // The rewarded ad of the details reports whether it was watched to the end, unless this
+            // activity is gone by then; the ad asked for after enough listings and the banner need no answer.
+            Subscribe<ShowAdMessage>(async () =>
+            {
+                var watched = await AdSdk.Play();
+                if (!IsDestroyed)
+                    App.SendMessage(new AdWatchedMessage(watched), GetType());
+            });
             Subscribe<AdRequestMessage>(() => AdSdk.Play());
             Subscribe<ShowBannerMessage>(message => AdSdk.ShowBanner(message.Show));
         }

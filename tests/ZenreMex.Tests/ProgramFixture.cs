@@ -32,6 +32,7 @@ namespace ZenreMex.Tests
     public sealed class ProgramFixture : IDisposable
     {
         readonly Process _server;
+        Stopwatch _started;
 
         public ProgramFixture()
         {
@@ -104,6 +105,7 @@ namespace ZenreMex.Tests
                 }
             }
             Phone = new Phone();
+            _started = Stopwatch.StartNew();
             Phone.Start(dataFolder, ServerUrl);
             return Phone;
         }
@@ -114,6 +116,13 @@ namespace ZenreMex.Tests
             {
                 Phone.Stop();
             }
+            // App's start waits 7 s before its fallback to the main page: let it pass while this
+            // run's App is still the current one, so that it cannot reach the next run.
+            if (_started != null && _started.ElapsedMilliseconds < 7500)
+            {
+                Thread.Sleep(7500 - (int)_started.ElapsedMilliseconds);
+            }
+            _started = null;
         }
 
         public string Get(string path) => Server.GetStringAsync(path).Result;

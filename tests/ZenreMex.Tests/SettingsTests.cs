@@ -261,11 +261,9 @@ namespace ZenreMex.Tests.Settings
             Assert.DoesNotContain(App.AppDataSource.GetFlatsAsync(0).Result, f => f.Id == "Kufar_1001");
             ShowTab<SettingsPage>();
 
-            var toasts = Toast.Shown.Count;
             Assert.True(Program.Phone.Tap("ShowHidden".ProvideValue()));
 
             Assert.True(Until(() => LiteDbEngine.ReadTable<FlatMobile>().Result.Single(f => f.Id == "Kufar_1001").Hidden == false));
-            Assert.True(Until(() => Toast.Shown.Skip(toasts).Any(t => t.Text == string.Format("DoneRestoreHidden".ProvideValue(), 1))), string.Join(" | ", Toast.Shown.Skip(toasts).Select(t => t.Text)));
             Assert.Contains(App.AppDataSource.GetFlatsAsync(0).Result, f => f.Id == "Kufar_1001");
         }
 

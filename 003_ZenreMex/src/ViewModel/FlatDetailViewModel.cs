@@ -552,7 +552,17 @@ namespace ZenreMex.ViewModel
             App.LogEvent("card_map_click");
             try
             {
-                Map.OpenAsync(location.Latitude, location.Longitude, new MapLaunchOptions { Name = location.Address }).Forget();
+                // The phone's map app when the user chose it in the settings; else the app's own
+                // map, centred on the listing.
+                if (App.ExternalMap)
+                {
+                    Map.OpenAsync(location.Latitude, location.Longitude, new MapLaunchOptions { Name = location.Address }).Forget();
+                }
+                else
+                {
+                    Navigate(new MapPage(new MapPageViewModel(new Xamarin.Forms.GoogleMaps.Position(location.Latitude, location.Longitude),
+                        location.Address, FlatIncluded.Source == FlatSource.Olx))).Forget();
+                }
             }
             catch (Exception e)
             {

@@ -144,6 +144,7 @@ namespace ZenreMex.ViewModel
                 return;
             }
             _onAppearingInProgress = true;
+System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " start\n");
             App.BeginMethod(GetType(), nameof(OnAppearing), 209);
             var sw1 = new Stopwatch();
             sw1.Start();
@@ -202,7 +203,9 @@ namespace ZenreMex.ViewModel
                 }
                 // MapLocker is static, so this serialises loads across all instances of this view
                 // model. It is released in the finally block, and OnDisappearing also releases it.
+                System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " wait locker\n");
                 await MapLocker.WaitAsync();
+System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " got locker\n");
                 try
                 {
                     IEnumerable<FlatMobile> flats;
@@ -211,6 +214,7 @@ namespace ZenreMex.ViewModel
                         flats =
                             await App.AppDataSource.GetFlatsAsync(0, App.ForceRefresh, LimitToLoad, false);
                         var flatsArray = flats.ToArray();
+System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " flats \n" + flatsArray.Length + "\n");
                         if (ShowSkippedBanner)
                         {
                             ShowSkippedBanner = false;
@@ -349,6 +353,7 @@ namespace ZenreMex.ViewModel
                     catch (Exception ex)
                     {
                          Log.E(this, nameof(OnAppearing), ex);
+System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " EX \n" + ex + "\n");
                     }
                 }
                 finally
@@ -364,6 +369,7 @@ namespace ZenreMex.ViewModel
             }
             InitEventHandlers();
             _onAppearingInProgress = false;
+System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " end\n");
             App.EndMethod(GetType(), sw1, nameof(OnAppearing), 511);
         }
 

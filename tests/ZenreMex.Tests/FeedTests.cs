@@ -45,6 +45,14 @@ namespace ZenreMex.Tests
             Assert.True(Until(() => phone.CurrentPage is DisclaimerPage));
             Assert.True(phone.Tap("Dalej"));
             Assert.True(Until(() => phone.CurrentPage is FirstRunPage));
+            var minsk = ZenreMex.Utils.Extensions.TranslateExtension.ProvideValue("Minsk");
+            OnMain(() =>
+            {
+                var picker = Descendants(phone.CurrentPage).OfType<Picker>()
+                    .First(p => p.ItemsSource != null && p.ItemsSource.Cast<object>().Contains(minsk));
+                picker.SelectedIndex = picker.ItemsSource.IndexOf(minsk);
+                return 0;
+            });
             Assert.True(phone.Tap("Dalej"));
             Assert.True(Until(() => phone.CurrentPage is FlatsPage));
             var feed = Feed;

@@ -46,6 +46,14 @@ namespace ZenreMex.Tests.Settings
             Assert.True(Until(() => phone.CurrentPage is DisclaimerPage));
             Assert.True(phone.Tap("Continue"));
             Assert.True(Until(() => phone.CurrentPage is FirstRunPage));
+            var minsk = "Minsk".ProvideValue();
+            OnMain(() =>
+            {
+                var picker = Descendants(phone.CurrentPage).OfType<Picker>()
+                    .First(p => p.ItemsSource != null && p.ItemsSource.Cast<object>().Contains(minsk));
+                picker.SelectedIndex = picker.ItemsSource.IndexOf(minsk);
+                return 0;
+            });
             Assert.True(phone.Tap("Continue"));
             Assert.True(Until(ShowsMainPage));
         }

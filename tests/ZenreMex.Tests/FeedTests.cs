@@ -158,9 +158,8 @@ namespace ZenreMex.Tests
 
             var details = OpenDetails(id);
             Assert.Equal((string)server["Name"], OnMain(() => details.FlatDetails.Name));
-            var texts = _program.Phone.Texts();
-            Assert.Contains(OnMain(() => details.FlatIncluded.Location.Address), texts);
-            Assert.Contains((string)server["Info"], texts);
+            var address = OnMain(() => details.FlatIncluded.Location.Address);
+            Assert.True(Until(() => _program.Phone.Texts().Contains(address) && _program.Phone.Texts().Contains((string)server["Info"])));
 
             OnMain(() =>
             {

@@ -317,6 +317,8 @@ namespace ZenreMex.Tests.Settings
             var titles = JObject.Parse(Program.Get("api/flats?region=Minsk&adType=Rent"))["SystemMessages"].Select(m => (string)m["Title"]).ToList();
             Assert.NotEmpty(titles);
             FirstRun();
+            // The news has come from the server.
+            Assert.True(Until(() => LiteDbEngine.ReadTable<ZenreMex.Entities.Base.SystemMessage>().Result.Count() >= titles.Count));
             ShowTab<SettingsPage>();
 
             Assert.True(Program.Phone.Tap("News".ProvideValue()));

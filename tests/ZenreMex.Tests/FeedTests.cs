@@ -159,7 +159,8 @@ namespace ZenreMex.Tests
             var details = OpenDetails(id);
             Assert.Equal((string)server["Name"], OnMain(() => details.FlatDetails.Name));
             var address = OnMain(() => details.FlatIncluded.Location.Address);
-            Assert.True(Until(() => _program.Phone.Texts().Contains(address) && _program.Phone.Texts().Contains((string)server["Info"])));
+            Assert.True(Until(() => _program.Phone.Texts().Contains(address) && _program.Phone.Texts().Contains((string)server["Info"])),
+                _program.Phone.CurrentPage + ": " + string.Join(" | ", _program.Phone.Texts()) + " / " + address + " / " + server["Info"]);
 
             OnMain(() =>
             {

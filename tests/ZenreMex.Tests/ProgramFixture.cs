@@ -36,6 +36,9 @@ namespace ZenreMex.Tests
 
         public ProgramFixture()
         {
+            // The program blocks pool threads on its server calls; on a two-core machine a small
+            // pool would make those calls wait for new threads.
+            ThreadPool.SetMinThreads(64, 64);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -44,7 +47,9 @@ namespace ZenreMex.Tests
                 Path.Combine("tests", "ZenreMex.Tests"), Path.Combine("stubs", "ListingsServer")), "ListingsServer.dll");
             if (!File.Exists(serverDll))
             {
-                serverDll = Path.Combine(AppContext.BaseDirectory.Replace("ZenreMex.Tests", "ListingsServer"), "ListingsServer.dll");
+                var bin = AppContext.BaseDirectory;
+                var at = bin.LastIndexOf("ZenreMex.Tests", StringComparison.Ordinal);
+                serverDll = Path.Combine(bin.Substring(0, at) + "ListingsServer" + bin.Substring(at + "ZenreMex.Tests".Length), "ListingsServer.dll");
             }
             _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" {port}")
             {

@@ -144,7 +144,6 @@ namespace ZenreMex.ViewModel
                 return;
             }
             _onAppearingInProgress = true;
-System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " start\n");
             App.BeginMethod(GetType(), nameof(OnAppearing), 209);
             var sw1 = new Stopwatch();
             sw1.Start();
@@ -170,10 +169,12 @@ System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:s
             _changeProgramatically = false;
             // _interrupted is set by a background batch loop that has cleared the map and
             // scheduled a new OnAppearing. This call is consumed here and the scheduled one does
-            // the reload, which avoids two loads running at once.
+            // the reload, which avoids two loads running at once. The guard flag is cleared, or
+            // every later call would return at once.
             if (_interrupted)
             {
                 _interrupted = false;
+                _onAppearingInProgress = false;
                 return;
             }
             // && binds tighter than ||, so this reads (no pins and no position) or
@@ -200,12 +201,13 @@ System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:s
                 if (_backgroundLoad1Interrupted || _backgroundLoad2Interrupted)
                 {
                     await Task.Delay(3000);
+                    // This load is the reload the stopped loaders asked for; their scheduled call,
+                    // which the guard above may have turned away, must not swallow a later one.
+                    _interrupted = false;
                 }
                 // MapLocker is static, so this serialises loads across all instances of this view
                 // model. It is released in the finally block, and OnDisappearing also releases it.
-                System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " wait locker\n");
                 await MapLocker.WaitAsync();
-System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " got locker\n");
                 try
                 {
                     IEnumerable<FlatMobile> flats;
@@ -214,7 +216,6 @@ System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:s
                         flats =
                             await App.AppDataSource.GetFlatsAsync(0, App.ForceRefresh, LimitToLoad, false);
                         var flatsArray = flats.ToArray();
-System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " flats \n" + flatsArray.Length + "\n");
                         if (ShowSkippedBanner)
                         {
                             ShowSkippedBanner = false;
@@ -353,7 +354,6 @@ System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:s
                     catch (Exception ex)
                     {
                          Log.E(this, nameof(OnAppearing), ex);
-System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " EX \n" + ex + "\n");
                     }
                 }
                 finally
@@ -369,7 +369,6 @@ System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:s
             }
             InitEventHandlers();
             _onAppearingInProgress = false;
-System.IO.File.AppendAllText("/tmp/maptrace.txt", DateTime.Now.ToString("HH:mm:ss.fff") + " end\n");
             App.EndMethod(GetType(), sw1, nameof(OnAppearing), 511);
         }
 

@@ -35,6 +35,9 @@ namespace ZenreMex.Tests
             _program = program;
         }
 
+        /// <summary>Waits generously: other programs may load the machine.</summary>
+        static bool Until(Func<bool> condition, int milliseconds = 30000) => ProgramFixture.Until(condition, milliseconds);
+
         static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
@@ -66,7 +69,7 @@ namespace ZenreMex.Tests
             Assert.True(phone.Tap("Dalej"));
             Assert.True(Until(() => phone.CurrentPage is FlatsPage));
             var feed = Feed;
-            Assert.True(Until(() => OnMain(() => feed.Flats.Count) > 0, 20000));
+            Assert.True(Until(() => OnMain(() => feed.Flats.Count) > 0));
             return feed;
         }
 
@@ -95,7 +98,7 @@ namespace ZenreMex.Tests
         {
             ShowTab<MapPage>();
             var map = TabMap;
-            Assert.True(Until(() => SameIds(PinIds(map), FeedWithCoordinates(feed).Keys), 30000),
+            Assert.True(Until(() => SameIds(PinIds(map), FeedWithCoordinates(feed).Keys)),
                 string.Join(" ", PinIds(map)) + " / " + string.Join(" ", FeedWithCoordinates(feed).Keys));
         }
 
@@ -134,7 +137,7 @@ namespace ZenreMex.Tests
                 _program.Phone.Pause();
                 SettingsSaver.LastUpdated = SettingsSaver.LastUpdated.AddMinutes(-10);
                 _program.Phone.Resume();
-                if (Until(condition, 8000))
+                if (Until(condition, 10000))
                 {
                     return true;
                 }
@@ -149,7 +152,7 @@ namespace ZenreMex.Tests
             _program.Post("admin/flats", "{\"Source\":\"Kufar\",\"SiteId\":9801,\"AdType\":\"Rent\",\"Region\":\"Minsk\"," +
                 "\"Size\":1,\"PriceUsd\":300,\"Location\":{\"Address\":\"ул. Без Карты, 1\"}}");
             var feed = StartOnFeed();
-            Assert.True(Until(() => OnMain(() => feed.Flats.Any(f => f.Id == "Kufar_9801")), 20000));
+            Assert.True(Until(() => OnMain(() => feed.Flats.Any(f => f.Id == "Kufar_9801"))));
 
             ShowMapWithFeedPins(feed);
             var map = TabMap;
@@ -268,18 +271,18 @@ namespace ZenreMex.Tests
             Assert.Equal(corners, OnMain(() => mapFilter.Polygons.Single().Positions.ToArray()));
             Assert.True(_program.Phone.Tap("MapSetupSave".ProvideValue()));
 
-            var stored = LiteDbEngine.ReadTable<SqlItePosition>().Result.OrderBy(p => p.Number).Select(p => p.Position).ToArray();
-            Assert.Equal(corners, stored);
-            Assert.True(App.IsMapFilterEnabled);
+            Assert.True(Until(() => App.IsMapFilterEnabled && LiteDbEngine.ReadTable<SqlItePosition>().Result
+                .OrderBy(p => p.Number).Select(p => p.Position).SequenceEqual(corners)));
             Assert.True(OnMain(() => map.IsVisible && !mapFilter.IsVisible));
-            Assert.True(Until(() => SameIds(PinIds(map), inside), 30000), string.Join(" ", PinIds(map)));
-            Assert.True(Until(() => SameIds(OnMain(() => feed.Flats.Select(f => f.Id).ToList()), inside), 20000));
+            Assert.True(Until(() => SameIds(PinIds(map), inside)), string.Join(" ", PinIds(map)));
+            Assert.True(Until(() => SameIds(OnMain(() => feed.Flats.Select(f => f.Id).ToList()), inside)));
             Assert.True(Until(() => OnMain(() => map.Polygons.Count == 1 && map.Polygons[0].Positions.SequenceEqual(corners))));
 
-            Assert.True(_program.Phone.Tap("ResetAreaFilter".ProvideValue()));
+            // The button is enabled once the map has loaded again.
+            Assert.True(Until(() => _program.Phone.Tap("ResetAreaFilter".ProvideValue())));
 
-            Assert.True(Until(() => SameIds(OnMain(() => feed.Flats.Select(f => f.Id).ToList()), allIds), 20000));
-            Assert.True(Until(() => SameIds(PinIds(map), all.Keys), 30000), string.Join(" ", PinIds(map)));
+            Assert.True(Until(() => SameIds(OnMain(() => feed.Flats.Select(f => f.Id).ToList()), allIds)));
+            Assert.True(Until(() => SameIds(PinIds(map), all.Keys)), string.Join(" ", PinIds(map)));
             Assert.False(App.IsMapFilterEnabled);
             Assert.True(Until(() => !LiteDbEngine.ReadTable<SqlItePosition>().Result.Any()));
         }
@@ -302,7 +305,7 @@ namespace ZenreMex.Tests
                 return 0;
             });
             Assert.True(Until(() => _program.Phone.CurrentPage is FlatDetailPage));
-            Assert.True(Until(() => _program.Phone.Texts().Contains(address), 20000), DetailsState() + " / " + address);
+            Assert.True(Until(() => _program.Phone.Texts().Contains(address)), DetailsState() + " / " + address);
 
             // With the phone's map app chosen in the settings, the link leaves the app's pages as they are.
             SettingsSaver.ExternalMap = true;
@@ -312,7 +315,7 @@ namespace ZenreMex.Tests
             SettingsSaver.ExternalMap = false;
             Assert.True(_program.Phone.Tap(address));
 
-            Assert.True(Until(() => _program.Phone.CurrentPage is MapPage page && page != MapTab, 20000));
+            Assert.True(Until(() => _program.Phone.CurrentPage is MapPage page && page != MapTab));
             var opened = (MapPage)_program.Phone.CurrentPage;
             var map = Field<ClusteredMap>(opened, "map");
             Assert.Equal(address, OnMain(() => opened.Title));

@@ -46,6 +46,8 @@ namespace ZenreMex.Droid
             Subscribe<StopAutoUpdateTaskMessage>(() => StopService(new Intent(this, typeof(AutoUpdateService))));
             Subscribe<StartRefreshViewMessage>(() => StartService(new Intent(this, typeof(RefreshViewService))));
             Subscribe<StopRefreshViewMessage>(() => StopService(new Intent(this, typeof(RefreshViewService))));
+            // The pushes switch and the premium popups register the stored token with their pushes flag.
+            Subscribe<SendDeviceTokenMessage>(message => AutoUpdateService._signalRClient?.RegisterDeviceToken(message.IsActive));
 
             // The rewarded ad of the details reports whether it was watched to the end, unless this
             // activity is gone by then; the ad asked for after enough listings and the banner need no answer.

@@ -44,8 +44,6 @@
 //   POST /api/reviews  body Review {ClientId, UserMessage}                                     -> {Count}
 //   SignalR hub /hubs/updates: invoke RegisterDeviceToken(string token, string clientId, bool pushesEnabled)
 //        (clientId may be null: the connection then stands for the client); answers the number of clients known.
-//        The hub sends "Updated"(string kind, string id) to all clients after each admin change (kind "flat",
-//        "vk", "message", "course", "ad").
 //
 // Outside services (point the helpers' base addresses here):
 //   GET|POST /bot{token}/getMe | sendMessage | sendDocument   Telegram Bot API: sendMessage takes chat_id and text
@@ -81,7 +79,6 @@ using ListingsServer;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
@@ -108,7 +105,6 @@ T? Optional<T>(string text) where T : struct, Enum => string.IsNullOrEmpty(text)
 DateTime Since(string text) => string.IsNullOrEmpty(text) ? DateTime.MinValue
     : DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
 IResult Found(object answer) => answer == null ? Results.NotFound() : Results.Ok(answer);
-Task Updated(IHubContext<UpdatesHub> hub, string kind, string id) => hub.Clients.All.SendAsync("Updated", kind, id);
 
 // Bad parameters (a region that is no Region, a time that is no time, a listing without Source) answer 400.
 app.Use(async (context, next) =>
@@ -148,49 +144,40 @@ app.MapPost("/api/reviews", (Review review) => new { Count = store.AddReview(rev
 app.MapHub<UpdatesHub>("/hubs/updates");
 
 app.MapGet("/admin/flats", () => store.AllFlats());
-app.MapPost("/admin/flats", async (JsonObject body, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/flats", (JsonObject body) =>
 {
     var flat = store.Upsert(body);
-    await Updated(hub, "flat", flat.Id);
     return flat;
 });
-app.MapPost("/admin/flats/{id}/archive", async (string id, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/flats/{id}/archive", (string id) =>
 {
     var flat = store.ArchiveFlat(id);
-    if (flat != null)
-        await Updated(hub, "flat", id);
     return Found(flat);
 });
 app.MapGet("/admin/vk", () => store.AllVk());
-app.MapPost("/admin/vk", async (VkPost post, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/vk", (VkPost post) =>
 {
     var saved = store.UpsertVk(post);
-    await Updated(hub, "vk", saved.Id);
     return saved;
 });
-app.MapPost("/admin/vk/{id}/archive", async (string id, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/vk/{id}/archive", (string id) =>
 {
     var post = store.ArchiveVk(id);
-    if (post != null)
-        await Updated(hub, "vk", id);
     return Found(post);
 });
-app.MapPost("/admin/messages", async (SystemMessage message, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/messages", (SystemMessage message) =>
 {
     var saved = store.AddMessage(message);
-    await Updated(hub, "message", saved.Id);
     return saved;
 });
-app.MapPost("/admin/course", async (float value, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/course", (float value) =>
 {
     store.Course = value;
-    await Updated(hub, "course", null);
     return value;
 });
-app.MapPost("/admin/ad", async (JsonElement ad, IHubContext<UpdatesHub> hub) =>
+app.MapPost("/admin/ad", (JsonElement ad) =>
 {
     store.SetAd(ad.ValueKind == JsonValueKind.Null ? null : ad.Clone());
-    await Updated(hub, "ad", null);
     return Results.Ok();
 });
 app.MapGet("/admin/stats", () => store.AllStats());

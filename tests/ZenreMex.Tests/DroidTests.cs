@@ -179,6 +179,29 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
+        public void ATokenTheHubMissed_GoesAtTheNextStart_AndTheSwitchSendsItsFlag()
+        {
+            _program.Start();
+            SettingsSaver.Pushes = true;
+            // The hub is out of reach for this run's live-update client.
+            Web.DataProvider.BaseAddress = "http://127.0.0.1:9/";
+            Send(new StartAutoUpdateTaskMessage());
+            Assert.True(Until(() => AutoUpdateService._signalRClient != null));
+            var token = "token-late-" + Guid.NewGuid().ToString("N");
+            AndroidHost.RefreshPushToken(token);
+            Thread.Sleep(3000);
+
+            _program.Start(Plugin.Settings.CrossSettings.DataFolder);
+            Send(new StartAutoUpdateTaskMessage());
+            bool? Pushes() => (bool?)Newtonsoft.Json.Linq.JObject.Parse(_program.Get("admin/tokens")).Properties()
+                .Select(p => p.Value).SingleOrDefault(v => (string)v["Token"] == token)?["PushesEnabled"];
+            Assert.True(Until(() => Pushes() == true));
+
+            Send(new SendDeviceTokenMessage(false));
+            Assert.True(Until(() => Pushes() == false));
+        }
+
+        [Fact]
         public void RenderedFrames_RoundedTakesBorderColourAndRadius_MyFrameDrawsThreeOutlines()
         {
             var phone = _program.Start();

@@ -5,6 +5,7 @@ using Android.Content;
 using Android.OS;
 using Bravetec.Common.Core.Utils.Extensions;
 using ZenreMex.Services;
+using ZenreMex.Utils;
 using ZenreMex.Web;
 
 namespace ZenreMex.Droid.Services
@@ -34,6 +35,11 @@ namespace ZenreMex.Droid.Services
                 var client = new SignalRClient(DataProvider.BaseAddress);
                 _signalRClient = client;
                 client.ConnectAsync().Forget();
+                // A stored token the hub has not taken yet goes at this start.
+                if (!SettingsSaver.TokenSent && !string.IsNullOrEmpty(SettingsSaver.DeviceToken))
+                {
+                    client.RegisterDeviceToken(SettingsSaver.Pushes).Forget();
+                }
             }
             return StartCommandResult.Sticky;
         }

@@ -23,6 +23,7 @@ namespace ZenreMex.Droid.Services
             if (string.IsNullOrEmpty(token) || !token.Equals(refreshedToken))
             {
                 SettingsSaver.DeviceToken = refreshedToken;
+                SettingsSaver.TokenSent = false;
                 if (SettingsSaver.Pushes)
                 {
                     // Polls every two seconds with no upper bound until the live-update client

@@ -24,7 +24,7 @@ namespace ZenreMex.Droid.Services
 
         /// <summary>
         /// Sends the stored token with this phone's client id and whether it wants pushes. A failure
-        /// is only written out: the next refresh or start sends again.
+        /// is written out and leaves the token unsent (TokenSent): the next start or message sends again.
         /// </summary>
         public async Task RegisterDeviceToken(bool pushesEnabled)
         {
@@ -33,9 +33,11 @@ namespace ZenreMex.Droid.Services
                 await ConnectAsync().ConfigureAwait(false);
                 await _connection.InvokeAsync<int>("RegisterDeviceToken", SettingsSaver.DeviceToken, SettingsSaver.ClientId, pushesEnabled)
                     .ConfigureAwait(false);
+                SettingsSaver.TokenSent = true;
             }
             catch (Exception e)
             {
+                SettingsSaver.TokenSent = false;
                 Console.WriteLine(e);
             }
         }

@@ -406,7 +406,7 @@ namespace ZenreMex
         public static bool SkipPop { get; set; }
         public static string Trigger { get; set; }
         public static int SkipCount { get; set; }
-        public static string RelatedText { get; set; }
+        public static string RelatedText => nameof(RelatedText).ProvideValue();
 
         public static int ScreenWidth { get; set; }
         public static int ScreenHeight { get; set; }

@@ -16,7 +16,7 @@ namespace ZenreMex.Droid
     /// The app's one activity: starts Xamarin.Forms with the screen's size and font scale, loads
     /// App, starts or stops the update and refresh services and plays the ads when the app asks for it.
     /// </summary>
-    [Activity(Label = "Flatty", Icon = "@drawable/app_icon", Theme = "@style/MainTheme", MainLauncher = true,
+    [Activity(Label = "ZenreMex", Icon = "@drawable/app_icon", Theme = "@style/MainTheme", MainLauncher = true,
         ScreenOrientation = ScreenOrientation.Portrait,
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode)]
     public class MainActivity : FormsAppCompatActivity

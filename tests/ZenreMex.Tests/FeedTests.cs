@@ -281,6 +281,36 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
+        public void Details_AnAdUnlocksOnlyItsListing_NoPhotosShowThePlaceholder_AndRelatedHaveTheirText()
+        {
+            var feed = StartOnFeed();
+            SettingsSaver.EnableAds = true;
+            AddListing(9731, App.Region.ToString(), "+375297310000", 390);
+            AddListing(9732, App.Region.ToString(), "+375297310000", 395);
+            PullToRefresh();
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9732")));
+            var first = OpenDetails("Kufar_9731");
+            Assert.True(Until(() => _program.Phone.Texts().Contains("Inne ogłoszenia z tym numerem")));
+            Assert.True(OnMain(() => Field<Image>(_program.Phone.CurrentPage, "ErrorImage").IsVisible));
+            OnMain(() =>
+            {
+                _program.Phone.Activity.OnBackPressed();
+                return 0;
+            });
+            Assert.True(Until(() => _program.Phone.CurrentPage is FlatsPage));
+
+            var second = OpenDetails("Kufar_9732");
+            OnMain(() =>
+            {
+                MessagingCenter.Subscribe<ShowAdMessage>(this, nameof(ShowAdMessage), m => App.SendMessage(new AdWatchedMessage(true)));
+                second.ShowAdCommand.Execute(null);
+                return 0;
+            });
+            Assert.True(Until(() => !OnMain(() => second.AdProtected)));
+            Assert.True(OnMain(() => first.AdProtected));
+        }
+
+        [Fact]
         public void Favourites_ListTheLikedListings_AndOpenTheirDetails()
         {
             var feed = StartOnFeed();

@@ -48,7 +48,7 @@ namespace ZenreMex.ViewModel
         private bool _isTranslating;
 
         /// <summary>
-        /// The details on show: only they answer the taps of their controls (like, share).
+        /// The details on show: only they answer the taps of their controls (like, share) and a watched ad.
         /// </summary>
         private static FlatDetailViewModel _shown;
 
@@ -82,7 +82,7 @@ namespace ZenreMex.ViewModel
             Subscribe<AdWatchedMessage>(message =>
             {
                 App.ShowsAd = false;
-                if (message.Result && _flatIncluded != null)
+                if (message.Result && _flatIncluded != null && _shown == this)
                 {
                     _flatIncluded.IsAdViewed = true;
                     App.DbInstance.SaveChangesInTable(_flatIncluded).Forget();
@@ -148,6 +148,8 @@ namespace ZenreMex.ViewModel
         }
 
         public bool HasPriceRecords => PriceRecords.Count > 1;
+
+        public bool NoPhotos => FlatDetails != null && Photos.Count == 0;
 
         /// <summary>
         /// The phone is kept back (the call frame greyed, AdRemained shown) until the wait ends
@@ -486,7 +488,7 @@ namespace ZenreMex.ViewModel
 
             try
             {
-                Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest { Uri = url, Title = "Flatty" }).Forget();
+                Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest { Uri = url, Title = "ZenreMex" }).Forget();
             }
             catch (Exception e)
             {

@@ -670,7 +670,6 @@ namespace ZenreMex.DataSource
                 switch (App.SortType)
                 {
                     case SortType.Date:
-                    default:
                         ordered = Flats.ToArray().Where(f => f.MustBeShown && f.DateInFilter && f.HasCoordinates(forMap)).
                             OrderByDescending(x => x.DateParsed)
                             .Skip(offset).Take(limit)

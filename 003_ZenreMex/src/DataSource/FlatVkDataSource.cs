@@ -191,8 +191,9 @@ namespace ZenreMex.DataSource
                         await App.DbInstance.Remove(dbItem);
                     }
 
-                    // The cached item is found by id, whether or not the database had a copy.
-                    FlatsVk.RemoveWhere(x => x.Id == flatId);
+                    // The set is searched by the database item, so the removal depends on how
+                    // FlatVk defines equality.
+                    FlatsVk.Remove(dbItem);
                 }
             }
             catch (Exception ex)

@@ -41,28 +41,23 @@ namespace ZenreMex.DataSource
         private async Task InitializeAsync()
         {
             LockLocker(GetType());
-            try
+
+            // The table is read only while the set is empty, so a second start does not stack
+            // duplicates.
+            if (SystemMessages.Count == 0)
             {
-                // The table is read only while the set is empty, so a second start does not stack
-                // duplicates.
-                if (SystemMessages.Count == 0)
+                foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
                 {
-                    foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
-                    {
-                        SystemMessages.Add(systemMessage);
-                    }
+                    SystemMessages.Add(systemMessage);
                 }
             }
-            finally
+            // _isInited is set only after the table has been read, which lets readers poll it
+            // before using the set.
+            if (!_isInited)
             {
-                // Readers poll _isInited before using the set; it is set even when reading the
-                // table failed, so they see an empty set instead of waiting forever.
-                if (!_isInited)
-                {
-                    _isInited = true;
-                }
-                ReleaseLocker(GetType());
+                _isInited = true;
             }
+            ReleaseLocker(GetType());
         }
 
         /// <summary>

@@ -47,25 +47,23 @@ namespace ZenreMex.Entities
 		/// <summary>
 		/// Sources without a mapped site name fall back to the translated "GoToSource" label.
 		/// </summary>
-		public string SourceFormatted => FormatSource(Source);
-
-		public static string FormatSource(FlatSource source) =>
-			source == FlatSource.Onliner ? "onliner.by" :
-			source == FlatSource.Neagent ? "neagent.by" :
-			source == FlatSource.Kufar ? "kufar.by" :
-			source == FlatSource.Hataby ? "hata.by" :
-			source == FlatSource.Irr ? "irr.by" :
-			source == FlatSource.Realt ? "realt.by" :
-			source == FlatSource.Domovita ? "domovita.by" :
-			source == FlatSource.GoHome ? "goHome.by" :
-			source == FlatSource.Place ? "place.ge" :
-			source == FlatSource.MyHome ? "myHome.ge" :
-			source == FlatSource.Ss ? "ss.ge" :
-			source == FlatSource.Otodom ? "otodom.pl" :
-			source == FlatSource.Olx ? "olx.pl" :
-			source == FlatSource.GetHome ? "getHome.pl" :
-			source == FlatSource.Morizon ? "morizon.pl" :
-			source == FlatSource.Gratka ? "gratka.pl" :
+		public string SourceFormatted =>
+			Source == FlatSource.Onliner ? "onliner.by" :
+			Source == FlatSource.Neagent ? "neagent.by" :
+			Source == FlatSource.Kufar ? "kufar.by" :
+			Source == FlatSource.Hataby ? "hata.by" :
+			Source == FlatSource.Irr ? "irr.by" :
+			Source == FlatSource.Realt ? "realt.by" :
+			Source == FlatSource.Domovita ? "domovita.by" :
+			Source == FlatSource.GoHome ? "goHome.by" :
+			Source == FlatSource.Place ? "place.ge" :
+			Source == FlatSource.MyHome ? "myHome.ge" :
+			Source == FlatSource.Ss ? "ss.ge" :
+			Source == FlatSource.Otodom ? "otodom.pl" :
+			Source == FlatSource.Olx ? "olx.pl" :
+			Source == FlatSource.GetHome ? "getHome.pl" :
+			Source == FlatSource.Morizon ? "morizon.pl" :
+			Source == FlatSource.Gratka ? "gratka.pl" :
 			TranslateExtension.ProvideValue("GoToSource");
 	}
 }

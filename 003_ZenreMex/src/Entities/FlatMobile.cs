@@ -182,6 +182,6 @@ namespace ZenreMex.Entities
         /// </summary>
         public bool NeedToProtect => !App.IsPremiumUser && SettingsSaver.EnableAds && !IsAdViewed;
 
-        public string SourceFormatted => ArchiveFlat.FormatSource(Source);
+        public string SourceFormatted => new ArchiveFlat { Source = Source }.SourceFormatted;
     }
 }

@@ -75,7 +75,7 @@ namespace ZenreMex.Helpers
 	            // Android parses the response as JSON and returns its first element.
 	            if (App.IsAndroid)
 	            {
-		            var json = JArray.Parse(result);
+		            dynamic json = JsonConvert.DeserializeObject(result);
 		            return (json[0]).ToString();
 	            }
 	            else

@@ -3,7 +3,7 @@ using ZenreMex.Utils.Extensions;
 namespace ZenreMex.Resources
 {
     /// <summary>
-    /// The translated texts the settings page names in code, by their keys in the Wording tables,
+    /// The translated texts the settings page and the premium banner name in code, by their keys in the Wording tables,
     /// in the language shown now.
     /// </summary>
     public static class AppResources
@@ -23,6 +23,7 @@ namespace ZenreMex.Resources
         public static string Belarussian => Text(nameof(Belarussian));
         public static string Belaruskaja => Text(nameof(Belaruskaja));
         public static string Georgian => Text(nameof(Georgian));
+        public static string CantConnectToBilling => Text(nameof(CantConnectToBilling));
 
         private static string Text(string key) => TranslateExtension.ProvideValue(key);
     }

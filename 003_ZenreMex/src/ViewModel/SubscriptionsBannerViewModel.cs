@@ -1,5 +1,6 @@
 using ZenreMex.Entities;
 using ZenreMex.Helpers;
+using ZenreMex.Resources;
 using ZenreMex.Utils.Extensions;
 using ZenreMex.Web;
 using Rg.Plugins.Popup.Services;
@@ -37,7 +38,7 @@ namespace ZenreMex.ViewModel
                     {
                         App.IsPopupPresenting = false;
                         await PopupNavigation.Instance.PopAsync();
-                        App.ShowLongToast("CantConnectToBilling".ProvideValue());
+                        App.ShowLongToast(nameof(AppResources.CantConnectToBilling).ProvideValue());
                     }
                     catch { }
                 }

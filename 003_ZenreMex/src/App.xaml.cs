@@ -428,11 +428,6 @@ namespace ZenreMex
 
         public static string LastLoadedFlatId { get; set; }
 
-        /// <summary>
-        /// Quiet-hours check by local hour (0-23). When Min &lt; Max the window lies within one
-        /// day: Min 1, Max 6 means silent for hours 1 to 5, and 6 itself is not silent. Otherwise
-        /// the window wraps past midnight: Min 22, Max 7 means silent from 22:00 through 06:59.
-        /// </summary>
         public static double FontScale { get; set; } = 1;
         public static int OsVersion { get; set; }
         public static HashSet<string> ShownIds { get; } = new HashSet<string>();
@@ -526,6 +521,11 @@ namespace ZenreMex
         public static bool IsPremiumUser { get; set; } = SettingsSaver.IsPremiumUser;
         public static bool Pushes { get; set; } = SettingsSaver.Pushes;
 
+        /// <summary>
+        /// Quiet-hours check by local hour (0-23). When Min &lt; Max the window lies within one
+        /// day: Min 1, Max 6 means silent for hours 1 to 5, and 6 itself is not silent. Otherwise
+        /// the window wraps past midnight: Min 22, Max 7 means silent from 22:00 through 06:59.
+        /// </summary>
         public static bool AreSilentHoursNow
         {
             get

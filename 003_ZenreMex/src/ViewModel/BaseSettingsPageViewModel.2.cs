@@ -310,7 +310,7 @@ namespace ZenreMex.ViewModel
                 foreach (var metro in EnumExtension.SortEnum<Metro>())
                 {
                     // Stations go to the station list and line entries go to the line list.
-                    // NoMatter and the "all subways" value belong to neither list.
+                    // Default and the "all subways" value (Any) belong to neither list.
                     if (metro != Metro.Default && metro != Metro.BlueLine && metro != Metro.RedLine
                         && metro != Metro.GreenLine && metro != Metro.Any)
                     {
@@ -341,7 +341,7 @@ namespace ZenreMex.ViewModel
                 foreach (var metro in EnumExtension.SortEnum<MetroWarsaw>())
                 {
                     // This follows the same split as for Minsk: stations in one list, M1 and M2 in
-                    // the line list, and NoMatter and "all subways" left out.
+                    // the line list, and Default and "all subways" (Any) left out.
                     if (metro != MetroWarsaw.Default && metro != MetroWarsaw.RedLine && metro != MetroWarsaw.BlueLine
                         && metro != MetroWarsaw.Any)
                     {
@@ -623,7 +623,7 @@ namespace ZenreMex.ViewModel
                 AdTypeIndex = (int)App.AdType - 1;
                 SortTypeIndex = App.SortType == SortType.Date ? "0" : "1";
 
-                // Sort types after DatePaid map to price picker indexes starting two below their
+                // Sort types after Date map to price picker indexes starting two below their
                 // enum value. For example, value 3 gives "1", and anything else gives "0".
                 PriceSortTypeIndex = App.SortType > SortType.Date ? ((int)App.SortType - 2).ToString() : "0";
 

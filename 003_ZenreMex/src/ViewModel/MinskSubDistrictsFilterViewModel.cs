@@ -111,7 +111,7 @@ namespace ZenreMex.ViewModel
                 {
                     Enum.TryParse(district, true, out MinskSubDistrict currentEnum);
 
-                    // NotSet is a sentinel and never becomes a selectable item.
+                    // Default is a sentinel and never becomes a selectable item.
                     if (currentEnum != MinskSubDistrict.Default)
                     {
                         SubDistrictFilterItems.Add(new MinskSubDistrictMenuItem()

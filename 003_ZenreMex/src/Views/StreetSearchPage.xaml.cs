@@ -157,7 +157,7 @@ namespace ZenreMex.Views
 
         private void AdvancedEntry_OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            // Prompts are only offered in the Israel region; elsewhere only the add button state
+            // Prompts are only offered in the Minsk region; elsewhere only the add button state
             // below is updated.
             if (!_suppressSearchChange && App.Region == Region.Minsk)
             {

@@ -12,6 +12,7 @@ using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using ZenreMex.Droid;
+using ZenreMex.Helpers;
 using ZenreMex.Web;
 
 namespace Launcher
@@ -41,6 +42,9 @@ namespace Launcher
             {
                 DataProvider.BaseAddress = serverUrl.TrimEnd('/') + "/";
             }
+            // The server replacement plays the outside services too: Telegram, DeepL and Google.
+            TgHelper.BotApiUrl = GoogleTranslateHelper.Url = DataProvider.BaseAddress;
+            DeeplTranslateHelper.Url = DataProvider.BaseAddress + "v2/translate";
             AndroidHost.DataPath = Path.Combine(CrossSettings.DataFolder, "android");
             AndroidHost.SetScreen(1080, 1920, 2.625f);
             Application = AndroidHost.CreateApplication<MainApplication>();

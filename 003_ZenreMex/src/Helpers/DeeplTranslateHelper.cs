@@ -10,7 +10,10 @@ namespace ZenreMex.Helpers
     /// </summary>
     public static class DeeplTranslateHelper
     {
-		private static readonly string Url = Web.DataProvider.BaseAddress + "v2/translate";
+		/// <summary>
+		/// DeepL's translate call; the launcher and the tests point it at the server replacement.
+		/// </summary>
+		public static string Url { get; set; } = "https://api-free.deepl.com/v2/translate";
 		/// <summary>
 		/// Sent as the authorization header value with every request.
 		/// </summary>

@@ -10,6 +10,11 @@ namespace ZenreMex.Helpers
     /// </summary>
     public class GoogleTranslateHelper
     {
+        /// <summary>
+        /// Google's translate host; the launcher and the tests point it at the server replacement.
+        /// </summary>
+        public static string Url { get; set; } = "https://translate.googleapis.com/";
+
         public static async Task<string> TranslateText(Bravetec.Common.Core.Entities.Language sourceLanguage, Bravetec.Common.Core.Entities.Language targetLanguage, string text)
         {
             var sourceLanguageCode = string.Empty;
@@ -65,7 +70,7 @@ namespace ZenreMex.Helpers
 
             // The text is escaped so spaces, ampersands and non-Latin letters survive in the query
             // string.
-            var url = $"{Web.DataProvider.BaseAddress}translate_a/t?client=gtx&sl={sourceLanguageCode}&tl={targetLanguageCode}&dt=t&q={Uri.EscapeDataString(text)}";
+            var url = $"{Url}translate_a/t?client=gtx&sl={sourceLanguageCode}&tl={targetLanguageCode}&dt=t&q={Uri.EscapeDataString(text)}";
 
             try
             {

@@ -61,11 +61,16 @@ namespace ZenreMex.Helpers
 
         };
 
-        static string urlFormat => Web.DataProvider.BaseAddress + "bot{0}/sendMessage?chat_id={1}&text={2}";
+        /// <summary>
+        /// The Telegram Bot API; the launcher and the tests point it at the server replacement.
+        /// </summary>
+        public static string BotApiUrl { get; set; } = "https://api.telegram.org/";
+
+        static string urlFormat => BotApiUrl + "bot{0}/sendMessage?chat_id={1}&text={2}";
 
         /// <summary>
-        /// The bot and its chats, at the Bot API of the server (DataProvider.BaseAddress). The Bot
-        /// API client takes only a token shaped "bot id:key" and a numeric chat id (or "@name").
+        /// The bot and its chats. The Bot API client takes only a token shaped "bot id:key" and a
+        /// numeric chat id (or "@name").
         /// </summary>
         public static string Token { get; set; } = "1000000001:ZenreMexLogsBot";
         public static string ChatId { get; set; } = "-1000000000001";
@@ -203,7 +208,7 @@ namespace ZenreMex.Helpers
         {
             if (App.IsAndroid)
             {
-                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, Web.DataProvider.BaseAddress.TrimEnd('/')));
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, BotApiUrl.TrimEnd('/')));
                 var path = "Log_" + SettingsSaver.ClientId + ".txt";
                 var fileContent = InputFile.FromStream(value, path);
                 try

@@ -21,8 +21,8 @@ namespace ZenreMex.Web
     public class DataProvider
     {
         /// <summary>
-        /// The server, and the stand-ins of the outside services the helpers call: the
-        /// ZENREMEX_SERVER environment variable, else http://127.0.0.1:5080/. Always ends with "/".
+        /// The server: the ZENREMEX_SERVER environment variable, else http://127.0.0.1:5080/.
+        /// Always ends with "/".
         /// </summary>
         public static string BaseAddress { get; set; } =
             (Environment.GetEnvironmentVariable("ZENREMEX_SERVER") is string server && server.Length > 0

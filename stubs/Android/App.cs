@@ -1,5 +1,5 @@
 // Stand-in for Android (Xamarin.Android): the application, activity, service, context, intent,
-// bundle, resources, log and toast types that the Android head calls, and AndroidHost, through which
+// bundle, resources and toast types that the Android head calls, and AndroidHost, through which
 // a caller plays the OS (creates the application, drives activities through their lifecycle, starts
 // services, raises crashes and push-token refreshes). Lifecycle calls run on the main thread (UiThread).
 using System;
@@ -41,19 +41,9 @@ namespace Android.OS
     {
     }
 
-    /// <summary>A key/value store, as Android's Bundle.</summary>
+    /// <summary>Android's Bundle, as the lifecycle passes it; the app keeps nothing in it.</summary>
     public class Bundle : Java.Lang.Object
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-        public object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
-        public void PutString(string key, string value) => values[key] = value;
-        public string GetString(string key) => Get(key) as string;
-        public void PutInt(string key, int value) => values[key] = value;
-        public int GetInt(string key, int defaultValue = 0) => Get(key) is int v ? v : defaultValue;
-        public void PutBoolean(string key, bool value) => values[key] = value;
-        public bool GetBoolean(string key, bool defaultValue = false) => Get(key) is bool v ? v : defaultValue;
     }
 }
 
@@ -86,20 +76,6 @@ namespace Android.Content.PM
         Portrait = 1,
         User = 2,
         Sensor = 4
-    }
-
-    public enum Permission
-    {
-        Denied = -1,
-        Granted = 0
-    }
-
-    public enum LaunchMode
-    {
-        Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
-        SingleInstance = 3
     }
 }
 
@@ -137,39 +113,6 @@ namespace Android.Util
         public int WidthPixels { get; set; }
         public int HeightPixels { get; set; }
         public float Density { get; set; }
-        public float ScaledDensity { get; set; }
-        public int DensityDpi => (int)(Density * 160);
-    }
-
-    public enum LogPriority
-    {
-        Verbose = 2,
-        Debug = 3,
-        Info = 4,
-        Warn = 5,
-        Error = 6
-    }
-
-    /// <summary>Android's log: each line is kept in Entries and written to standard error.</summary>
-    public static class Log
-    {
-        public static readonly List<(LogPriority Priority, string Tag, string Message)> Entries = new List<(LogPriority, string, string)>();
-
-        public static int WriteLine(LogPriority priority, string tag, string msg)
-        {
-            lock (Entries)
-            {
-                Entries.Add((priority, tag, msg));
-            }
-            Console.Error.WriteLine($"{priority.ToString()[0]}/{tag}: {msg}");
-            return msg?.Length ?? 0;
-        }
-
-        public static int Debug(string tag, string msg) => WriteLine(LogPriority.Debug, tag, msg);
-        public static int Info(string tag, string msg) => WriteLine(LogPriority.Info, tag, msg);
-        public static int Warn(string tag, string msg) => WriteLine(LogPriority.Warn, tag, msg);
-        public static int Error(string tag, string msg) => WriteLine(LogPriority.Error, tag, msg);
-        public static int Verbose(string tag, string msg) => WriteLine(LogPriority.Verbose, tag, msg);
     }
 }
 
@@ -183,50 +126,16 @@ namespace Android.Content
         }
 
         public Type Type { get; }
-        public string ClassName => Type.FullName;
     }
 
     public class Intent : Java.Lang.Object
     {
-        public Intent()
-        {
-        }
-
-        public Intent(string action)
-        {
-            Action = action;
-        }
-
         public Intent(Context packageContext, Type type)
         {
             Component = new ComponentName(packageContext, type);
         }
 
-        public string Action { get; set; }
         public ComponentName Component { get; set; }
-        public Bundle Extras { get; } = new Bundle();
-
-        public Intent PutExtra(string name, string value)
-        {
-            Extras.PutString(name, value);
-            return this;
-        }
-
-        public Intent PutExtra(string name, int value)
-        {
-            Extras.PutInt(name, value);
-            return this;
-        }
-
-        public Intent PutExtra(string name, bool value)
-        {
-            Extras.PutBoolean(name, value);
-            return this;
-        }
-
-        public string GetStringExtra(string name) => Extras.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => Extras.GetInt(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras.GetBoolean(name, defaultValue);
     }
 
     public abstract class Context : Java.Lang.Object
@@ -241,10 +150,6 @@ namespace Android.Content
         }
 
         public virtual Resources Resources => Android.App.AndroidHost.Resources;
-        public virtual Context ApplicationContext => Android.App.AndroidHost.Application;
-        public virtual Java.IO.File FilesDir => Android.App.AndroidHost.Directory("files");
-        public virtual Java.IO.File CacheDir => Android.App.AndroidHost.Directory("cache");
-        public virtual string PackageName => Android.App.AndroidHost.PackageName;
 
         public virtual ComponentName StartService(Intent service)
         {
@@ -310,7 +215,6 @@ namespace Android.App
         public bool Exported { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
-        public LaunchMode LaunchMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -416,21 +320,11 @@ namespace Android.App
         public Application Application => AndroidHost.Application;
         public Intent Intent { get; set; }
         public bool IsDestroyed { get; private set; }
-        public bool IsFinishing { get; private set; }
         public ActivityState State { get; internal set; }
 
         public void Finish()
         {
-            IsFinishing = true;
             UiThread.Post(() => AndroidHost.DestroyActivity(this));
-        }
-
-        public void RunOnUiThread(Action action)
-        {
-            if (UiThread.IsCurrent)
-                action();
-            else
-                UiThread.Post(action);
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
@@ -446,10 +340,6 @@ namespace Android.App
         public virtual void OnBackPressed()
         {
             Finish();
-        }
-
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
-        {
         }
 
         internal void PerformCreate(Bundle bundle)
@@ -535,11 +425,6 @@ namespace Android.App
         public virtual void OnDestroy()
         {
         }
-
-        public void StopSelf()
-        {
-            UiThread.Post(() => AndroidHost.StopService(GetType()));
-        }
     }
 
     /// <summary>
@@ -558,9 +443,8 @@ namespace Android.App
 
         public static Application Application { get; private set; }
         public static Resources Resources { get; } = NewResources();
-        public static string PackageName { get; set; } = "com.zenremex.app";
 
-        /// <summary>Where the app's files and cache directories are made.</summary>
+        /// <summary>Where the app's isolated storage is made.</summary>
         public static string DataPath { get; set; } = Path.Combine(Path.GetTempPath(), "android-host");
 
         /// <summary>Activities created and not yet destroyed, oldest first.</summary>
@@ -603,7 +487,6 @@ namespace Android.App
             metrics.WidthPixels = widthPixels;
             metrics.HeightPixels = heightPixels;
             metrics.Density = density;
-            metrics.ScaledDensity = density * fontScale;
             resources.Configuration.FontScale = fontScale;
         }
 
@@ -717,12 +600,6 @@ namespace Android.App
             });
         }
 
-        /// <summary>Runs the application's OnTerminate.</summary>
-        public static void Terminate()
-        {
-            UiThread.Invoke(() => Application?.OnTerminate());
-        }
-
         /// <summary>
         /// Raises AndroidEnvironment.UnhandledExceptionRaiser as the runtime does for an exception that
         /// nothing caught; returns whether a handler set Handled.
@@ -834,9 +711,6 @@ namespace Android.Widget
 
         public string Text { get; private set; }
         public ToastLength Duration { get; set; }
-        public Android.Views.GravityFlags Gravity { get; private set; }
-        public int XOffset { get; private set; }
-        public int YOffset { get; private set; }
 
         public static Toast MakeText(Context context, string text, ToastLength duration)
         {
@@ -845,9 +719,6 @@ namespace Android.Widget
 
         public void SetGravity(Android.Views.GravityFlags gravity, int xOffset, int yOffset)
         {
-            Gravity = gravity;
-            XOffset = xOffset;
-            YOffset = yOffset;
         }
 
         public void Show()
@@ -888,35 +759,9 @@ namespace Plugin.CurrentActivity
 {
     using Android.App;
 
-    public enum ActivityEvent
-    {
-        Created,
-        Resumed,
-        Paused,
-        Destroyed,
-        SaveInstanceState,
-        Started,
-        Stopped
-    }
-
-    public class ActivityEventArgs : EventArgs
-    {
-        internal ActivityEventArgs(Activity activity, ActivityEvent ev)
-        {
-            Activity = activity;
-            Event = ev;
-        }
-
-        public Activity Activity { get; }
-        public ActivityEvent Event { get; }
-    }
-
     public interface ICurrentActivity
     {
         Activity Activity { get; set; }
-        Context AppContext { get; }
-        event EventHandler<ActivityEventArgs> ActivityStateChanged;
-        void Init(Application application);
         void Init(Activity activity, Bundle bundle);
     }
 
@@ -927,7 +772,7 @@ namespace Plugin.CurrentActivity
 
     /// <summary>
     /// Follows the current activity through the application's lifecycle callbacks, registered once by
-    /// Init, and reports each lifecycle event.
+    /// Init.
     /// </summary>
     class CurrentActivityImplementation : Java.Lang.Object, ICurrentActivity, Application.IActivityLifecycleCallbacks
     {
@@ -940,11 +785,7 @@ namespace Plugin.CurrentActivity
             set => current = new WeakReference<Activity>(value);
         }
 
-        public Context AppContext => Application.Context;
-
-        public event EventHandler<ActivityEventArgs> ActivityStateChanged;
-
-        public void Init(Application application)
+        void Init(Application application)
         {
             if (application == null || application == registeredWith)
                 return;
@@ -959,19 +800,12 @@ namespace Plugin.CurrentActivity
             Activity = activity;
         }
 
-        void Report(Activity activity, ActivityEvent ev, bool makeCurrent)
-        {
-            if (makeCurrent)
-                Activity = activity;
-            ActivityStateChanged?.Invoke(this, new ActivityEventArgs(activity, ev));
-        }
-
-        public void OnActivityCreated(Activity activity, Bundle savedInstanceState) => Report(activity, ActivityEvent.Created, true);
-        public void OnActivityDestroyed(Activity activity) => Report(activity, ActivityEvent.Destroyed, false);
-        public void OnActivityPaused(Activity activity) => Report(activity, ActivityEvent.Paused, true);
-        public void OnActivityResumed(Activity activity) => Report(activity, ActivityEvent.Resumed, true);
-        public void OnActivitySaveInstanceState(Activity activity, Bundle outState) => Report(activity, ActivityEvent.SaveInstanceState, false);
-        public void OnActivityStarted(Activity activity) => Report(activity, ActivityEvent.Started, false);
-        public void OnActivityStopped(Activity activity) => Report(activity, ActivityEvent.Stopped, false);
+        public void OnActivityCreated(Activity activity, Bundle savedInstanceState) => Activity = activity;
+        public void OnActivityDestroyed(Activity activity) { }
+        public void OnActivityPaused(Activity activity) => Activity = activity;
+        public void OnActivityResumed(Activity activity) => Activity = activity;
+        public void OnActivitySaveInstanceState(Activity activity, Bundle outState) { }
+        public void OnActivityStarted(Activity activity) { }
+        public void OnActivityStopped(Activity activity) { }
     }
 }

@@ -41,11 +41,6 @@ namespace Android.Runtime
         public bool DoNotGenerateAcw { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
-    public sealed class GeneratedEnumAttribute : Attribute
-    {
-    }
-
     public interface IJavaObject : IDisposable
     {
         IntPtr Handle { get; }

@@ -34,14 +34,11 @@
 //   GET  /api/related?phone=+375291112233[&exclude={id}] -> ApiRelatedResponse {ActiveAds[], ArchivedAds[]} of
 //        ArchiveFlat {Id, Size, PriceUsd, Source, PlacedTime, Address, StillActive, Url}: the listings, live and
 //        archived, with that phone (compared by the last 9 digits)
-//   GET  /api/flats/{id}/related                         -> the same for the phones of that listing, without it
 //   GET  /api/flats/{id}/prices                          -> PriceRecord[] {Price (USD), Symbol ("", "↑", "↓"),
 //        PriceFormatted ("$55 000"), ChangedOn ("dd.MM.yyyy")}, oldest first
 //   GET  /api/course                                     -> the dollar course, a number (BYN for 1 USD), e.g. 3.27
 //   POST /api/flats/{id}/stats/{context}                 -> {FlatId, Context, Count}; counts one StatsContext event
-//   GET  /api/flats/{id}/stats                           -> {"<context>": count, ...}
 //   POST /api/abuse    body Abuse {FlatId, UserEmail, Type (AbuseType), UserMessage, IsVk, ClientId} -> {Count}
-//   POST /api/reviews  body Review {ClientId, UserMessage}                                     -> {Count}
 //   SignalR hub /hubs/updates: invoke RegisterDeviceToken(string token, string clientId, bool pushesEnabled)
 //        (clientId may be null: the connection then stands for the client); answers the number of clients known.
 //        The hub sends "Updated"(string kind, string id) to all clients after each admin change (kind "flat",
@@ -68,7 +65,7 @@
 //   POST /admin/messages      body {Id?, Title, Text, DatePosted?}   adds a news message
 //   POST /admin/course?value=3.3               sets the dollar course
 //   POST /admin/ad            body Ad {IsBanner, CreativeUrl, LeadUrl, CampaignId} or null
-//   GET  /admin/stats, /admin/abuse, /admin/reviews, /admin/tokens   what the app sent
+//   GET  /admin/stats, /admin/abuse, /admin/tokens   what the app sent
 //   GET  /admin/telegram  (chats and message counts), /admin/telegram/{chatId}  (its messages, with file contents)
 using System;
 using System.Globalization;
@@ -134,7 +131,6 @@ app.MapGet("/api/vk", (string region, int? offset, int? limit, string search) =>
     new FlatsResponse { VkFlats = store.Vk(Optional<Region>(region), offset ?? 0, limit ?? 20, search) });
 app.MapGet("/api/flats/{id}", (string id) => Found(store.Details(id)));
 app.MapGet("/api/related", (string phone, string exclude) => store.RelatedByPhone(phone, exclude));
-app.MapGet("/api/flats/{id}/related", (string id) => Found(store.RelatedByFlat(id)));
 app.MapGet("/api/flats/{id}/prices", (string id) => Found(store.Prices(id)));
 app.MapGet("/api/course", () => store.Course);
 app.MapPost("/api/flats/{id}/stats/{context}", (string id, string context) =>
@@ -142,9 +138,7 @@ app.MapPost("/api/flats/{id}/stats/{context}", (string id, string context) =>
     var (name, count) = store.AddStat(id, context);
     return new { FlatId = id, Context = name, Count = count };
 });
-app.MapGet("/api/flats/{id}/stats", (string id) => store.Stats(id));
 app.MapPost("/api/abuse", (Abuse abuse) => new { Count = store.AddAbuse(abuse) });
-app.MapPost("/api/reviews", (Review review) => new { Count = store.AddReview(review) });
 app.MapHub<UpdatesHub>("/hubs/updates");
 
 app.MapGet("/admin/flats", () => store.AllFlats());
@@ -195,7 +189,6 @@ app.MapPost("/admin/ad", async (JsonElement ad, IHubContext<UpdatesHub> hub) =>
 });
 app.MapGet("/admin/stats", () => store.AllStats());
 app.MapGet("/admin/abuse", () => store.Abuses());
-app.MapGet("/admin/reviews", () => store.Reviews());
 app.MapGet("/admin/tokens", (TokenStore tokens) => tokens.Tokens);
 
 Outside.Map(app);

@@ -1,5 +1,5 @@
 // Stand-in for the app's backend server (and the Telegram/DeepL/Google endpoints it calls), which can't be had here:
-// the data it serves (listings, VK posts, news, price history, statistics, complaints, reviews, dollar course), kept
+// the data it serves (listings, VK posts, news, price history, statistics, complaints, dollar course), kept
 // in memory under one lock, loaded from data.json beside the program. Routes are listed in Program.cs.
 using System;
 using System.Collections.Generic;
@@ -191,13 +191,6 @@ namespace ListingsServer
         public DateTime Received { get; set; }
     }
 
-    public class Review
-    {
-        public string ClientId { get; set; }
-        public string UserMessage { get; set; }
-        public DateTime Received { get; set; }
-    }
-
     class DataFile
     {
         public float DollarCourse { get; set; }
@@ -263,7 +256,6 @@ namespace ListingsServer
         readonly Dictionary<string, List<(float Price, DateTime At)>> _prices = new Dictionary<string, List<(float, DateTime)>>();
         readonly Dictionary<string, SortedDictionary<string, int>> _stats = new Dictionary<string, SortedDictionary<string, int>>();
         readonly List<Abuse> _abuses = new List<Abuse>();
-        readonly List<Review> _reviews = new List<Review>();
         float _course;
         JsonElement? _ad;
         DateTime _last;
@@ -474,12 +466,6 @@ namespace ListingsServer
                 return Related(WithPhone(phone, exceptId));
         }
 
-        public RelatedOut RelatedByFlat(string id)
-        {
-            lock (_gate)
-                return _flats.TryGetValue(id, out var f) ? Related(RelatedTo(f)) : null;
-        }
-
         public List<PriceRecordOut> Prices(string id)
         {
             lock (_gate)
@@ -512,12 +498,6 @@ namespace ListingsServer
             }
         }
 
-        public SortedDictionary<string, int> Stats(string id)
-        {
-            lock (_gate)
-                return new SortedDictionary<string, int>(_stats.TryGetValue(id, out var s) ? s : new SortedDictionary<string, int>());
-        }
-
         public Dictionary<string, SortedDictionary<string, int>> AllStats()
         {
             lock (_gate)
@@ -534,26 +514,10 @@ namespace ListingsServer
             }
         }
 
-        public int AddReview(Review review)
-        {
-            lock (_gate)
-            {
-                review.Received = Now();
-                _reviews.Add(review);
-                return _reviews.Count;
-            }
-        }
-
         public List<Abuse> Abuses()
         {
             lock (_gate)
                 return _abuses.ToList();
-        }
-
-        public List<Review> Reviews()
-        {
-            lock (_gate)
-                return _reviews.ToList();
         }
 
         public float Course

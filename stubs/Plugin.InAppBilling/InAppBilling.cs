@@ -1,7 +1,7 @@
 // Stand-in for Plugin.InAppBilling (not served by the registry): a store that answers "not paid".
 // Nothing is owned and a purchase fails with InAppBillingPurchaseException, unless a test has put
 // product ids into CrossInAppBilling.TestOwnedProducts. Product info comes back for the ids asked,
-// priced only from what a test put into CrossInAppBilling.TestPrices.
+// without prices.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,11 +61,6 @@ namespace Plugin.InAppBilling
         /// Product ids that count as bought; only tests fill this.
         /// </summary>
         public static ISet<string> TestOwnedProducts { get; } = new HashSet<string>();
-
-        /// <summary>
-        /// Localized prices by product id; only tests fill this.
-        /// </summary>
-        public static IDictionary<string, string> TestPrices { get; } = new Dictionary<string, string>();
     }
 
     public class InAppBillingImplementation
@@ -87,7 +82,7 @@ namespace Plugin.InAppBilling
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds)
         {
             IEnumerable<InAppBillingProduct> products = productIds
-                .Select(id => new InAppBillingProduct { ProductId = id, LocalizedPrice = CrossInAppBilling.TestPrices.TryGetValue(id, out var price) ? price : null })
+                .Select(id => new InAppBillingProduct { ProductId = id })
                 .ToList();
             return Task.FromResult(products);
         }

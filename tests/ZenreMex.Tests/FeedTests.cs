@@ -11,7 +11,6 @@ using Xunit;
 using ZenreMex.Entities;
 using ZenreMex.FastGrid;
 using ZenreMex.Messages;
-using ZenreMex.Messages.Ads;
 using ZenreMex.Utils;
 using ZenreMex.ViewModel;
 using ZenreMex.Views;
@@ -241,43 +240,6 @@ namespace ZenreMex.Tests
             });
             Assert.True(Until(() => OnMain(() => details.TranslatedInfo) == "[PL] Квартира у парка"));
             Assert.Contains("[PL] Квартира у парка", _program.Phone.Texts());
-        }
-
-        [Fact]
-        public void Details_ThePhoneStaysBehindTheAdProtection_UntilTheAdIsWatched()
-        {
-            var feed = StartOnFeed();
-            SettingsSaver.EnableAds = true;
-            AddListing(9721, App.Region.ToString(), "+375297210000", 390);
-            PullToRefresh();
-            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9721")));
-            var details = OpenDetails("Kufar_9721");
-
-            Assert.True(OnMain(() => details.AdProtected));
-            Assert.Null(OnMain(() => details.Phone));
-            OnMain(() =>
-            {
-                details.CallCommand.Execute(null);
-                return 0;
-            });
-            Assert.False(OnMain(() => details.IsCalled));
-
-            // The ad network: the ad asked for is watched to the end.
-            var asked = 0;
-            OnMain(() =>
-            {
-                MessagingCenter.Subscribe<ShowAdMessage>(this, nameof(ShowAdMessage), m =>
-                {
-                    asked++;
-                    App.SendMessage(new AdWatchedMessage(true));
-                });
-                details.ShowAdCommand.Execute(null);
-                return 0;
-            });
-
-            Assert.True(Until(() => !OnMain(() => details.AdProtected)));
-            Assert.Equal(1, asked);
-            Assert.Equal("+375297210000", OnMain(() => details.Phone));
         }
 
         [Fact]

@@ -116,6 +116,21 @@ namespace ZenreMex.Tests
             return 0;
         });
 
+        /// <summary>
+        /// The draw button offers a free user the premium popup: the user restores the store's
+        /// subscription there, and the map loads again for a paid user.
+        /// </summary>
+        void RestorePremiumAtTheDrawButton(FlatsPageViewModel feed)
+        {
+            ShowMapWithFeedPins(feed);
+            var button = Field<Image>(MapTab, "SetupFilterButton");
+            Assert.True(Until(() => OnMain(() => button.IsVisible && ((View)button.Parent).IsVisible)));
+            TapView(button);
+            _program.RestorePremiumInPopup();
+            Launcher.Phone.Settle();
+            Assert.True(Until(() => !OnMain(() => ((MapPageViewModel)MapTab.BindingContext).ProgressVisibility)));
+        }
+
         void AddListing(int siteId, int price, double latitude, double longitude)
         {
             _program.Post("admin/flats", $"{{\"Source\":\"Kufar\",\"SiteId\":{siteId},\"AdType\":\"{App.AdType}\",\"Region\":\"{App.Region}\"," +
@@ -236,7 +251,7 @@ namespace ZenreMex.Tests
         {
             var feed = StartOnFeed();
             // A paid user may draw an area.
-            SettingsSaver.IsPremiumUser = true;
+            RestorePremiumAtTheDrawButton(feed);
             ShowMapWithFeedPins(feed);
             var page = MapTab;
             var map = TabMap;
@@ -346,7 +361,7 @@ namespace ZenreMex.Tests
         public void Drawing_OffersSaveFromThreeCorners_UndoDropsTheLast_AndCancelLeavesNoFilter()
         {
             var feed = StartOnFeed();
-            SettingsSaver.IsPremiumUser = true;
+            RestorePremiumAtTheDrawButton(feed);
             ShowMapWithFeedPins(feed);
             var page = MapTab;
             var map = TabMap;

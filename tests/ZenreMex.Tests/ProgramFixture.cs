@@ -11,12 +11,16 @@ using System.Text;
 using System.Threading;
 using Android.OS;
 using Launcher;
+using Plugin.InAppBilling;
 using Plugin.Settings;
+using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 using ZenreMex;
 using ZenreMex.Utils;
+using ZenreMex.Utils.Extensions;
+using ZenreMex.ViewModel;
 
 namespace ZenreMex.Tests
 {
@@ -128,6 +132,21 @@ namespace ZenreMex.Tests
                 Thread.Sleep(7500 - (int)_started.ElapsedMilliseconds);
             }
             _started = null;
+        }
+
+        /// <summary>
+        /// The store holds a subscription: the user restores it in the premium popup on top, as a
+        /// paying user would, and closes the popup.
+        /// </summary>
+        public void RestorePremiumInPopup()
+        {
+            CrossInAppBilling.TestOwnedProducts.Add("flatty_month");
+            Assert.True(Until(() => Phone.CurrentPage is PopupPage && Phone.Tap("RestorePurchases".ProvideValue())));
+            Assert.True(Until(() => App.IsPremiumUser));
+            var model = (SubscriptionsPageViewModelBase)OnMain(() => Phone.CurrentPage.BindingContext);
+            OnMain(() => { model.CloseCommand.Execute(null); return 0; });
+            Assert.True(Until(() => !(Phone.CurrentPage is PopupPage)));
+            CrossInAppBilling.TestOwnedProducts.Clear();
         }
 
         public string Get(string path) => Server.GetStringAsync(path).Result;

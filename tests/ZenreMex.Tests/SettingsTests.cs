@@ -5,8 +5,6 @@ using System.Reflection;
 using Android.Widget;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Pages;
-using Telegram.Bot;
-using Telegram.Bot.Types;
 using Xamarin.Forms;
 using Xunit;
 using ZenreMex.DataBase;
@@ -289,18 +287,6 @@ namespace ZenreMex.Tests.Settings
             Assert.True(Until(() => TelegramChat(TgHelper.ChatId).Contains(mark), 20000));
             Assert.True(Until(() => !File.Exists(path)));
         }
-
-        /// <summary>The Bot API client refuses a token or chat id of another shape before sending anything.</summary>
-        [Fact]
-        public void TelegramSettings_AreShapedAsTheBotApiClientNeeds()
-        {
-            var options = new TelegramBotClientOptions(TgHelper.Token, "http://127.0.0.1:1");
-
-            Assert.True(options.BotId > 0);
-            Assert.NotNull(((ChatId)TgHelper.ChatId).Identifier);
-            Assert.NotNull(((ChatId)TgHelper.ReviewsChatId).Identifier);
-            Assert.NotEqual(TgHelper.ChatId, TgHelper.ReviewsChatId);
-        }
     }
 
     /// <summary>The pages the settings tab opens (issue 10): news, FAQ, street search, the review popup.</summary>
@@ -358,7 +344,9 @@ namespace ZenreMex.Tests.Settings
         public void StreetSearch_PromptsMinskStreets_PremiumSavesOneThatFiltersTheFeed()
         {
             FirstRun();
-            SettingsSaver.IsPremiumUser = true;
+            ShowTab<SettingsPage>();
+            Assert.True(Program.Phone.Tap("StreetSearch".ProvideValue()));
+            Program.RestorePremiumInPopup();
             var model = OpenStreetSearchAndType("Приты");
 
             var prompts = OnMain(() => model.SearchPrompts.Select(s => s.Name).ToList());

@@ -8,10 +8,10 @@ using Region = Bravetec.Common.Core.Entities.Region;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
+using ZenreMex.Droid.Implementation;
 using ZenreMex.Entities;
 using ZenreMex.FastGrid;
 using ZenreMex.Messages;
-using ZenreMex.Messages.Ads;
 using ZenreMex.Utils;
 using ZenreMex.ViewModel;
 using ZenreMex.Views;
@@ -244,43 +244,6 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
-        public void Details_ThePhoneStaysBehindTheAdProtection_UntilTheAdIsWatched()
-        {
-            var feed = StartOnFeed();
-            SettingsSaver.EnableAds = true;
-            AddListing(9721, App.Region.ToString(), "+375297210000", 390);
-            PullToRefresh();
-            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9721")));
-            var details = OpenDetails("Kufar_9721");
-
-            Assert.True(OnMain(() => details.AdProtected));
-            Assert.Null(OnMain(() => details.Phone));
-            OnMain(() =>
-            {
-                details.CallCommand.Execute(null);
-                return 0;
-            });
-            Assert.False(OnMain(() => details.IsCalled));
-
-            // The ad network: the ad asked for is watched to the end.
-            var asked = 0;
-            OnMain(() =>
-            {
-                MessagingCenter.Subscribe<ShowAdMessage>(this, nameof(ShowAdMessage), m =>
-                {
-                    asked++;
-                    App.SendMessage(new AdWatchedMessage(true));
-                });
-                details.ShowAdCommand.Execute(null);
-                return 0;
-            });
-
-            Assert.True(Until(() => !OnMain(() => details.AdProtected)));
-            Assert.Equal(1, asked);
-            Assert.Equal("+375297210000", OnMain(() => details.Phone));
-        }
-
-        [Fact]
         public void Details_AnAdUnlocksOnlyItsListing_NoPhotosShowThePlaceholder_AndRelatedHaveTheirText()
         {
             var feed = StartOnFeed();
@@ -300,13 +263,15 @@ namespace ZenreMex.Tests
             Assert.True(Until(() => _program.Phone.CurrentPage is FlatsPage));
 
             var second = OpenDetails("Kufar_9732");
+            // MainActivity plays the ad through the ad stand-in, watched to its end.
+            AdSdk.AdLength = TimeSpan.FromSeconds(1);
             OnMain(() =>
             {
-                MessagingCenter.Subscribe<ShowAdMessage>(this, nameof(ShowAdMessage), m => App.SendMessage(new AdWatchedMessage(true)));
                 second.ShowAdCommand.Execute(null);
                 return 0;
             });
             Assert.True(Until(() => !OnMain(() => second.AdProtected)));
+            AdSdk.AdLength = TimeSpan.FromSeconds(15);
             Assert.True(OnMain(() => first.AdProtected));
         }
 

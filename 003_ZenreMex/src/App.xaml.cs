@@ -190,6 +190,8 @@ namespace ZenreMex
             MainPage = SettingsSaver.IsDefault && SettingsSaver.SessionsCount == 0
                 ? new NavigationPage(new LanguagePage())
                 : new NavigationPage(new MainPage());
+            // One more session, counted before the first page appears (the review popup reads it there).
+            SettingsSaver.SessionsCount++;
 
             // Unsubscribing first keeps a second App instance in the same process from getting a
             // duplicate handler.
@@ -217,9 +219,6 @@ namespace ZenreMex
 
         protected override void OnStart()
         {
-            // One more session; the first page was already chosen from the count before this start.
-            SettingsSaver.SessionsCount++;
-
             // Same refresh as OnResume, run only if OnSleep marked the app as sleeping. The device
             // token is sent once: after it is sent, TokenSent stops repeat sends.
             if (WasSleeping)

@@ -202,6 +202,20 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
+        public void Report_ATypeWithoutAFieldSendsNoTextTypedForAnother()
+        {
+            var report = OpenReportPage(out var flatId);
+            SignIn(report, "rent@example.com");
+            ChooseType(report, AbuseType.Other);
+            Type("Tekst do innego typu");
+            ChooseType(report, AbuseType.Rent);
+            SendAndExpectToast("SuccessfulySent");
+            var sent = ServerReports(flatId, "rent@example.com").Single();
+            Assert.Equal((int)AbuseType.Rent, (int)sent["Type"]);
+            Assert.Equal("", (string)sent["UserMessage"]);
+        }
+
+        [Fact]
         public void Report_APriceNeedsACurrencyAndAPositiveNumber()
         {
             var report = OpenReportPage(out var flatId);

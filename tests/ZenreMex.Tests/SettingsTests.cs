@@ -159,7 +159,7 @@ namespace ZenreMex.Tests.Settings
         public void VkTab_ListsCityPosts_LoadsMore_SearchShowsMatches_TapMarksViewed()
         {
             // More Minsk posts than the server's page of 20, posted before the ones of data.json.
-            for (var i = 0; i < 20; i++)
+            for (var i = 0; i < 21; i++)
             {
                 Program.Post("admin/vk", $"{{\"Id\":\"vk_t{i}\",\"VkLink\":\"https://vk.com/wall1_{i}\",\"Message\":\"Тестовый пост {i}\"," +
                     $"\"OwnerName\":\"Тест\",\"OwnerId\":{900000 + i},\"Region\":\"Minsk\",\"DatePosted\":\"{DateTime.UtcNow.AddDays(-3).AddMinutes(-i):o}\"}}");
@@ -180,6 +180,10 @@ namespace ZenreMex.Tests.Settings
             Assert.Equal(server.OrderBy(x => x), OnMain(() => model.FlatsVk.Select(p => p.Id).OrderBy(x => x).ToList()));
 
             var entry = Views().OfType<Plugin.InputKit.Shared.Controls.AdvancedEntry>().First();
+            // A search shows all its matches, more than a page.
+            OnMain(() => entry.Text = "Тестовый");
+            Click(Views().OfType<Button>().First(b => b.Command == model.SearchCommand));
+            Assert.True(Until(() => OnMain(() => model.FlatsVk.Count) == 21));
             OnMain(() => entry.Text = "Каменной");
             Click(Views().OfType<Button>().First(b => b.Command == model.SearchCommand));
             Assert.True(Until(() => OnMain(() => model.CancelSearchIsVisible && !model.ProgressVisibility)));
@@ -405,6 +409,21 @@ namespace ZenreMex.Tests.Settings
             Program.Start(folder);
             Assert.True(Until(ShowsMainPage));
             OnMain(() => { _ = ReviewPage.ShowIfDue(); return 0; });
+            Assert.True(Until(() => Program.Phone.CurrentPage is ReviewPage));
+        }
+
+        [Fact]
+        public void ReviewPopup_FirstShowsAtTheThirdStart()
+        {
+            FirstRun();
+            var folder = Plugin.Settings.CrossSettings.DataFolder;
+            // Each start is a new process, with nothing shown yet.
+            App.IsReviewShowed = App.IsPopupPresenting = false;
+            Program.Start(folder);
+            Assert.True(Until(ShowsMainPage));
+            Assert.False(Program.Phone.CurrentPage is ReviewPage);
+            App.IsReviewShowed = App.IsPopupPresenting = false;
+            Program.Start(folder);
             Assert.True(Until(() => Program.Phone.CurrentPage is ReviewPage));
         }
 

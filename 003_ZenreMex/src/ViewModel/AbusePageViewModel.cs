@@ -279,7 +279,8 @@ namespace ZenreMex.ViewModel
                     errorKey = "WhatIsTheProblem";
                     return null;
                 default:
-                    return text;
+                    // Not actual, rent: their panels have no text field.
+                    return string.Empty;
             }
         }
 

@@ -76,7 +76,7 @@ namespace ZenreMex.Web
             GetAsync<ApiFlatsResponse>($"api/vk?region={SettingsSaver.Region}&offset={offset}");
 
         public Task<ApiFlatsResponse> GetVkFlatsAsync(string search) =>
-            GetAsync<ApiFlatsResponse>($"api/vk?region={SettingsSaver.Region}&search={Uri.EscapeDataString(search ?? "")}");
+            GetAsync<ApiFlatsResponse>($"api/vk?region={SettingsSaver.Region}&limit=0&search={Uri.EscapeDataString(search ?? "")}");
 
         /// <summary>
         /// The listing's details, with its phones and photos.

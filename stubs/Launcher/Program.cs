@@ -24,9 +24,13 @@ namespace Launcher
                 {
                     server = args[++i];
                 }
+                else if (args[i] == "--email" && i + 1 < args.Length)
+                {
+                    Xamarin.Auth.OAuth2Authenticator.SignInEmail = args[++i];
+                }
                 else
                 {
-                    Console.Error.WriteLine("usage: Launcher [--data DIR] [--server URL]");
+                    Console.Error.WriteLine("usage: Launcher [--data DIR] [--server URL] [--email ADDRESS]");
                     return 2;
                 }
             }

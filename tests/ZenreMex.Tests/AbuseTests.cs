@@ -60,7 +60,7 @@ namespace ZenreMex.Tests
 
         static FlatsPageViewModel Feed => (FlatsPageViewModel)OnMain(() => FeedPage.BindingContext);
 
-        static List<string> FeedIds(FlatsPageViewModel feed) => OnMain(() => feed.Flats.Select(f => f.Id).ToList());
+        static List<string> FeedIds(FlatsPageViewModel feed) => OnMain(() => feed.Flats.Where(f => f.Ad == null).Select(f => f.Id).ToList());
 
         static List<string> ToastsSince(int count) => OnMain(() => Toast.Shown.Skip(count).Select(t => t.Text).ToList());
 

@@ -36,15 +36,22 @@ namespace ZenreMex.Tests
         static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
+        /// <summary>Plays the first run in the language up to its first-run page.</summary>
+        Launcher.Phone StartOnFirstRunPage(string language, string next)
+        {
+            var phone = _program.Start();
+            Assert.True(phone.Tap(language));
+            Assert.True(phone.Tap(next));
+            Assert.True(Until(() => phone.CurrentPage is DisclaimerPage));
+            Assert.True(phone.Tap(next));
+            Assert.True(Until(() => phone.CurrentPage is FirstRunPage));
+            return phone;
+        }
+
         /// <summary>Plays the first run up to the main page and waits for the feed to fill.</summary>
         FlatsPageViewModel StartOnFeed()
         {
-            var phone = _program.Start();
-            Assert.True(phone.Tap("Polski"));
-            Assert.True(phone.Tap("Dalej"));
-            Assert.True(Until(() => phone.CurrentPage is DisclaimerPage));
-            Assert.True(phone.Tap("Dalej"));
-            Assert.True(Until(() => phone.CurrentPage is FirstRunPage));
+            var phone = StartOnFirstRunPage("Polski", "Dalej");
             var minsk = ZenreMex.Utils.Extensions.TranslateExtension.ProvideValue("Minsk");
             OnMain(() =>
             {
@@ -66,7 +73,7 @@ namespace ZenreMex.Tests
 
         static FastGridView FeedGrid => Field<FastGridView>(FeedPage, "FastGridView");
 
-        static List<string> FeedIds(FlatsPageViewModel feed) => OnMain(() => feed.Flats.Select(f => f.Id).ToList());
+        static List<string> FeedIds(FlatsPageViewModel feed) => OnMain(() => feed.Flats.Where(f => f.Ad == null).Select(f => f.Id).ToList());
 
         /// <summary>Selects a tab as the tab bar does.</summary>
         static void ShowTab<T>() where T : Page
@@ -79,16 +86,20 @@ namespace ZenreMex.Tests
             Launcher.Phone.Settle();
         }
 
-        /// <summary>The server's live listings of the stored region and deal type, newest first.</summary>
+        /// <summary>
+        /// The server's live listings of the stored region and deal type within the stored price
+        /// (in dollars) and area, newest first.
+        /// </summary>
         List<string> ServerIds() =>
             JObject.Parse(_program.Get($"api/flats?region={(int)App.Region}&adType={(int)App.AdType}"))["NewFlats"]
+                .Where(f => (float)f["PriceUsd"] <= App.MaxPrice && ((int?)f.SelectToken("Options.TotalSquare") ?? App.MinSquare) >= App.MinSquare)
                 .Select(f => $"{(FlatSource)(int)f["Source"]}_{f["SiteId"]}").ToList();
 
-        void AddListing(int siteId, string region, string phone, int price, string info = "Новое объявление")
+        void AddListing(int siteId, string region, string phone, int price, string info = "Новое объявление", string options = "{}")
         {
             _program.Post("admin/flats", $"{{\"Source\":\"Kufar\",\"SiteId\":{siteId},\"AdType\":\"{App.AdType}\",\"Region\":\"{region}\"," +
                 $"\"Size\":1,\"PriceUsd\":{price},\"PriceByn\":{price * 3},\"Location\":{{\"Address\":\"ул. Тестовая, {siteId}\"}}," +
-                $"\"Details\":{{\"Name\":\"Хозяин\",\"Phones\":[\"{phone}\"],\"Info\":\"{info}\"}}}}");
+                $"\"Options\":{options},\"Details\":{{\"Name\":\"Хозяин\",\"Phones\":[\"{phone}\"],\"Info\":\"{info}\"}}}}");
         }
 
         void PullToRefresh()
@@ -119,9 +130,9 @@ namespace ZenreMex.Tests
         public void Feed_ShowsTheServersListingsOfTheFilters_NewestFirst_AndANewOneAfterPullToRefresh()
         {
             var feed = StartOnFeed();
-            var expected = ServerIds();
+            var expected = ServerIds().Take(20);
             Assert.True(Until(() => FeedIds(feed).SequenceEqual(expected), 20000));
-            var dates = OnMain(() => feed.Flats.Select(f => f.DateParsed).ToList());
+            var dates = OnMain(() => feed.Flats.Where(f => f.Ad == null).Select(f => f.DateParsed).ToList());
             Assert.Equal(dates.OrderByDescending(d => d), dates);
 
             var otherRegion = App.Region == Region.Minsk ? "Warsaw" : "Minsk";
@@ -311,6 +322,98 @@ namespace ZenreMex.Tests
             Assert.True(Until(() => _program.Phone.CurrentPage is FlatDetailPage));
             var opened = (FlatDetailViewModel)OnMain(() => _program.Phone.CurrentPage.BindingContext);
             Assert.Equal(ids[1], OnMain(() => opened.FlatIncluded.Id));
+        }
+
+        [Fact]
+        public void Feed_KeepsToTheStoredPriceAreaFloorsAndSaleRanges()
+        {
+            var feed = StartOnFeed();
+            SettingsSaver.MinSquare = 40;
+            SettingsSaver.MaxSquare = 80;
+            SettingsSaver.IgnoreNoSquare = true;
+            SettingsSaver.IgnoreFirstFloor = true;
+            var region = App.Region.ToString();
+            AddListing(9731, region, "+375297310000", 300, options: "{\"TotalSquare\":50,\"FloorNumber\":3,\"FloorTotal\":9}");
+            AddListing(9732, region, "+375297320000", 5000, options: "{\"TotalSquare\":50}");
+            AddListing(9733, region, "+375297330000", 300, options: "{\"TotalSquare\":150}");
+            AddListing(9734, region, "+375297340000", 300);
+            AddListing(9735, region, "+375297350000", 300, options: "{\"TotalSquare\":50,\"FloorNumber\":1,\"FloorTotal\":9}");
+            PullToRefresh();
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9731")));
+            Assert.Empty(FeedIds(feed).Intersect(new[] { "Kufar_9732", "Kufar_9733", "Kufar_9734", "Kufar_9735" }));
+
+            // Sales: the price per m² (dollars, from the server's price and area) and the year built.
+            SettingsSaver.AdType = AdType.Sale;
+            SettingsSaver.MinPrice = 20000;
+            SettingsSaver.MaxPrice = 150000;
+            SettingsSaver.MinYearBuilt = 1950;
+            AddListing(9736, region, "+375297360000", 60000, options: "{\"TotalSquare\":50,\"YearBuiltInt\":2000}");
+            AddListing(9737, region, "+375297370000", 100000, options: "{\"TotalSquare\":50,\"YearBuiltInt\":2000}");
+            AddListing(9738, region, "+375297380000", 60000, options: "{\"TotalSquare\":50,\"YearBuiltInt\":1930}");
+            PullToRefresh();
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9736")));
+            Assert.Empty(FeedIds(feed).Intersect(new[] { "Kufar_9737", "Kufar_9738" }));
+        }
+
+        [Fact]
+        public void FirstRunInRussian_ShowsTheRussianPricePerSquareMetreRange_ForSales()
+        {
+            var phone = StartOnFirstRunPage("Русский", "Продолжить");
+            Assert.True(phone.Tap("Покупка"));
+            Assert.True(Until(() => phone.Texts().Contains("2500") && phone.Texts().Contains("10000")), string.Join(" | ", phone.Texts()));
+        }
+
+        [Fact]
+        public void PullToRefresh_DropsAnArchivedListing_AndShowsAChangedPrice()
+        {
+            var feed = StartOnFeed();
+            var ids = FeedIds(feed);
+            _program.Post($"admin/flats/{ids[0]}/archive", "{}");
+            _program.Post("admin/flats", $"{{\"Id\":\"{ids[1]}\",\"PriceUsd\":222}}");
+            PullToRefresh();
+            Assert.True(Until(() => !FeedIds(feed).Contains(ids[0]) && OnMain(() => feed.Flats.Single(f => f.Id == ids[1]).PriceUsd) == 222));
+        }
+
+        [Fact]
+        public void LoadMore_BringsEveryListing_AlsoAfterManyNewOnes()
+        {
+            var feed = StartOnFeed();
+            for (var i = 0; i < 46; i++)
+            {
+                AddListing(9740 + i, App.Region.ToString(), "+37529974" + (1000 + i), 300);
+            }
+
+            PullToRefresh();
+            var expected = ServerIds();
+            var more = ZenreMex.Utils.Extensions.TranslateExtension.ProvideValue("LoadMoreVk");
+            Assert.True(Until(() =>
+            {
+                OnMain(() =>
+                {
+                    FeedGrid.ScrollTo(double.MaxValue);
+                    return 0;
+                });
+                Launcher.Phone.Settle();
+                _program.Phone.Tap(more);
+                return FeedIds(feed).SequenceEqual(expected);
+            }, 60000), string.Join(" ", FeedIds(feed)));
+        }
+
+        [Fact]
+        public void Feed_ShowsTheServersAd_AsItsFirstRow()
+        {
+            var feed = StartOnFeed();
+            Assert.True(Until(() => OnMain(() => feed.Flats.First().Ad?.CampaignId) == "campaign-1"));
+            Assert.Single(OnMain(() => feed.Flats.Where(f => f.Ad != null).ToList()));
+            Assert.True(OnMain(() => Field<Frame>(FeedGrid.Cells[0], "_adFrame").IsVisible));
+        }
+
+        [Fact]
+        public void FirstLoad_StoresEveryListingItShows()
+        {
+            var feed = StartOnFeed();
+            var ids = FeedIds(feed);
+            Assert.True(Until(() => ids.All(ZenreMex.DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result.Select(f => f.Id).Contains)));
         }
 
         [Fact]

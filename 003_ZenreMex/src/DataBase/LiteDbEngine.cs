@@ -80,11 +80,21 @@ namespace ZenreMex.DataBase
 
         private static ILiteCollection<T> Table<T>() => Database.GetCollection<T>();
 
+        /// <summary>
+        /// Runs a call on the database under the gate: LiteDB's mapper maps a type on its first use
+        /// and fails ("Collection was modified") when another thread uses that map meanwhile, as
+        /// the background saves of new flats do.
+        /// </summary>
+        private static T Locked<T>(Func<T> call)
+        {
+            lock (Gate) return call();
+        }
+
         private static BsonValue KeyOf<T>(T item) => Database.Mapper.ToDocument(item)["_id"];
 
         public static Task<IEnumerable<T>> ReadTable<T>()
         {
-            return Task.FromResult<IEnumerable<T>>(Table<T>().FindAll().ToList());
+            return Task.FromResult<IEnumerable<T>>(Locked(() => Table<T>().FindAll().ToList()));
         }
 
         public Task SaveNewInTable<T>(T item)
@@ -105,28 +115,31 @@ namespace ZenreMex.DataBase
         /// </summary>
         private static void Save<T>(T item)
         {
-            var table = Table<T>();
-            if (!table.Update(item)) table.Insert(item);
+            lock (Gate)
+            {
+                var table = Table<T>();
+                if (!table.Update(item)) table.Insert(item);
+            }
         }
 
         public Task Remove<T>(T item)
         {
-            if (item != null) Table<T>().Delete(KeyOf(item));
+            if (item != null) Locked(() => Table<T>().Delete(KeyOf(item)));
             return Task.CompletedTask;
         }
 
         public Task RemoveMany<T>(IEnumerable<T> items)
         {
-            var keys = new BsonArray(items.Where(x => x != null).Select(KeyOf));
-            if (keys.Count > 0) Table<T>().DeleteMany(BsonExpression.Create("$._id IN @0", keys));
+            var keys = Locked(() => new BsonArray(items.Where(x => x != null).Select(KeyOf)));
+            if (keys.Count > 0) Locked(() => Table<T>().DeleteMany(BsonExpression.Create("$._id IN @0", keys)));
             return Task.CompletedTask;
         }
 
-        public Task<FlatMobile> LookupFlatById(string id) => Task.FromResult(Table<FlatMobile>().FindById(id));
+        public Task<FlatMobile> LookupFlatById(string id) => Task.FromResult(Locked(() => Table<FlatMobile>().FindById(id)));
 
-        public Task<FlatVk> LookupVkFlatById(string id) => Task.FromResult(Table<FlatVk>().FindById(id));
+        public Task<FlatVk> LookupVkFlatById(string id) => Task.FromResult(Locked(() => Table<FlatVk>().FindById(id)));
 
-        public Task<SystemMessage> LookupSystemMessageById(string id) => Task.FromResult(Table<SystemMessage>().FindById(id));
+        public Task<SystemMessage> LookupSystemMessageById(string id) => Task.FromResult(Locked(() => Table<SystemMessage>().FindById(id)));
 
         /// <summary>
         /// The date index that bulk flat changes drop first and rebuild afterwards.
@@ -142,7 +155,7 @@ namespace ZenreMex.DataBase
         {
             if (SavedPolygonIsInited && _polygon != null) return _polygon;
 
-            var points = Table<SqlItePosition>().FindAll().OrderBy(x => x.Number).ToList();
+            var points = Locked(() => Table<SqlItePosition>().FindAll().OrderBy(x => x.Number).ToList());
             var polygon = new double[points.Count, 2];
             for (var i = 0; i < points.Count; i++)
             {
@@ -155,10 +168,10 @@ namespace ZenreMex.DataBase
         }
 
         public Task<Guid> GetMetroItemGuid(Metro value) =>
-            Task.FromResult(Table<MetroMinskFilterItem>().FindAll().FirstOrDefault(x => x.EnumValue == value)?.SqliteId ?? Guid.Empty);
+            Task.FromResult(Locked(() => Table<MetroMinskFilterItem>().FindAll().FirstOrDefault(x => x.EnumValue == value))?.SqliteId ?? Guid.Empty);
 
         public Task<Guid> GetMetroItemGuid(MetroWarsaw value) =>
-            Task.FromResult(Table<MetroWarsawFilterItem>().FindAll().FirstOrDefault(x => x.EnumValue == value)?.SqliteId ?? Guid.Empty);
+            Task.FromResult(Locked(() => Table<MetroWarsawFilterItem>().FindAll().FirstOrDefault(x => x.EnumValue == value))?.SqliteId ?? Guid.Empty);
 
         /// <summary>
         /// The saved rows are cached until the IsInited flag is cleared or reload is asked.
@@ -180,8 +193,8 @@ namespace ZenreMex.DataBase
             // One flag covers both cities, so both are read together.
             if (!reload && SavedMetroFilterIsInited && _metroMinsk != null && _metroWarsaw != null) return;
 
-            _metroMinsk = Table<MetroMinskFilterItem>().FindAll().ToList();
-            _metroWarsaw = Table<MetroWarsawFilterItem>().FindAll().ToList();
+            _metroMinsk = Locked(() => Table<MetroMinskFilterItem>().FindAll().ToList());
+            _metroWarsaw = Locked(() => Table<MetroWarsawFilterItem>().FindAll().ToList());
             SavedMetroFilterIsInited = true;
         }
 
@@ -189,7 +202,7 @@ namespace ZenreMex.DataBase
         {
             if (reload || !SavedWallMaterialFilterIsInited || _wallMaterials == null)
             {
-                _wallMaterials = Table<WallMaterialFilterItem>().FindAll().ToList();
+                _wallMaterials = Locked(() => Table<WallMaterialFilterItem>().FindAll().ToList());
                 SavedWallMaterialFilterIsInited = true;
             }
             return _wallMaterials;
@@ -199,7 +212,7 @@ namespace ZenreMex.DataBase
         {
             if (reload || !SavedBuildingTypeFilterIsInited || _buildingTypes == null)
             {
-                _buildingTypes = Table<BuildingTypeFilterItem>().FindAll().ToList();
+                _buildingTypes = Locked(() => Table<BuildingTypeFilterItem>().FindAll().ToList());
                 SavedBuildingTypeFilterIsInited = true;
             }
             return _buildingTypes;

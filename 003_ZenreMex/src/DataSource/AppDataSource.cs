@@ -45,7 +45,11 @@ namespace ZenreMex.DataSource
             });
         }
 
-        public Task UpdateByLastKnownFlat(bool manualInvoked) => _flats.UpdateByLastKnownFlat(manualInvoked);
+        /// <summary>
+        /// The update since the last one; one the user asked for (pull to refresh) runs also
+        /// within five minutes of the last.
+        /// </summary>
+        public Task UpdateByLastKnownFlat(bool manualInvoked) => _flats.UpdateByLastKnownFlat(manualInvoked, manualInvoked);
 
         public Task ClearAllExceptFavorites() => _flats.ClearAllExceptFavorites();
 

@@ -69,11 +69,12 @@ namespace ZenreMex.Entities
 
         /// <summary>
         /// Not hidden, of the chosen ad type and region, and let through by every filter the user
-        /// set (sizes or guests, districts, metro, walls, building type, conditions, options, map
-        /// area, photo, street).
+        /// set (sizes or guests, price, area, floors, price per m² and year built, districts,
+        /// metro, walls, building type, conditions, options, map area, photo, street).
         /// </summary>
         public bool MustBeShown =>
             !Hidden
+            && AreRangesInFilter
             && AdType == App.AdType
             && Region == App.Region
             && (App.IsShort || Size.IsSizeInFilter())
@@ -91,6 +92,32 @@ namespace ZenreMex.Entities
             && Location.IsLocationInFilter()
             && Photo.IsInFilter()
             && (Location.Address ?? string.Empty).IsAddressInFilter();
+
+        /// <summary>
+        /// The ranges as the filter page shows them: the price (and price per m²) in the currency
+        /// its heading names, the city's own in Russian, else dollars; the area and floors but for
+        /// short stays; price per m² and year built for sales. A listing without a value passes
+        /// unless its "ignore" flag says otherwise.
+        /// </summary>
+        private bool AreRangesInFilter
+        {
+            get
+            {
+                var local = App.DisplayLanguage == Language.Russian;
+                var price = local ? PriceByn + Czynsz : PriceUsd + CzynszUsd;
+                var meterPrice = local && PriceUsd > 0 ? MeterPrice * PriceByn / PriceUsd : MeterPrice;
+                var square = Options.TotalSquare;
+                var year = Options.YearBuiltInt;
+                return (price <= 0 || price >= App.MinPrice && price <= App.MaxPrice)
+                    && (App.IsShort
+                        || (square > 0 ? square >= App.MinSquare && square <= App.MaxSquare : !App.IgnoreNoSquare)
+                        && !(App.IgnoreFirstFloor && Options.FloorNumber == 1)
+                        && !(App.IgnoreLastFloor && Options.FloorNumber > 0 && Options.FloorNumber == Options.FloorTotal))
+                    && (AdType != AdType.Sale
+                        || (meterPrice <= 0 || meterPrice >= App.MinMeterPrice && meterPrice <= App.MaxMeterPrice)
+                        && (year > 0 ? year >= App.MinYearBuilt && year <= App.MaxYearBuilt : !App.IgnoreNoYearBuilt));
+            }
+        }
 
         /// <summary>
         /// Free users with limits on see a flat only 3 hours after it was found (the same rule

@@ -1420,6 +1420,9 @@ namespace ZenreMex.Utils
             {
                 AppSettings.AddOrUpdateValue(nameof(DisplayLanguage), (int) value);
                 App.DisplayLanguage = value;
+                // App read the price per m² once at start; unsaved, it follows the language.
+                App.MinMeterPrice = MinMeterPrice;
+                App.MaxMeterPrice = MaxMeterPrice;
             }
         }
 

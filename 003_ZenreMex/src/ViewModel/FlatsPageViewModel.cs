@@ -248,6 +248,17 @@ namespace ZenreMex.ViewModel
                 return;
             }
 
+            // The ad row opens the ad's page, not a listing.
+            if (flat.Ad != null)
+            {
+                if (flat.Ad.LeadUrl.IsNotNullOrEmpty())
+                {
+                    Xamarin.Essentials.Launcher.OpenAsync(flat.Ad.LeadUrl).Forget();
+                }
+
+                return;
+            }
+
             _isFlatClicked = true;
             OnEvent(Events.LentaCardClick);
             Navigate(new FlatDetailPage(new FlatDetailViewModel(flat.Id))).Forget();
@@ -263,6 +274,8 @@ namespace ZenreMex.ViewModel
                 await Task.Delay(50);
             }
 
+            // What was placed, changed and archived since the last update, then the newest page.
+            await App.AppDataSource.UpdateByLastKnownFlat(true);
             await ReloadAsync(true);
             IsRefreshing = false;
         }
@@ -283,8 +296,14 @@ namespace ZenreMex.ViewModel
             _isLoading = true;
             try
             {
-                var count = Math.Max(Flats.Count, PageSize);
+                var count = Math.Max(ListingsCount, PageSize);
                 var flats = (await App.AppDataSource.GetFlatsAsync(0, forceRefresh, count).ConfigureAwait(false)).ToList();
+                // A free user sees the server's ad as the first row.
+                if (!App.IsPremiumUser && App.Ad != null && flats.Count > 0)
+                {
+                    flats.Insert(0, new FlatMobile { Ad = App.Ad });
+                }
+
                 await RunOnMainThread(() =>
                 {
                     Flats = new ObservableRangeCollection<FlatMobile>(flats);
@@ -321,7 +340,7 @@ namespace ZenreMex.ViewModel
             _isLoading = true;
             try
             {
-                var offset = Flats.Count;
+                var offset = ListingsCount;
                 var flats = (await App.AppDataSource.GetFlatsAsync(offset, fromServer, PageSize).ConfigureAwait(false)).ToList();
                 await RunOnMainThread(() =>
                 {
@@ -339,6 +358,11 @@ namespace ZenreMex.ViewModel
                 _isLoading = false;
             }
         }
+
+        /// <summary>
+        /// The listings shown, without the ad row.
+        /// </summary>
+        private int ListingsCount => Flats.Count(x => x.Ad == null);
 
         private void AfterLoad()
         {

@@ -15,7 +15,8 @@ namespace ZenreMex.Web
     /// <summary>
     /// Client of the app's server. Feed requests carry the region, deal type and, unless a full
     /// page is asked, the server time of the last update; the answer's X-Server-Time header then
-    /// becomes SettingsSaver.LastUpdated and gives SettingsSaver.SecondsOffset. Failed requests
+    /// gives SettingsSaver.SecondsOffset and becomes SettingsSaver.LastUpdated (for a full page only
+    /// when there was none). Failed requests
     /// return null (0 for the course).
     /// </summary>
     public class DataProvider
@@ -59,7 +60,10 @@ namespace ZenreMex.Web
                         && DateTime.TryParse(values.First(), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var serverTime))
                     {
                         SettingsSaver.SecondsOffset = (int)Math.Round((serverTime - DateTime.UtcNow).TotalSeconds);
-                        SettingsSaver.LastUpdated = serverTime;
+                        // A full page after the first skips the archived and changed listings a
+                        // request "since" brings, so it keeps the time of the last such request.
+                        if (!fullPage || since == DateTime.MinValue)
+                            SettingsSaver.LastUpdated = serverTime;
                     }
 
                     return result;

@@ -370,6 +370,12 @@ namespace ZenreMex.Tests
             var ids = FeedIds(feed);
             _program.Post($"admin/flats/{ids[0]}/archive", "{}");
             _program.Post("admin/flats", $"{{\"Id\":\"{ids[1]}\",\"PriceUsd\":222}}");
+            // The "load more" button asks a full page before the pull.
+            OnMain(() =>
+            {
+                feed.LoadMoreButtonCommand.Execute(null);
+                return 0;
+            });
             PullToRefresh();
             Assert.True(Until(() => !FeedIds(feed).Contains(ids[0]) && OnMain(() => feed.Flats.Single(f => f.Id == ids[1]).PriceUsd) == 222));
         }

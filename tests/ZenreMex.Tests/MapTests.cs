@@ -167,7 +167,7 @@ namespace ZenreMex.Tests
             }
 
             var centre = OnMain(() => map.Pins.First().Position);
-            AddListing(9802, 455, centre.Latitude + 0.003, centre.Longitude - 0.002);
+            AddListing(9802, 355, centre.Latitude + 0.003, centre.Longitude - 0.002);
 
             Assert.True(SleepAndWakeUntil(() => PinIds(map).Contains("Kufar_9802")));
             var added = OnMain(() => map.Pins.Single(p => p.Tag.ToString() == "Kufar_9802").Position);
@@ -332,7 +332,7 @@ namespace ZenreMex.Tests
             ShowMapWithFeedPins(feed);
             var map = TabMap;
             var centre = OnMain(() => map.Pins.First().Position);
-            AddListing(9811, 515, centre.Latitude - 0.004, centre.Longitude + 0.001);
+            AddListing(9811, 415, centre.Latitude - 0.004, centre.Longitude + 0.001);
             Assert.True(SleepAndWakeUntil(() => PinIds(map).Contains("Kufar_9811")));
             var others = PinIds(map).Where(id => id != "Kufar_9811").ToList();
 

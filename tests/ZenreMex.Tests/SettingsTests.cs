@@ -219,6 +219,8 @@ namespace ZenreMex.Tests.Settings
         public void PhotosOnly_HidesListingsWithoutPhotoFromTheFeed()
         {
             FirstRun();
+            // The room without a photo has 14 m², below the area the first run stores.
+            SettingsSaver.MinSquare = 10;
             Assert.True(Until(() => App.AppDataSource.GetFlatsAsync(0).Result.Any(f => f.Id == "Kufar_1002")));
             ShowTab<SettingsPage>();
 

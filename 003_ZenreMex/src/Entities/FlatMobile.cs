@@ -74,10 +74,10 @@ namespace ZenreMex.Entities
         /// </summary>
         public bool MustBeShown =>
             !Hidden
-            && AreRangesInFilter
             && AdType == App.AdType
             && Region == App.Region
             && (App.IsShort || Size.IsSizeInFilter())
+            && AreRangesInFilter
             && Capacity.People.IsCapacityInFilter()
             && Capacity.SleepingPlaces.IsSleepPlacesInFilter()
             && (Region != Region.Minsk || Location.MinskDistrict.IsDistrictInFilter()

@@ -15,9 +15,8 @@ namespace ZenreMex.Web
     /// <summary>
     /// Client of the app's server. Feed requests carry the region, deal type and, unless a full
     /// page is asked, the server time of the last update; the answer's X-Server-Time header then
-    /// gives SettingsSaver.SecondsOffset and becomes SettingsSaver.LastUpdated (for a full page only
-    /// when there was none). Failed requests
-    /// return null (0 for the course).
+    /// gives SettingsSaver.SecondsOffset and becomes SettingsSaver.LastUpdated (for a full page
+    /// only when there was none). Failed requests return null (0 for the course).
     /// </summary>
     public class DataProvider
     {

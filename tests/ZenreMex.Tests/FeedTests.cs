@@ -259,11 +259,11 @@ namespace ZenreMex.Tests
         {
             var feed = StartOnFeed();
             SettingsSaver.EnableAds = true;
-            AddListing(9731, App.Region.ToString(), "+375297310000", 390);
-            AddListing(9732, App.Region.ToString(), "+375297310000", 395);
+            AddListing(9721, App.Region.ToString(), "+375297210000", 390);
+            AddListing(9722, App.Region.ToString(), "+375297210000", 395);
             PullToRefresh();
-            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9732")));
-            var first = OpenDetails("Kufar_9731");
+            Assert.True(Until(() => FeedIds(feed).Contains("Kufar_9722")));
+            var first = OpenDetails("Kufar_9721");
             Assert.True(Until(() => _program.Phone.Texts().Contains("Inne ogłoszenia z tym numerem")));
             Assert.True(OnMain(() => Field<Image>(_program.Phone.CurrentPage, "ErrorImage").IsVisible));
             OnMain(() =>
@@ -273,7 +273,7 @@ namespace ZenreMex.Tests
             });
             Assert.True(Until(() => _program.Phone.CurrentPage is FlatsPage));
 
-            var second = OpenDetails("Kufar_9732");
+            var second = OpenDetails("Kufar_9722");
             // MainActivity plays the ad through the ad stand-in, watched to its end.
             AdSdk.AdLength = TimeSpan.FromSeconds(1);
             OnMain(() =>

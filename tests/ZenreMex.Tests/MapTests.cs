@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Binwell.Controls.FastGrid.FastGrid;
+using Bravetec.Common.Core.Entities;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.GoogleMaps.Clustering;
@@ -379,6 +381,46 @@ namespace ZenreMex.Tests
             Assert.Empty(LiteDbEngine.ReadTable<SqlItePosition>().Result);
             Launcher.Phone.Settle();
             Assert.True(SameIds(PinIds(map), pins));
+        }
+
+        [Fact]
+        public void SubDistrictsClearedAsSoonAsTheMapShowsTheirChoice_BringEveryPinBack()
+        {
+            var feed = StartOnFeed();
+            ShowMapWithFeedPins(feed);
+            var all = PinIds(TabMap);
+            var button = Field<Image>(MapTab, "SetupSubDistrictsButton");
+            var name = MinskSubDistrict.Kuntsevschina.ToString().ProvideValue();
+            // Ticks or resets the choice in the map's sub-district popup and saves it, once the
+            // button shows again (the map has loaded) while the map still fetches more.
+            bool SaveSubDistricts(bool tick) => OnMain(() =>
+            {
+                if (!((View)button.Parent).IsVisible)
+                {
+                    return false;
+                }
+                button.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(t => SendTapped.Invoke(t, new object[] { button }));
+                var popup = PopupNavigation.Instance.PopupStack.Last();
+                if (tick)
+                {
+                    Descendants(popup).OfType<CheckBox>().Single(b => Descendants(b.Parent).OfType<Label>().Any(l => l.Text == name)).IsChecked = true;
+                }
+                foreach (var text in tick ? new[] { "Save" } : new[] { "Reset", "Save" })
+                {
+                    Descendants(popup).OfType<Button>().Single(b => b.Text == text.ProvideValue()).SendClicked();
+                }
+                return true;
+            });
+
+            for (var round = 0; round < 3; round++)
+            {
+                // The map's further fetch ends first.
+                System.Threading.Thread.Sleep(1000);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => SaveSubDistricts(true), 30000));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => SaveSubDistricts(false), 30000));
+            }
+
+            Assert.True(Until(() => SameIds(PinIds(TabMap), all) && OnMain(() => ((View)button.Parent).IsVisible)), string.Join(" ", PinIds(TabMap)));
         }
     }
 }

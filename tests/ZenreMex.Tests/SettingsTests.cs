@@ -233,6 +233,32 @@ namespace ZenreMex.Tests.Settings
         }
 
         [Fact]
+        public void ACityChosenInTheFilters_ReachesTheFeedAndTheMap()
+        {
+            FirstRun();
+            var map = ShowTab<MapPage>();
+            var pins = ((Xamarin.Forms.GoogleMaps.Map)typeof(MapPage).GetField("map", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map)).Pins;
+            Assert.True(Until(() => OnMain(() => pins.Count) > 0));
+            ShowTab<SettingsPage>();
+            Assert.True(Program.Phone.Tap("Filters".ProvideValue()));
+            Assert.True(Until(() => Program.Phone.CurrentPage is FirstRunPage));
+            var warsaw = "Warsaw".ProvideValue();
+            OnMain(() =>
+            {
+                var picker = Views().OfType<Picker>().First(p => p.ItemsSource != null && p.ItemsSource.Cast<object>().Contains(warsaw));
+                return picker.SelectedIndex = picker.ItemsSource.IndexOf(warsaw);
+            });
+
+            Assert.True(Program.Phone.Tap("OK"));
+
+            bool InWarsaw(string id) => App.AppDataSource.GetFlat(id)?.Region == Bravetec.Common.Core.Entities.Region.Warsaw;
+            var feed = OnMain(() => (FlatsPageViewModel)App.RootPage.Children.OfType<FlatsPage>().Single().BindingContext);
+            Assert.True(Until(() => OnMain(() => feed.Flats.Count > 0 && feed.Flats.All(f => InWarsaw(f.Id)))));
+            Assert.True(Until(() => OnMain(() => pins.Count > 0 && pins.All(p => InWarsaw(p.Tag.ToString())))));
+            Assert.False(OnMain(() => ((View)typeof(MapPage).GetField("SetupSubDistrictsButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map)).IsVisible));
+        }
+
+        [Fact]
         public void ClearData_EmptiesTheCache()
         {
             FirstRun();

@@ -491,5 +491,23 @@ namespace ZenreMex.ViewModel
             // Progress is shown from construction, until loading code hides it.
             ProgressVisibility = true;
         }
+
+        /// <summary>
+        /// Closing the filters after a change refreshes the feed and the map; a new city is also
+        /// announced to the pages that follow it.
+        /// </summary>
+        internal override void OnDisappearing()
+        {
+            if (ForceRefresh)
+            {
+                ForceRefresh = false;
+                App.ForceRefresh = true;
+            }
+
+            if (RegionChanged)
+            {
+                App.SendMessage(new Messages.Map.RegionChangedMessage(), GetType());
+            }
+        }
     }
 }

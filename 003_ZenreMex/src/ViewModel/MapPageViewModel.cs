@@ -203,7 +203,9 @@ namespace ZenreMex.ViewModel
                     await Task.Delay(3000);
                     // This load is the reload the stopped loaders asked for; their scheduled call,
                     // which the guard above may have turned away, must not swallow a later one.
-                    _interrupted = false;
+                    // A loader that ended without seeing its stop request must not stop the next
+                    // one, which would clear these pins and leave its reload to that guard.
+                    _interrupted = _backgroundLoad1Interrupted = _backgroundLoad2Interrupted = false;
                 }
                 // MapLocker is static, so this serialises loads across all instances of this view
                 // model. It is released in the finally block, and OnDisappearing also releases it.

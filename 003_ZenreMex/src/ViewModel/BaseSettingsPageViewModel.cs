@@ -262,7 +262,7 @@ namespace ZenreMex.ViewModel
         private string _metroSelectedFilterType;
 
         /// <summary>
-        /// Becomes true only once a real region is picked through the UI; nothing here resets it.
+        /// Becomes true once a real region is picked through the UI, until OnDisappearing announces it.
         /// </summary>
         public bool RegionChanged { get; private set; }
 
@@ -506,6 +506,7 @@ namespace ZenreMex.ViewModel
 
             if (RegionChanged)
             {
+                RegionChanged = false;
                 App.SendMessage(new Messages.Map.RegionChangedMessage(), GetType());
             }
         }

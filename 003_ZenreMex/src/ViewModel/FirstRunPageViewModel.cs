@@ -74,6 +74,8 @@ namespace ZenreMex.ViewModel
                 {
                     SettingsSaver.IsDefault = false;
                     App.ForceRefresh = true;
+                    // This refresh covers the filters chosen here: closing asks no second one.
+                    ForceRefresh = false;
                 }
             }
 

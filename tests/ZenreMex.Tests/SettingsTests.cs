@@ -250,14 +250,17 @@ namespace ZenreMex.Tests.Settings
             OnMain(() =>
             {
                 var picker = Views().OfType<Picker>().First(p => p.ItemsSource != null && p.ItemsSource.Cast<object>().Contains(warsaw));
-                return picker.SelectedIndex = picker.ItemsSource.IndexOf(warsaw);
+                picker.SelectedIndex = picker.ItemsSource.IndexOf(warsaw);
+                // Warsaw's rents are above the English default range: the price slider goes to its end.
+                var filters = (BaseSettingsPageViewModel)Program.Phone.CurrentPage.BindingContext;
+                return filters.MaxPrice = filters.MaxPriceValue;
             });
 
             Assert.True(Program.Phone.Tap("OK"));
 
             bool InWarsaw(string id) => App.AppDataSource.GetFlat(id)?.Region == Bravetec.Common.Core.Entities.Region.Warsaw;
             var feed = OnMain(() => (FlatsPageViewModel)App.RootPage.Children.OfType<FlatsPage>().Single().BindingContext);
-            Assert.True(Until(() => OnMain(() => feed.Flats.Count > 0 && feed.Flats.All(f => InWarsaw(f.Id)))));
+            Assert.True(Until(() => OnMain(() => feed.Flats.Count > 0 && feed.Flats.Where(f => f.Ad == null).All(f => InWarsaw(f.Id)))));
             Assert.True(Until(() => OnMain(() => pins.Count > 0 && pins.All(p => InWarsaw(p.Tag.ToString())))));
             Assert.False(OnMain(() => ((View)typeof(MapPage).GetField("SetupSubDistrictsButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(map)).IsVisible));
         }

@@ -78,14 +78,13 @@ namespace ZenreMex.FastGrid
         Label _adLabel;
         CachedImage _adImage;
         Grid _grid;
-        static bool _isFavorite;
+        bool _isFavorite;
 
         #endregion
 
         public FlatCell()
         {
-            // This is a static field, so every FlatCell instance reads the value from the most
-            // recently constructed cell. When true, the "viewed" badge is never shown.
+            // When true, the "viewed" badge is never shown.
             _isFavorite = GetType() == typeof(FavoriteFlatCell);
         }
 
@@ -656,7 +655,7 @@ namespace ZenreMex.FastGrid
             _grid.Children.Add(_lastLineStackLayout, 0, 4);
             // The ad frame is added last and spans all five rows so it covers the whole cell. The
             // ad label goes in row 0 above it.
-            _grid.Children.Add(_adFrame, 0, 1);
+            _grid.Children.Add(_adFrame, 0, 0);
             _grid.Children.Add(_adLabel, 0, 0);
             Grid.SetRowSpan(_adFrame, 5);
             View = _grid;
@@ -806,6 +805,7 @@ namespace ZenreMex.FastGrid
                 _price.Margin = new Thickness(-5, 0, 0, 0);
                 _price.Padding = App.IsAndroid ? new Thickness(0) : new Thickness(0, 1, 0, 0);
                 _price.Text = "/" + "Day".ProvideValue();
+                _price.IsVisible = true;
                 // Example: FloorNumber 3 and FloorTotal 9 give "3/9".
                 _floor.Text = $"{bindingContext.Options.FloorNumber}/{bindingContext.Options.FloorTotal}";
                 _floor.IsVisible = _floorImage.IsVisible = bindingContext.FloorVisibleForShort;
@@ -942,7 +942,8 @@ namespace ZenreMex.FastGrid
             {
                 case "Viewed":
                     // The badge appears 800 ms after the listing is marked viewed. Viewed is read
-                    // again after the delay, so a listing unmarked in the meantime shows no badge.
+                    // again after the delay from the listing the cell shows then, so a listing
+                    // unmarked or recycled away in the meantime shows no stale badge.
                     if (bindingContext.Viewed && !_isViewedFrame.IsVisible)
                     {
                         Task.Factory.StartNew(async () =>
@@ -950,7 +951,7 @@ namespace ZenreMex.FastGrid
                             await Task.Delay(TimeSpan.FromMilliseconds(800));
                             App.BeginInvokeOnMainThread(() =>
                             {
-                                _isViewedFrame.IsVisible = bindingContext.Viewed && !_isFavorite;
+                                _isViewedFrame.IsVisible = (BindingContext as FlatMobile)?.Viewed == true && !_isFavorite;
                             }, GetType(), false);
                         });
                     }
@@ -995,8 +996,8 @@ namespace ZenreMex.FastGrid
             else
             {
                 _note.IsVisible = false;
-                _isViewedFrame.IsVisible = bindingContext.Viewed && !_isFavorite;
             }
+            _isViewedFrame.IsVisible = bindingContext.Viewed && !_isFavorite;
         }
 
     }

@@ -53,13 +53,13 @@ namespace ZenreMex.ViewModel
                   sw.Start();
                   App.BeginOperation(GetType(), message.GetType(), ".ctor", 135);
                   // Only a subscription that has just become active triggers a reload. Clearing
-                  // _pins makes the next OnAppearing pass its empty-pins check, so the limited
-                  // free set is replaced by the premium one.
+                  // _pins and _tags makes the next OnAppearing pass its empty-pins check, so the
+                  // limited free set is replaced by the premium one.
                   if (message.IsActiveNow)
                   {
                       OnPropertyChanged(nameof(IsPremium));
                       ShowSkippedBanner = false;
-                      _pins.Clear();
+                      ClearPinsAndTags();
                       // OnAppearing is started on the main thread because it sets bound properties
                       // and sends map messages.
                       App.BeginInvokeOnMainThread(() => { OnAppearing(null); }, GetType(),
@@ -208,8 +208,9 @@ namespace ZenreMex.ViewModel
                     _interrupted = _backgroundLoad1Interrupted = _backgroundLoad2Interrupted = false;
                 }
                 // MapLocker is static, so this serialises loads across all instances of this view
-                // model. It is released in the finally block, and OnDisappearing also releases it.
+                // model. The finally block releases it, or OnDisappearing if that comes first.
                 await MapLocker.WaitAsync();
+                _holdsMapLocker = 1;
                 try
                 {
                     IEnumerable<FlatMobile> flats;
@@ -282,7 +283,7 @@ namespace ZenreMex.ViewModel
                             if (splitList.Length > 1)
                             {
                                 _backgroundLoad1InProgress = true;
-                                _backgroundLoadings++;
+                                Interlocked.Increment(ref _backgroundLoadings);
                                 App.SendMessage(new MapSpinnerMessage(false), GetType(), nameof(OnAppearing), 326);
                                 App.SendMessage(new MapSpinnerMessage(true, true), GetType(), nameof(OnAppearing),
                                                 327);
@@ -314,13 +315,13 @@ namespace ZenreMex.ViewModel
                                                                       nameof(OnAppearing), 347);
                                                       Thread.Sleep(150);
                                                   }
-                                                  _backgroundLoadings--;
+                                                  Interlocked.Decrement(ref _backgroundLoadings);
                                                   _backgroundLoad1InProgress = false;
-                                                  // Paging continues only when the first fetch came
-                                                  // back below LimitToLoadMore, which is 9999 on
-                                                  // Android. Otherwise the spinner is switched over to
-                                                  // its finished state.
-                                                  if (flatsArray.Length < LimitToLoadMore)
+                                                  // Paging continues only when the loop was not
+                                                  // interrupted and the first fetch came back below
+                                                  // LimitToLoadMore, which is 9999 on Android. Otherwise
+                                                  // the spinner is switched over to its finished state.
+                                                  if (!_interrupted && flatsArray.Length < LimitToLoadMore)
                                                   {
                                                       LoadBatchPackages(App.IsPremiumUser ? PremiumBatchSize : LimitToLoadMoreFree);
                                                   }
@@ -361,7 +362,10 @@ namespace ZenreMex.ViewModel
                 finally
                 {
                     ProgressVisibility = false;
-                    MapLocker.Release();
+                    if (Interlocked.Exchange(ref _holdsMapLocker, 0) == 1)
+                    {
+                        MapLocker.Release();
+                    }
                 }
                 LoadCompleted = true;
             }
@@ -382,7 +386,10 @@ namespace ZenreMex.ViewModel
                 App.SendMessage(new CancelMapFilterSetupMessage(), GetType(), nameof(OnDisappearing), 587);
                 ShowSetupFilter = true;
             }
-            MapLocker.Release();
+            if (Interlocked.Exchange(ref _holdsMapLocker, 0) == 1)
+            {
+                MapLocker.Release();
+            }
         }
 
 
@@ -667,10 +674,9 @@ namespace ZenreMex.ViewModel
 
                     positionCounterMetro++;
                 }
-                // Dictionary.Add throws if the same line is added twice. That can happen when more
-                // than one metro filter is enabled at once, for example the "any" filter together
-                // with station filters.
-                savedPlygonsMessage.MetroPolygons.Add(line,_savedMetroList);
+                // The same line may come twice when more than one metro filter is enabled at once,
+                // for example the "any" filter together with station filters; it is drawn once.
+                savedPlygonsMessage.MetroPolygons[line] = _savedMetroList;
             }
 
             void ProcessMetroLineWarsaw(MetroWarsaw line)
@@ -799,6 +805,10 @@ namespace ZenreMex.ViewModel
         /// raises its count, and then more than one load can run at once.
         /// </summary>
         private static readonly SemaphoreSlim MapLocker = new SemaphoreSlim(1);
+        /// <summary>
+        /// 1 while this instance holds MapLocker, so that only the holder releases it, and only once.
+        /// </summary>
+        private int _holdsMapLocker;
 
         /// <summary>
         /// Cuts the list into consecutive chunks of nSize, with the last chunk holding the
@@ -832,7 +842,7 @@ namespace ZenreMex.ViewModel
                               var tagsDelta = 999;
                               var tagsCount = _tags.Count;
                               var emptyBatches = 0;
-                              _backgroundLoadings++;
+                              Interlocked.Increment(ref _backgroundLoadings);
                               _backgroundLoad2InProgress = true;
                               App.SendMessage(new MapSpinnerMessage(true, true), GetType(), nameof(OnAppearing), 429);
                               // The loop stops after two fetches in a row that added no tags, or
@@ -900,7 +910,7 @@ namespace ZenreMex.ViewModel
                                       emptyBatches = 0;
                                   }
                               }
-                              _backgroundLoadings--;
+                              Interlocked.Decrement(ref _backgroundLoadings);
                               _backgroundLoad2InProgress = false;
                               // The spinner is shown as finished only after the last background
                               // loader has ended.

@@ -399,6 +399,38 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
+        public void LeavingTheMapTab_ReleasesNoLoadLockItDoesNotHold()
+        {
+            var feed = StartOnFeed();
+            ShowMapWithFeedPins(feed);
+            var locker = (System.Threading.SemaphoreSlim)typeof(MapPageViewModel)
+                .GetField("MapLocker", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.True(Until(() => !OnMain(() => ((MapPageViewModel)MapTab.BindingContext).ProgressVisibility)));
+            var free = locker.CurrentCount;
+
+            ShowTab<FlatsPage>();
+            ShowTab<MapPage>();
+            ShowTab<FlatsPage>();
+
+            Assert.Equal(free, locker.CurrentCount);
+        }
+
+        [Fact]
+        public void APaidUsersMap_DrawsEachMetroLineOnce_WhenAnyStationAndAStationAreBothStored()
+        {
+            var feed = StartOnFeed();
+            // Left stored by an earlier choice: "any station" beside a station on the blue line.
+            SettingsSaver.MetroAnyFilterEnabled = true;
+            SettingsSaver.MetroStationsFilterEnabled = true;
+            App.DbInstance.SaveNewInTable(new MetroMinskFilterItem(Metro.Akademia)).Wait();
+            LiteDbEngine.SavedMetroFilterIsInited = false;
+
+            RestorePremiumAtTheDrawButton(feed);
+
+            Assert.True(Until(() => OnMain(() => TabMap.Polygons.Count) == 3), OnMain(() => TabMap.Polygons.Count).ToString());
+        }
+
+        [Fact]
         public void SubDistrictsClearedAsSoonAsTheMapShowsTheirChoice_BringEveryPinBack()
         {
             var feed = StartOnFeed();

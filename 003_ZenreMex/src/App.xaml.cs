@@ -223,6 +223,7 @@ namespace ZenreMex
             // token is sent once: after it is sent, TokenSent stops repeat sends.
             if (WasSleeping)
             {
+                var sleeps = _sleeps;
                 Task.Run(
                         async () =>
                         {
@@ -246,7 +247,8 @@ namespace ZenreMex
                                 SettingsSaver.TokenSent = true;
                             }
 
-                            WasSleeping = false;
+                            if (sleeps == _sleeps)
+                                WasSleeping = false;
                         })
                     .Forget();
             }
@@ -260,6 +262,7 @@ namespace ZenreMex
             {
                 SendMessage(new ShowBannerMessage(false), GetType());
                 WasSleeping = true;
+                _sleeps++;
                 Log.D(this, $" Called");
             }
         }
@@ -272,6 +275,7 @@ namespace ZenreMex
 
             if (WasSleeping)
             {
+                var sleeps = _sleeps;
                 Task.Run(
                         async () =>
                         {
@@ -288,8 +292,10 @@ namespace ZenreMex
                             await Task.Delay(TimeSpan.FromSeconds(3));
 
                             // WasSleeping stays true for 3 s after refresh is requested. A resume
-                            // arriving within that window starts another refresh.
-                            WasSleeping = false;
+                            // arriving within that window starts another refresh; a sleep within it
+                            // keeps the flag for the next resume.
+                            if (sleeps == _sleeps)
+                                WasSleeping = false;
                         })
                     .Forget();
             }
@@ -394,6 +400,8 @@ namespace ZenreMex
         public static bool FavoriteFlatsPageIsInited { get; set; }
         public static bool FlatsVkPageIsInited { get; set; }
         public static bool WasSleeping { get; set; }
+        // Counts the sleeps that set WasSleeping, so a refresh clears it only if none came since.
+        private static int _sleeps;
 
         public static bool IsSmallScreen { get; set; }
         public static bool IsMediumScreen { get; set; }

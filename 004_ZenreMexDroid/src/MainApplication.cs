@@ -75,18 +75,18 @@ namespace ZenreMex.Droid
             _tgHelper.PostToChat(e.Exception);
         }
 
-        private async void CurrentDomainOnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+        private void CurrentDomainOnUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             if (e.ExceptionObject is Exception ex)
             {
-                await new CrashLogManager().LogMsg(Level.Critical, ex.GetType().ToString(), ex.ToString());
+                new CrashLogManager().LogMsg(Level.Critical, ex.GetType().ToString(), ex.ToString()).Wait();
                 _tgHelper.PostToChat(ex);
             }
         }
 
-        private static async void UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs unhandledExceptionEventArgs)
+        private static void UnhandledExceptionRaiser(object sender, RaiseThrowableEventArgs unhandledExceptionEventArgs)
         {
-            await new CrashLogManager().LogMsg(Level.Critical, unhandledExceptionEventArgs.Exception.GetType().ToString(), unhandledExceptionEventArgs.Exception.ToString());
+            new CrashLogManager().LogMsg(Level.Critical, unhandledExceptionEventArgs.Exception.GetType().ToString(), unhandledExceptionEventArgs.Exception.ToString()).Wait();
             _tgHelper.PostToChat(unhandledExceptionEventArgs.Exception);
         }
 

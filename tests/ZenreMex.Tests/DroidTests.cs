@@ -92,9 +92,14 @@ namespace ZenreMex.Tests
         {
             _program.Start();
             var text = "Java failure " + Guid.NewGuid().ToString("N");
+            // A long message (a server's error page, say) is written to the log in more than one go.
+            var message = text + " " + string.Concat(Enumerable.Repeat("Server error. ", 400));
 
-            AndroidHost.RaiseUnhandledException(new Java.Lang.IllegalArgumentException(text));
-            AndroidHost.RaiseUnhandledException(new Java.Lang.IllegalArgumentException(text));
+            AndroidHost.RaiseUnhandledException(new Java.Lang.IllegalArgumentException(message));
+            // The runtime ends the process once the handler returns: by then the report is out.
+            Assert.Contains(text, CrashLog());
+            Assert.Contains(text, Chat(TgHelper.ChatId));
+            AndroidHost.RaiseUnhandledException(new Java.Lang.IllegalArgumentException(message));
 
             Assert.True(Until(() => CrashLog().Split('\n').Count(l => l.Contains(text)) == 2));
             Assert.True(Until(() => Chat(TgHelper.ChatId).Contains(text)));
@@ -211,12 +216,12 @@ namespace ZenreMex.Tests
                 var rounded = new RoundedFrame { BorderSize = 3, BorderColor = Color.Red, CornerRadius = 8, BackgroundColor = Color.Blue };
                 var renderer = Assert.IsType<RoundedFrameRenderer>(Platform.CreateRendererWithContext(rounded, phone.Activity));
                 var background = Assert.IsType<GradientDrawable>(renderer.Control.Background);
-                Assert.Equal(3, background.StrokeWidth);
+                Assert.Equal((int)(3 * density), background.StrokeWidth);
                 Assert.Equal(Color.Red.ToAndroid(), background.StrokeColor);
                 Assert.Equal(8 * density, background.CornerRadius);
                 Assert.Equal(Color.Blue.ToAndroid(), background.Color);
                 rounded.BorderSize = 5;
-                Assert.Equal(5, ((GradientDrawable)renderer.Control.Background).StrokeWidth);
+                Assert.Equal((int)(5 * density), ((GradientDrawable)renderer.Control.Background).StrokeWidth);
 
                 var frame = new MyFrame { BorderWidth = 4, BorderColor = Color.Green, CornerRadius = 12, BackgroundColor = Color.White, BackColor = Color.Gray };
                 var frameRenderer = Assert.IsType<MyFrameRenderer>(Platform.CreateRendererWithContext(frame, phone.Activity));
@@ -265,6 +270,13 @@ namespace ZenreMex.Tests
                 reports.Clear();
                 view.EventsCoords = TouchAwareView.ReportedEventsCoords.Screen;
                 view.EventsUnit = TouchAwareView.ReportedEventsUnit.Raw;
+                renderer.RaiseTouch(MotionEventActions.Down, 10, 20);
+                renderer.RaiseTouch(MotionEventActions.Up, 10, 20);
+                Assert.Equal(new[] { "down 110 220", "up 110 220" }, reports);
+
+                // Pixels: the platform's positions are pixels already.
+                reports.Clear();
+                view.EventsUnit = TouchAwareView.ReportedEventsUnit.Px;
                 renderer.RaiseTouch(MotionEventActions.Down, 10, 20);
                 renderer.RaiseTouch(MotionEventActions.Up, 10, 20);
                 Assert.Equal(new[] { "down 110 220", "up 110 220" }, reports);

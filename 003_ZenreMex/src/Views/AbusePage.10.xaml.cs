@@ -42,6 +42,7 @@ namespace ZenreMex.Views
                 if (string.IsNullOrWhiteSpace(Text))
                 {
                     errorText = AppResources.ContentCantBeEmpty;
+                    InformationPopup.MakeText(Content, errorText, true);
                     return;
                 }
 
@@ -78,8 +79,9 @@ namespace ZenreMex.Views
             }
             catch (System.Exception exception)
             {
-                // Exceptions are only logged here; nothing is shown to the user.
+                // Exceptions are logged and the generic error is shown to the user.
                 exception.Log();
+                InformationPopup.MakeText(Content, errorText, true);
             }
         }
 

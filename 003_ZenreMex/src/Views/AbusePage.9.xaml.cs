@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenreMex.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AbusePage : BaseContentPage
     {
         public AbusePage()

@@ -27,7 +27,7 @@ namespace ZenreMex.Views
 
             try
             {
-                PopupNavigation.Instance.PopAllAsync();
+                await PopupNavigation.Instance.PopAllAsync();
             }
             catch
             {

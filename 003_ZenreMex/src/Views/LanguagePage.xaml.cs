@@ -13,7 +13,7 @@ namespace ZenreMex.Views
 		/// <summary>
 		/// Sent by Continue, and each language tap overwrites it.
 		/// </summary>
-		string _eventName = "start_ru";
+		string _eventName = "start_en";
 
 		public LanguagePage()
 		{
@@ -70,7 +70,7 @@ namespace ZenreMex.Views
 
 		void Pl_OnTapped(object sender, EventArgs e)
 		{
-			_eventName = "start_ge";
+			_eventName = "start_pl";
 			Utils.SettingsSaver.DisplayLanguage = Language.Polish;
 			LanguageLabel.Text = "Język interfejsu 🌐";
 			ContinueButton.Text = "Dalej";

@@ -16,7 +16,6 @@ using System.Timers;
 
 namespace ZenreMex.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : BaseContentPage
     {
         /// <summary>

@@ -171,9 +171,9 @@ namespace ZenreMex.Views
                 var max = App.IsAndroid ? 129 : 159;
                 SearchPromptsScroll.Padding = App.IsAndroid ? new Thickness(0) : new Thickness(0, -25, 0, 0);
 
-                // Up to five prompts the list fits them exactly; more are capped and scroll. On
-                // Android 3 prompts give 3 × 43 = 129, the same as the cap.
-                SearchPrompts.HeightRequest = ViewModelCasted.SearchPrompts.Count > 5 ? max : ViewModelCasted.SearchPrompts.Count * cellHeight;
+                // Prompts that fit under the cap get their exact height; more are capped and scroll.
+                // On Android 3 prompts give 3 × 43 = 129, the same as the cap.
+                SearchPrompts.HeightRequest = ViewModelCasted.SearchPrompts.Count * cellHeight > max ? max : ViewModelCasted.SearchPrompts.Count * cellHeight;
                 // With no prompts the height is 0, so the hint label shows again.
                 PromptLabel.IsVisible = SearchPrompts.HeightRequest < 10;
             }

@@ -96,10 +96,10 @@ namespace ZenreMex.Views
                         }
                         App.IsPopupPresenting = false;
                         // IsPopupPresenting is cleared after the prompt closes and set again 300
-                        // ms later; this continuation runs off the UI thread because of
-                        // ConfigureAwait(false).
+                        // ms later if a pop-up is still open; this continuation runs off the UI
+                        // thread because of ConfigureAwait(false).
                         await Task.Delay(300).ConfigureAwait(false);
-                        App.IsPopupPresenting = true;
+                        App.IsPopupPresenting = PopupNavigation.Instance.PopupStack.Count > 0;
                     }, GetType());
                 }
                 // Closing runs whether or not the push prompt was queued; the prompt is posted to

@@ -146,9 +146,9 @@ namespace ZenreMex.Views
                         }
                         App.IsPopupPresenting = false;
                         // App.IsPopupPresenting is cleared for 300 ms after the alert closes, then
-                        // set again because this pop-up is still showing.
+                        // set again if this pop-up (or another) is still showing.
                         await Task.Delay(300).ConfigureAwait(false);
-                        App.IsPopupPresenting = true;
+                        App.IsPopupPresenting = PopupNavigation.Instance.PopupStack.Count > 0;
                     });
             });
         }

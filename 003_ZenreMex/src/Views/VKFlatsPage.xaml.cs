@@ -16,6 +16,7 @@ namespace ZenreMex.Views
     {
 		private bool IsFlatClicked;
 		private bool DoubleTapInvoked;
+		private Timer dblTapTimer;
 		VkFlatsPageViewModel ViewModelCasted => MViewModel as VkFlatsPageViewModel;
 
 		public VKFlatsPage() : base(null, false)
@@ -48,6 +49,7 @@ namespace ZenreMex.Views
 			if (!(item is FlatVk flat) || IsFlatClicked || DoubleTapInvoked)
 				return;
 
+			IsFlatClicked = true;
 			flat.Viewed = true;
 			await App.DbInstance.SaveChangesInTable<FlatVk>(flat);
 
@@ -61,7 +63,6 @@ namespace ZenreMex.Views
 			if (flatVk != null)
 				flatVk.Viewed = true;
 
-			IsFlatClicked = true;
 			// Closed posts open the owner's profile instead of the post link.
 			var uriStr = flat.Closed ? $"https://vk.com/id{flat.OwnerId}" : flat.VkLink;
 			IsFlatClicked = false;
@@ -80,7 +81,7 @@ namespace ZenreMex.Views
 
 			// The flag clears after 3 seconds, so single taps stay ignored for that span after a
 			// report.
-			var dblTapTimer = new Timer(Callback, null, TimeSpan.FromSeconds(3), Timeout.InfiniteTimeSpan);
+			dblTapTimer = new Timer(Callback, null, TimeSpan.FromSeconds(3), Timeout.InfiniteTimeSpan);
 		}
 
 		private void Callback(object state)

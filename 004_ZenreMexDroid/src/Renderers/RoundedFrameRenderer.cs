@@ -30,15 +30,15 @@ namespace ZenreMex.Droid.Renderers
         }
 
         /// <summary>
-        /// Border size is truncated to whole pixels, while only the corner radius goes through
-        /// scaled-to-pixel conversion.
+        /// Border size and corner radius both go through scaled-to-pixel conversion; the border is
+        /// then truncated to whole pixels.
         /// </summary>
         void SetAttributes()
         {
             if (Control != null && Element != null)
             {
                 var gradientDrawable = new GradientDrawable();
-                gradientDrawable.SetStroke((int)Element.BorderSize, Element.BorderColor.ToAndroid());
+                gradientDrawable.SetStroke((int)DimenUtil.ScaledToPx(Context, Element.BorderSize), Element.BorderColor.ToAndroid());
                 gradientDrawable.SetCornerRadius(DimenUtil.ScaledToPx(Context, Element.CornerRadius));
                 gradientDrawable.SetColor(Element.BackgroundColor.ToAndroid());
                 // A new drawable is built on every call, so each property change fully replaces

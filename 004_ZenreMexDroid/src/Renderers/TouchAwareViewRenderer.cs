@@ -49,13 +49,13 @@ namespace ZenreMex.Droid.Renderers
                 case TouchAwareView.ReportedEventsUnit.Dp:
                     {
                         // Dp requests convert raw pixel positions to scaled units; Px requests
-                        // apply the opposite conversion.
+                        // take them as they are.
                         return mDimenUtil.PxToScaled(raw);
                     }
 
                 case TouchAwareView.ReportedEventsUnit.Px:
                     {
-                        return mDimenUtil.ScaledToPx(raw);
+                        return raw;
                     }
 
                 default:

@@ -4,7 +4,7 @@ namespace ZenreMex.Controls.Toggle
 {
     /// <summary>
     /// A view whose background the platform draws rounded (CornerRadius, in scaled units) with a
-    /// BorderSize-pixel border in BorderColor, filled with BackgroundColor.
+    /// BorderSize-wide border (in scaled units too) in BorderColor, filled with BackgroundColor.
     /// </summary>
     public class RoundedFrame : View
     {

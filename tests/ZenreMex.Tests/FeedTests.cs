@@ -151,6 +151,10 @@ namespace ZenreMex.Tests
 
             SettingsSaver.SortType = SortType.PriceAscending;
             ShowTab<FavoritesPage>();
+            // With nothing liked the favourites show their empty message, without the spinner.
+            var favourites = (FavoritesPageViewModel)OnMain(() => App.RootPage.Children.OfType<FavoritesPage>().Single().BindingContext);
+            Assert.True(Until(() => OnMain(() => favourites.NoFlats)));
+            Assert.False(OnMain(() => favourites.ProgressVisibility));
             ShowTab<FlatsPage>();
 
             Assert.True(Until(() =>

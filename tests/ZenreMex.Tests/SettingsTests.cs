@@ -266,6 +266,25 @@ namespace ZenreMex.Tests.Settings
         }
 
         [Fact]
+        public void Filters_KeepEveryCityInShortTermMode_AndAUsableSaleRange()
+        {
+            FirstRun();
+            // Polish lists Warsaw first: the short-term label takes Minsk's place, not Warsaw's.
+            App.DisplayLanguage = Bravetec.Common.Core.Entities.Language.Polish;
+            App.AdType = Bravetec.Common.Core.Entities.AdType.Short;
+            var filters = OnMain(() => new FirstRunPageViewModel(false, false));
+            Assert.Contains("Warsaw".ProvideValue(), filters.Regions);
+            Assert.Contains("MinskShort".ProvideValue(), filters.Regions);
+
+            // Stored sale prices 20 apart: the max is reset above the min.
+            App.AdType = Bravetec.Common.Core.Entities.AdType.Sale;
+            App.MinPrice = SettingsSaver.MinPrice = 50000;
+            App.MaxPrice = SettingsSaver.MaxPrice = 50020;
+            filters = OnMain(() => new FirstRunPageViewModel(false, false));
+            Assert.True(filters.MaxPrice > filters.MinPrice);
+        }
+
+        [Fact]
         public void ClearData_EmptiesTheCache()
         {
             FirstRun();
@@ -400,6 +419,22 @@ namespace ZenreMex.Tests.Settings
             SettingsSaver.StreetSearch = "Притыцкого";
             var feed = App.AppDataSource.GetFlatsAsync(0, true).Result.ToList();
             Assert.Equal(expected, feed.Select(f => f.Id).OrderBy(x => x));
+
+            // A typed street is saved after a picked one; picking a saved street again and the page
+            // showing again after a page over it add no row.
+            var entry = Views().OfType<Plugin.InputKit.Shared.Controls.AdvancedEntry>().First();
+            OnMain(() => entry.Text = "Сурганова");
+            TapView(Views().OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
+            OnMain(() => entry.Text = "Приты");
+            OnMain(() => { list.NotifyRowTapped(0, null); return 0; });
+            TapView(Views().OfType<Image>().First(i => i.GestureRecognizers.Count > 0));
+            var navigation = OnMain(() => App.RootPage.Navigation);
+            OnMain(() => navigation.PushAsync(new ContentPage(), false));
+            Assert.True(Until(() => !(Program.Phone.CurrentPage is StreetSearchPage)));
+            OnMain(() => navigation.PopAsync(false));
+            OnTop<StreetSearchPage>();
+            Assert.Equal(2, SettingsSaver.StreetSearches.Count);
+            Assert.Equal(SettingsSaver.StreetSearches, OnMain(() => model.SavedSearches.Select(s => s.Name).ToList()));
         }
 
         [Fact]

@@ -128,7 +128,7 @@ namespace ZenreMex.Tests
         }
 
         [Fact]
-        public void PremiumPopup_WithBillingUnpaid_FailsToBuyAndRestore()
+        public void PremiumPopup_WithBillingUnpaid_FailsToBuyAndRestore_BuyRestoresAnOwnedOne()
         {
             FirstRun();
             CrossInAppBilling.TestOwnedProducts.Clear();
@@ -146,6 +146,15 @@ namespace ZenreMex.Tests
 
             Assert.False(SettingsSaver.IsPremiumUser);
             Assert.False(App.IsPremiumUser);
+
+            // The store holds a subscription: a buy restores it and announces it as the restore
+            // does (the popup then offers pushes).
+            CrossInAppBilling.TestOwnedProducts.Add("flatty_month");
+            App.PurchaseHandled = false;
+            OnMain(() => { model.BuyCommand.Execute(null); return 0; });
+            Assert.True(Until(() => App.IsPremiumUser));
+            Assert.True(Until(() => App.PurchaseHandled, 5000));
+            CrossInAppBilling.TestOwnedProducts.Clear();
         }
     }
 }

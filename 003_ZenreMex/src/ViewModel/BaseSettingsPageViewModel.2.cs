@@ -427,13 +427,12 @@ namespace ZenreMex.ViewModel
             // ChangeProgramatically stays true for the whole load, so each setter below sees a
             // restored value rather than a user edit. It is cleared just before
             // ValidateMetroFilterSelection.
-            ProgressVisibility = true;
-            ChangeProgramatically = true;
             // Inited is reset by ClearFlatsListMessage, which forces a full reload on the next
             // appearance.
             if (!Inited)
             {
                 ProgressVisibility = true;
+                ChangeProgramatically = true;
                 CurrentYear = DateTime.Now.Year;
 
                 // The order of the region list depends on the language, and RegionIndex is later
@@ -528,9 +527,9 @@ namespace ZenreMex.ViewModel
                         break;
                     case AdType.Short:
                         SetAdTypeValues(MinShort, MaxShort, 5, _minMeterPriceDefault, _maxMeterPriceDefault);
-                        // In short-term mode the first list entry is replaced by the short-term
-                        // label. This requires Regions to hold at least one entry.
-                        Regions[0] = "MinskShort".ProvideValue();
+                        // In short-term mode the Minsk entry is replaced by the short-term
+                        // label. This requires Regions to hold the Minsk entry.
+                        Regions[Regions.IndexOf("Minsk".ProvideValue())] = "MinskShort".ProvideValue();
                         break;
                 }
                 // After the first session the current App prices are used. On the very first
@@ -559,10 +558,11 @@ namespace ZenreMex.ViewModel
                 }
 
                 // Min and max prices closer than 40 apart are treated as unusable, and the max is
-                // reset. For example, 500 and 520 give a MaxPrice of 1000.
+                // reset. For example, 500 and 520 give a MaxPrice of 1000; a sale gets the top of
+                // its range.
                 if (Math.Abs(MinPrice - MaxPrice) < 40)
                 {
-                    MaxPrice = 1000;
+                    MaxPrice = App.AdType == AdType.Sale ? _maxSale : 1000;
                 }
 
                 // On the first session the App values are seeded from the stored defaults, so

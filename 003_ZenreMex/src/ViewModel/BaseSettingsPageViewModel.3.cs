@@ -444,10 +444,11 @@ namespace ZenreMex.ViewModel
 							ChangeProgramatically = false;
 							OnPropertiesChanged();
 							// Every stored Minsk metro row is removed in the background. The call
-							// is not awaited, so SavedMetroFilterIsInited is cleared before the
-							// removal may have finished.
+							// is not awaited, so SavedMetroFilterIsInited is cleared again once the
+							// removal has finished, dropping rows a read reloaded meanwhile.
 							Task.Run(async () => { IEnumerable<MetroMinskFilterItem> savedFilter = await LiteDbEngine.ReadTable<MetroMinskFilterItem>();
-                                        await App.DbInstance.RemoveMany(savedFilter);});
+                                        await App.DbInstance.RemoveMany(savedFilter);
+                                        LiteDbEngine.SavedMetroFilterIsInited = false;});
                             LiteDbEngine.SavedMetroFilterIsInited = false;
                         }
                     }

@@ -84,14 +84,14 @@ namespace ZenreMex.ViewModel
             IsRefreshing = false;
         }
 
-        private void ItemSelectedCommandImpl(object item)
+        private async void ItemSelectedCommandImpl(object item)
         {
             if (item is FlatMobile flat && !IsFlatClicked)
             {
                 IsFlatClicked = true;
 
-                // Navigate is not awaited, so the flag is cleared straight after the call returns.
-                Navigate(new FlatDetailPage(new FlatDetailViewModel(flat.Id)));
+                // The flag is cleared only once the details page has been pushed.
+                await Navigate(new FlatDetailPage(new FlatDetailViewModel(flat.Id)));
 
                 IsFlatClicked = false;
             }
@@ -185,11 +185,11 @@ namespace ZenreMex.ViewModel
         }
         private void RefreshView(bool forceRefresh = false)
         {
-            try
+            // All work is posted to the main thread because it replaces the bound collection
+            // and changes UI flags.
+            App.BeginInvokeOnMainThread(async () =>
             {
-                // All work is posted to the main thread because it replaces the bound collection
-                // and changes UI flags.
-                App.BeginInvokeOnMainThread(async () =>
+                try
                 {
                     if (forceRefresh) ProgressVisibility = true;
 
@@ -203,9 +203,8 @@ namespace ZenreMex.ViewModel
                     // receiving per-item changes.
                     FavoritesFlats = new ObservableRangeCollection<FlatMobile>();
 
-                    // ConfigureAwait(false) means the rest of this lambda may continue off the
-                    // main thread.
-                    var flats = await App.AppDataSource.GetFavoritesFlatsAsync().ConfigureAwait(false);
+                    // The rest of this lambda continues on the main thread.
+                    var flats = await App.AppDataSource.GetFavoritesFlatsAsync();
 
                     foreach (var flat in flats)
                     {
@@ -219,25 +218,24 @@ namespace ZenreMex.ViewModel
 
                     Log.I(this, $"FavoritesFlats contains {FavoritesFlats.Count} elements");
 
-                    // The progress indicator is hidden only when items exist; with zero flats it
-                    // stays as set, and NoFlats becomes true.
-                    if (FavoritesFlats.Any()) ProgressVisibility = false;
+                    // The progress indicator is hidden; with zero flats NoFlats becomes true.
+                    ProgressVisibility = false;
 
                     IsBusy = false;
 
                     NoFlats = FavoritesFlats.Count == 0;
 
                     OnPropertiesChanged();
-                }, GetType());
-            }
-            catch (Exception ex)
-            {
-                Log.E(this, "FavoritesPageViewModel.RefreshView", ex);
+                }
+                catch (Exception ex)
+                {
+                    Log.E(this, "FavoritesPageViewModel.RefreshView", ex);
 
-                IsBusy = false;
+                    IsBusy = false;
 
-                ProgressVisibility = false;
-            }
+                    ProgressVisibility = false;
+                }
+            }, GetType());
         }
 
         private void RefreshDateMined()

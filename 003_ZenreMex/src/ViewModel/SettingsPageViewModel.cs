@@ -83,7 +83,7 @@ namespace ZenreMex.ViewModel
                 ForceRefresh = true;
                 SettingsSaver.MaxPins = value;
                 // ShowDisclaimer depends on MaxPins, so it is raised here; on the programmatic
-                // load path it is not re-raised.
+                // load path OnAppearing raises it.
                 OnPropertyChanged(nameof(ShowDisclaimer));
             }
         }
@@ -502,6 +502,7 @@ namespace ZenreMex.ViewModel
                 ExternalMap = App.ExternalMap;
 
                 MaxPins = SettingsSaver.MaxPins;
+                OnPropertyChanged(nameof(ShowDisclaimer));
                 
                 var user = await App.UserManager.GetActiveUser();
 

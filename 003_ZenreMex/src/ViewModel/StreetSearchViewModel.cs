@@ -65,9 +65,10 @@ namespace ZenreMex.ViewModel
         {
             base.OnAppearing(lNavigationInParams);
             
-            // Items are appended without clearing, so each appearance adds the stored searches to
-            // the list again; empty or null names are skipped.
+            // The list is refilled from the stored searches on each appearance; empty or null
+            // names are skipped.
             var savedSearches = SettingsSaver.StreetSearches;
+            SavedSearches.Clear();
 
             foreach (var search in savedSearches.Where(street => street.IsNotNullOrEmpty()))
             {
@@ -109,8 +110,7 @@ namespace ZenreMex.ViewModel
             {
                 var streetsList = SettingsSaver.StreetSearches;
                 
-                // Duplicates are not stored again, yet the visible list below still gets another
-                // item.
+                // Duplicates are not stored again, nor shown again in the visible list below.
                 if (streetsList == null)
                     streetsList = new List<string> { value };
                 else if (!streetsList.Contains(value))
@@ -121,7 +121,8 @@ namespace ZenreMex.ViewModel
                 // Forces the flats page to reload with the changed street filter.
                 App.FlatsPageIsInited = false;
                 
-                SavedSearches.Add(new SavedSearchItem { Name = value });
+                if (SavedSearches.All(x => x.Name != value))
+                    SavedSearches.Add(new SavedSearchItem { Name = value });
                 
                 App.SendMessage(new SavedSearchesChangedMessage());
 

@@ -170,7 +170,7 @@ namespace ZenreMex.ViewModel
 
         /// <summary>
         /// Returns true when an existing purchase was restored; unlike Restore, it shows nothing on
-        /// failure and sends no status message.
+        /// failure. A restored purchase sends the same status message as Restore.
         /// </summary>
         private async Task<bool> AutoRestore()
         {
@@ -179,6 +179,7 @@ namespace ZenreMex.ViewModel
             if (state)
             {
                 App.JustBoughtPremium = true;
+                App.SendMessage(new SubscriptionStatusChangedMessage(true), GetType());
                 App.ShowToast(TranslateExtension.ProvideValue("SubscriptionRestored"));
                 OnPropertiesChanged();
                 ProgressVisibility = false;

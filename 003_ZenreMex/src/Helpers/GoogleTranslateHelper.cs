@@ -86,9 +86,10 @@ namespace ZenreMex.Helpers
 	            else
 	            {
 		            // Elsewhere the first two and last two characters are cut off the raw
-		            // response; a result shorter than four characters throws and ends as null.
+		            // response and the JSON string between them is unescaped; a result shorter
+		            // than four characters throws and ends as null.
 		            var textWithoutPrefix = result.Remove(0, 2);
-		            return textWithoutPrefix.Remove(textWithoutPrefix.Length - 2, 2);
+		            return JsonConvert.DeserializeObject<string>("\"" + textWithoutPrefix.Remove(textWithoutPrefix.Length - 2, 2) + "\"");
 	            }
             }
             catch (Exception e)

@@ -60,7 +60,7 @@ namespace ZenreMex.Helpers
             new Street ("ул.","Азизова") ,
             new Street ("ул.","Азовская") ,
             new Street ("ул.","Айвазовского") ,
-            new Street ("ул.","Акадeмика Фёдорова") ,
+            new Street ("ул.","Академика Фёдорова") ,
             new Street ("ул.","Академическая") ,
             new Street ("ул.","Аладовых") ,
             new Street ("ул.","Александровская") ,

@@ -95,24 +95,21 @@ namespace ZenreMex.Helpers
 
             var text = GetExceptionDescription(ex, new StringBuilder());
 
-            // The ignore check runs on the truncated text, so a marker past 2899 characters is not
-            // matched.
-            if ( text.Length > 2900)
-            {
-                text = text.Substring(0, 2899);
-            }
-
+            // The ignore check runs on the whole text, before it is cut to 2899 characters.
             if (ignoreList.Any(x => text.Contains(x)))
             {
                 return;
             }
 
+            if ( text.Length > 2900)
+            {
+                text = text.Substring(0, 2899);
+            }
+
             // Null when no line is given, which concatenates as nothing.
             var addition = line > 0 ? " Line: " + line + ". " : null;
             var textToPost = GetHeader() + addition + Environment.NewLine + text;
-            // Only these three characters are percent-encoded; everything else goes into the query
-            // string as is.
-            var escapedText = textToPost.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26");
+            var escapedText = Uri.EscapeDataString(textToPost);
 
             var url = string.Format(urlFormat, token, chatId, escapedText);
 
@@ -131,7 +128,7 @@ namespace ZenreMex.Helpers
         public void PostToChat(string textToPost)
         {
             textToPost = GetHeader() + Environment.NewLine + textToPost;
-            var escapedText = textToPost.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26");
+            var escapedText = Uri.EscapeDataString(textToPost);
 
             var url = string.Format(urlFormat, token, chatId, escapedText);
 
@@ -152,7 +149,7 @@ namespace ZenreMex.Helpers
         {
             var textToPost = GetHeader() + Environment.NewLine + Environment.NewLine + "Отзыв:" + Environment.NewLine + review;
 
-            var escapedText = textToPost.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26");
+            var escapedText = Uri.EscapeDataString(textToPost);
 
             PostEscapedReview(escapedText);
         }
@@ -242,14 +239,14 @@ namespace ZenreMex.Helpers
                 // Only part 1 carries the header; later parts carry just their number, e.g. "2) "
                 // then the text.
                 var textToPost = $"{count}) {(count == 1 ? header : string.Empty)}{Environment.NewLine}{chunk}";
-                var escapedText = textToPost.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26");
+                var escapedText = Uri.EscapeDataString(textToPost);
 
                 string url = string.Format(urlFormat, token, chatId, escapedText);
 
                 var req = WebRequest.Create(url);
                 try
                 {
-                    using (var response = req.GetResponse().GetResponseStream())
+                    using (var response = (await req.GetResponseAsync()).GetResponseStream())
                     {
                     }
                 }
@@ -258,8 +255,8 @@ namespace ZenreMex.Helpers
                     System.Console.WriteLine(e);
                 }
 
-                // Blocks the thread for one second between parts to space out consecutive posts.
-                Task.Delay(TimeSpan.FromSeconds(1)).Wait();
+                // Waits one second between parts to space out consecutive posts.
+                await Task.Delay(TimeSpan.FromSeconds(1));
                 count++;
             }
 

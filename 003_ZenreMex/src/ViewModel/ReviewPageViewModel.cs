@@ -66,7 +66,7 @@ namespace ZenreMex.ViewModel
                 await Utils.ReviewsSender.SendReview(new Review()
                 {
                     ClientId = SettingsSaver.ClientId,
-                    UserMessage = message.Replace("+", "%2B").Replace("#", "%23").Replace("&", "%26")
+                    UserMessage = Uri.EscapeDataString(message)
                 });
                 HidePopup();
             }

@@ -36,6 +36,10 @@ namespace ZenreMex.Tests.Core
         public void CleanAndFormatAddress_NormaliseStreetAndMoveCityFirst()
         {
             Assert.Equal("Минск, Ленина, 5", "г. Минск, улица Ленина, д. 5".CleanAddress());
+            Assert.Equal("Минск, пр-т Независимости, 5", "Минск, проспект Независимости, 5".CleanAddress());
+            Assert.Equal("Минск, Независимости пр-т, 5", "Минск, Независимости просп., 5".CleanAddress());
+            Assert.Equal("Минск,Ленина", "Минск,Ленина,".CleanAddress(insertCommaBeforeHouse: true));
+            Assert.Equal("Минск,Ленина", ZenreMex.Utils.Extensions.StringExtensions.CleanAddress("Минск,Ленина,", insertCommaBeforeHouse: true));
             Assert.Equal("Минск, Ленина 5", "ул. Ленина 5, Минск".FormatAddress());
             Assert.Equal(MinskDistrict.Frunzenskiy, "Минск, Фрунзенский район, ул. Ленина 5".GetDistrictFromAddress());
         }

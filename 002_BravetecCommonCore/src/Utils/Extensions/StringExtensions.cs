@@ -554,7 +554,7 @@ namespace Bravetec.Common.Core.Utils.Extensions
             }
             // Must precede the next line, which would otherwise turn " просп," into " пр,".
             value = value.Replace(" просп,", " пр-т,");
-            value = value.Replace(" просп", " пр");
+            value = Regex.Replace(value, @" просп(?![\w.])", " пр");
             value = value.Replace(" просп.,", " пр-т,");
             value = value.Replace(" просп. ", " пр-т ");
             value = value.Replace(" проспект ", " пр-т ");
@@ -575,12 +575,12 @@ namespace Bravetec.Common.Core.Utils.Extensions
             }
 
             // Puts a comma before the last word, normally the house number: "Минск, Ленина 5"
-            // becomes "Минск, Ленина, 5". Skipped when there is no comma past position 0 or one
-            // already precedes that word.
+            // becomes "Минск, Ленина, 5". Skipped when there is no comma past position 0, no space,
+            // or one already precedes that word.
             if (insertCommaBeforeHouse)
             {
                 var index = value.LastIndexOf(",", StringComparison.InvariantCulture);
-                if (index > 0 && value[value.LastIndexOf(' ') - 1] != ',')
+                if (index > 0 && value.LastIndexOf(' ') > 0 && value[value.LastIndexOf(' ') - 1] != ',')
                 {
                     value = value.Insert(value.LastIndexOf(' '), ",");
                 }

@@ -62,9 +62,9 @@ namespace ZenreMex.Utils.Extensions
                     return Math.Abs(timeSpan.Hours) + " " + label;
                 }
 
-                // Yesterday is decided against the UTC date whatever the value's kind. The
-                // tolerance is there because a double is compared with 1.
-                if (Math.Abs((DateTime.UtcNow.Date - value.Date).TotalDays - 1) < 0.000001) return TranslateExtension.ProvideValue("Yesterday") + " " + value.ToString("HH:mm");
+                // Yesterday is decided against the date of the value's own clock. The tolerance is
+                // there because a double is compared with 1.
+                if (Math.Abs(((value.Kind == DateTimeKind.Local ? DateTime.Now.Date : DateTime.UtcNow.Date) - value.Date).TotalDays - 1) < 0.000001) return TranslateExtension.ProvideValue("Yesterday") + " " + value.ToString("HH:mm");
 
                 return value.ToString("dd.MM.yyyy HH:mm");
             }

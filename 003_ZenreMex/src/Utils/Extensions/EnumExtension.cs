@@ -282,7 +282,7 @@ namespace ZenreMex.Utils.Extensions
                     if (memInf.Length > 0)
                     {
                         var attrs = memInf[0].GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);
-                        var name = ((System.ComponentModel.DescriptionAttribute)attrs[0]).Description;
+                        var name = attrs.Length > 0 ? ((System.ComponentModel.DescriptionAttribute)attrs[0]).Description : null;
                         if (attrs.Length > 0)
                         {
                             // With a station filter on, the label starts at the first member whose
@@ -362,10 +362,9 @@ namespace ZenreMex.Utils.Extensions
                         if (counter > 0)
                             result.Append(", ");
                         result.Append(((System.ComponentModel.DescriptionAttribute)attrs[0]).Description);
+                        ++counter;
                     }
                 }
-
-                ++counter;
             }
 
             return result.ToString();

@@ -253,9 +253,8 @@ namespace ZenreMex.Utils.Extensions
             {
                 if (value.LastIndexOf(",", StringComparison.InvariantCulture) > 0)
                 {
-                    // Assumes a space exists after a comma; with no space LastIndexOf returns -1
-                    // and the index becomes -2.
-                    if(value[value.LastIndexOf(' ') - 1] != ',')
+                    // With no space at all there is no last word to separate.
+                    if(value.LastIndexOf(' ') > 0 && value[value.LastIndexOf(' ') - 1] != ',')
                     {
                         value = value.Insert(value.LastIndexOf(' '), ",");
                     }

@@ -10,9 +10,9 @@ namespace ZenreMex.Utils.Extensions
         /// </summary>
         public static void OnDetachedFromParent(this Element v)
         {
-            if (v is Layout<View> layout)
+            if (v is Layout layout)
             {
-                foreach (View child in layout.Children)
+                foreach (Element child in ((ILayoutController)layout).Children)
                 {
                     child.OnDetachedFromParent();
                 }

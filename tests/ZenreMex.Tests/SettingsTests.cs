@@ -56,6 +56,18 @@ namespace ZenreMex.Tests.Settings
             Assert.True(Until(ShowsMainPage));
         }
 
+        /// <summary>A new data folder whose database holds a row of the table that cannot be read back.</summary>
+        protected static string FolderWithUnreadableRow(string table)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "zenremex-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            using (var db = new LiteDB.LiteDatabase(Path.Combine(folder, "ZenreMex.db")))
+            {
+                db.GetCollection(table).Insert(new LiteDB.BsonDocument { ["_id"] = "bad", ["DatePosted"] = new LiteDB.BsonDocument { ["x"] = 1 } });
+            }
+            return folder;
+        }
+
         /// <summary>The main page is up (the page on top is then one of its tabs, or a popup over it).</summary>
         protected static bool ShowsMainPage() => OnMain(() =>
             Xamarin.Forms.Application.Current?.MainPage is NavigationPage navigation && navigation.RootPage is MainPage);
@@ -191,6 +203,16 @@ namespace ZenreMex.Tests.Settings
             Assert.True(Program.Phone.Tap(found[0].Message));
             Assert.True(Until(() => found[0].Viewed));
             Assert.True(Until(() => LiteDbEngine.ReadTable<FlatVk>().Result.Any(p => p.Id == "vk_101" && p.Viewed)));
+        }
+
+        [Fact]
+        public void VkTab_ListsPostsWhenAStoredPostCannotBeRead()
+        {
+            FirstRun(FolderWithUnreadableRow(nameof(FlatVk)));
+
+            var page = ShowTab<VKFlatsPage>();
+            var model = OnMain(() => (VkFlatsPageViewModel)page.BindingContext);
+            Assert.True(Until(() => model.FlatsVk.Count > 0 && !model.ProgressVisibility));
         }
     }
 
@@ -346,6 +368,19 @@ namespace ZenreMex.Tests.Settings
 
             OnTop<NewsPage>();
             Assert.True(Until(() => titles.All(Program.Phone.Texts().Contains)));
+        }
+
+        [Fact]
+        public void News_LoadsWhenAStoredMessageCannotBeRead()
+        {
+            FirstRun(FolderWithUnreadableRow(nameof(SystemMessage)));
+            ShowTab<SettingsPage>();
+
+            Assert.True(Program.Phone.Tap("News".ProvideValue()));
+
+            var page = OnTop<NewsPage>();
+            var model = OnMain(() => (NewsPageViewModel)page.BindingContext);
+            Assert.True(Until(() => model.SystemMessages.Count > 0 && !model.ProgressVisibility));
         }
 
         [Fact]

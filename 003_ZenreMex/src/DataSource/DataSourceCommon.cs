@@ -41,10 +41,12 @@ namespace ZenreMex.DataSource
             sw.Start();
             App.LockerRequest(callerType, context, line);
 
-            // Zero or a negative maxWait waits with no time limit.
+            // Zero or a negative maxWait waits with no time limit; a positive one that runs out
+            // throws, so the caller neither runs unprotected nor releases another holder's lock.
             if (maxWait > 0)
             {
-                _locker.Wait(maxWait);
+                if (!_locker.Wait(maxWait))
+                    throw new TimeoutException(context + ": lock not taken in " + maxWait + " ms");
             }
             else
             {

@@ -52,6 +52,7 @@ namespace ZenreMex.DataSource
 
         private async void InitializeAsync(bool skipApiCall = false)
         {
+            var locked = false;
             try
             {
                 var flatsWereLoaded = false;
@@ -61,6 +62,7 @@ namespace ZenreMex.DataSource
                 var flats = await LiteDbEngine.ReadTable<FlatMobile>();
 
                 LockLocker(GetType(), nameof(InitializeAsync), 51, 3000);
+                locked = true;
 
                 // Flats are added newest first, and each gets its relative-time text from its
                 // parse date.
@@ -77,6 +79,7 @@ namespace ZenreMex.DataSource
                 if (flatsWereLoaded)
                 {
                     ReleaseLocker(GetType(), nameof(InitializeAsync), 66);
+                    locked = false;
 
                     if (!SettingsSaver.IsInBackground)
                     {
@@ -109,7 +112,8 @@ namespace ZenreMex.DataSource
             }
             finally
             {
-                ReleaseLocker(GetType(), nameof(InitializeAsync), 102);
+                if (locked)
+                    ReleaseLocker(GetType(), nameof(InitializeAsync), 102);
             }
 
             // Each handler is unsubscribed before subscribing, so calling this method again does
@@ -787,6 +791,10 @@ namespace ZenreMex.DataSource
         public void Dispose()
         {
             _isInited = false;
+            MessagingCenter.Unsubscribe<AutoUpdateMessage>(this, AutoUpdateMessage.Key);
+            MessagingCenter.Unsubscribe<ResetHiddenMessage>(this, ResetHiddenMessage.Key);
+            MessagingCenter.Unsubscribe<AdOpenedMessage>(this, AdOpenedMessage.Key);
+            CrossConnectivity.Current.ConnectivityChanged -= ConnectivityChanged;
         }
     }
 }

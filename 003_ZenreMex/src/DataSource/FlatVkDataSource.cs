@@ -48,15 +48,17 @@ namespace ZenreMex.DataSource
                     FlatsVk.Add(item);
                 }
 
-                // _isInited stays false if reading the table throws, since the empty catch skips
-                // this step.
                 if(!_isInited)
                 {
                     _isInited = true;
                 }
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                // A table that cannot be read still ends loading, so reads do not wait for ever and
+                // go to the server for what is not cached.
+                Log.E(this, nameof(InitializeAsync), ex);
+                _isInited = true;
             }
             finally
             {
@@ -71,7 +73,9 @@ namespace ZenreMex.DataSource
 
             // The first page is taken from the cache; only when the region has nothing cached is
             // page zero asked from the server.
+            LockLocker(GetType());
             var resultList = FlatsVk.Where(x => x.Region == App.Region).OrderByDescending(x => x.DatePosted).Take(maxCount).ToList();
+            ReleaseLocker(GetType());
             if (resultList.Count == 0)
             {
                 var apiResponse = await _api.GetVkFlatsAsync(0).ConfigureAwait(false);
@@ -87,7 +91,9 @@ namespace ZenreMex.DataSource
 
             if (offset > 0)
             {
+                LockLocker(GetType());
                 resultList = FlatsVk.Where(x => x.Region == App.Region).OrderByDescending(x => x.DatePosted).Skip(offset).Take(maxCount).ToList();
+                ReleaseLocker(GetType());
                 // The server is asked again when the cached page is empty or the offset reaches
                 // past every cached listing, counted across all regions.
                 if (!resultList.Any() || offset >= FlatsVk.Count)

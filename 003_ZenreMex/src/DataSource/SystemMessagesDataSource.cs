@@ -44,15 +44,22 @@ namespace ZenreMex.DataSource
 
             // The table is read only while the set is empty, so a second start does not stack
             // duplicates.
-            if (SystemMessages.Count == 0)
+            try
             {
-                foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
+                if (SystemMessages.Count == 0)
                 {
-                    SystemMessages.Add(systemMessage);
+                    foreach (var systemMessage in await LiteDbEngine.ReadTable<SystemMessage>())
+                    {
+                        SystemMessages.Add(systemMessage);
+                    }
                 }
             }
-            // _isInited is set only after the table has been read, which lets readers poll it
-            // before using the set.
+            catch (Exception ex)
+            {
+                Log.E(this, nameof(InitializeAsync), ex);
+            }
+            // _isInited is set only after the table has been read or has failed to read, which
+            // lets readers poll it before using the set.
             if (!_isInited)
             {
                 _isInited = true;
@@ -121,12 +128,12 @@ namespace ZenreMex.DataSource
         }
 
         /// <summary>
-        /// Works without taking the lock; an unknown id is ignored and nothing is saved or
+        /// The message is looked up under the lock; an unknown id is ignored and nothing is saved or
         /// announced.
         /// </summary>
         public async Task MarkSystemMessageAsViewed(string messageId)
         {
-            var systemMessage = SystemMessages.FirstOrDefault(x => x.Id == messageId);
+            var systemMessage = GetSystemMessage(messageId);
             if (systemMessage != null)
             {
                 systemMessage.Viewed = true;
@@ -197,13 +204,19 @@ namespace ZenreMex.DataSource
             // This call passes more arguments than the others; their meaning is defined in
             // DataSourceCommon.
             LockLocker(GetType(), nameof(ClearOldSystemMessages), 180, 3000);
-            // Messages posted over 30 days ago are removed, except those whose text has the
-            // unicorn emoji, which are kept for good. Only the database is purged; the cached set
-            // keeps them until it is cleared.
-            var messages = LiteDbEngine.ReadTable<SystemMessage>().Result.ToArray()
-                .Where(item => item.DatePosted < DateTime.UtcNow.AddDays(-30) && !item.Text.Contains("🦄")).ToArray();
-            await App.DbInstance.RemoveMany(messages);
-            ReleaseLocker(GetType());
+            try
+            {
+                // Messages posted over 30 days ago are removed, except those whose text has the
+                // unicorn emoji, which are kept for good. Only the database is purged; the cached
+                // set keeps them until it is cleared. Stored dates are local, so is the cutoff.
+                var messages = LiteDbEngine.ReadTable<SystemMessage>().Result.ToArray()
+                    .Where(item => item.DatePosted < DateTime.Now.AddDays(-30) && !item.Text.Contains("🦄")).ToArray();
+                await App.DbInstance.RemoveMany(messages);
+            }
+            finally
+            {
+                ReleaseLocker(GetType());
+            }
         }
         #endregion
 

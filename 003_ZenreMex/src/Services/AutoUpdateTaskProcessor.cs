@@ -12,21 +12,25 @@ namespace ZenreMex.Services
     public class AutoUpdateTaskProcessor
     {
         private static bool _started;
+        private static readonly object StartLock = new object();
 
         public static async Task Run(CancellationToken token)
         {
             // The loop runs in the background and is not awaited, so Run returns at once.
             System.Threading.Tasks.Task.Run(async () =>
             {
-                // The flag is not synchronized; two quick calls can both pass this check.
-                if (_started)
+                // The check and the set share one lock, so two quick calls start one loop.
+                lock (StartLock)
                 {
-                    return;
+                    if (_started)
+                    {
+                        return;
+                    }
+                    _started = true;
                 }
 
                 try
                 {
-                    _started = true;
                     while (true)
                     {
                         await System.Threading.Tasks.Task.Delay(TimeSpan.FromMinutes(15), token);

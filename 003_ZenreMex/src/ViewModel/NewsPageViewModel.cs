@@ -42,7 +42,7 @@ namespace ZenreMex.ViewModel
         internal override void OnAppearing(object lNavigationInParams)
         {
             base.OnAppearing(lNavigationInParams);
-            App.CurrentPageType = PageType.FlatDetailsPage;
+            App.CurrentPageType = PageType.SettingsPage;
 
             // Loading and subscribing happen only while the list is empty, so returning to the
             // page neither reloads nor resubscribes.

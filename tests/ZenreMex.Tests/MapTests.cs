@@ -68,8 +68,11 @@ namespace ZenreMex.Tests
                 picker.SelectedIndex = picker.ItemsSource.IndexOf(minsk);
                 return 0;
             });
+            var firstRun = OnMain(() => (FirstRunPageViewModel)phone.CurrentPage.BindingContext);
             Assert.True(phone.Tap("Dalej"));
             Assert.True(Until(() => phone.CurrentPage is FlatsPage));
+            // The first run announces its city just after it closes: a person opens the map later.
+            Assert.True(Until(() => !firstRun.RegionChanged));
             var feed = Feed;
             Assert.True(Until(() => OnMain(() => feed.Flats.Count) > 0));
             return feed;

@@ -144,10 +144,10 @@ namespace ZenreMex.Views
                         }
 
                         // IsPopupPresenting goes false for 300 ms after the alert, then back to
-                        // true because this popup is still open.
+                        // true if this popup (or another) is still open.
                         App.IsPopupPresenting = false;
                         await Task.Delay(300).ConfigureAwait(false);
-                        App.IsPopupPresenting = true;
+                        App.IsPopupPresenting = PopupNavigation.Instance.PopupStack.Count > 0;
                     }, GetType());
                 }
             });

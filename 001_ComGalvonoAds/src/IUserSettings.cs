@@ -13,7 +13,7 @@ namespace Com.Galvono.Ads
 		/// takes a primitive int and cannot clear it.
 		/// </summary>
 		Java.Lang.Integer Age {
-			[Register ("getAge", "()Ljava/lang/Integer;", "GetGetAgeHandler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
+			[Register ("getAge", "()Ljava/lang/Integer;", "GetGetAgeHandler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
 			get;
 		}
 
@@ -21,12 +21,12 @@ namespace Com.Galvono.Ads
 		/// Gender maps to the nested Java type UserSettings$Gender.
 		/// </summary>
 		UserSettingsGender Gender {
-			[Register ("getGender", "()Lcom/galvono/ads/UserSettings$Gender;", "GetGetGenderHandler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
+			[Register ("getGender", "()Lcom/galvono/ads/UserSettings$Gender;", "GetGetGenderHandler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
 			get;
 		}
 
 		string UserId {
-			[Register ("getUserId", "()Ljava/lang/String;", "GetGetUserIdHandler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
+			[Register ("getUserId", "()Ljava/lang/String;", "GetGetUserIdHandler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
 			get;
 		}
 
@@ -34,13 +34,13 @@ namespace Com.Galvono.Ads
 		/// Each setter returns an IUserSettings so calls can be chained; the Register handler names
 		/// must match the Invoker's static methods or JNI binding fails at runtime.
 		/// </summary>
-		[Register ("setAge", "(I)Lcom/galvono/ads/UserSettings;", "GetSetAge_IHandler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
-		IUserSettings SetAge (int p0);
+		[Register ("setAge", "(I)Lcom/galvono/ads/UserSettings;", "GetSetAge_IHandler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
+		IUserSettings SetAge (int age);
 
-		[Register ("setGender", "(Lcom/galvono/ads/UserSettings$Gender;)Lcom/galvono/ads/UserSettings;", "GetSetGender_Lcom_galvono_ads_UserSettings_Gender_Handler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
-		IUserSettings SetGender (UserSettingsGender p0);
+		[Register ("setGender", "(Lcom/galvono/ads/UserSettings$Gender;)Lcom/galvono/ads/UserSettings;", "GetSetGender_Lcom_galvono_ads_UserSettings_Gender_Handler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
+		IUserSettings SetGender (UserSettingsGender gender);
 
-		[Register ("setUserId", "(Ljava/lang/String;)Lcom/galvono/ads/UserSettings;", "GetSetUserId_Ljava_lang_String_Handler:Com.Galvono.Ads.IUserSettingsInvoker, VelvoTec")]
-		IUserSettings SetUserId (string p0);
+		[Register ("setUserId", "(Ljava/lang/String;)Lcom/galvono/ads/UserSettings;", "GetSetUserId_Ljava_lang_String_Handler:Com.Galvono.Ads.IUserSettingsInvoker, Com.Galvono.Ads")]
+		IUserSettings SetUserId (string userId);
 	}
 }

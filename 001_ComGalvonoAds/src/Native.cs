@@ -88,7 +88,7 @@ namespace Com.Galvono.Ads
 		static readonly JniPeerMembers _members = new XAPeerMembers ("com/galvono/ads/Native", typeof (Native));
 
 		[global::Android.Runtime.Register ("a", "(Landroid/content/Context;)Landroid/widget/ImageView;", "")]
-		public static unsafe global::Android.Widget.ImageView A (global::Android.Content.Context p0)
+		public static unsafe global::Android.Widget.ImageView A (global::Android.Content.Context context)
 		{
 			// The id is "name.signature" and must match the Java method exactly, or the method
 			// lookup fails at run time.
@@ -97,13 +97,13 @@ namespace Com.Galvono.Ads
 				// One slot per Java parameter; the count must match the JNI signature in __id.
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
 				// A null context is passed to Java as a null reference rather than rejected here.
-				__args [0] = new JniArgumentValue ((p0 == null) ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
+				__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : context.Handle);
 				var __rm = _members.StaticMethods.InvokeObjectMethod (__id, __args);
 				return global::Java.Lang.Object.GetObject<global::Android.Widget.ImageView> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 			} finally {
 				// Keeps the managed context alive until the Java call returns, so its handle
 				// cannot be collected mid-call.
-				global::System.GC.KeepAlive (p0);
+				global::System.GC.KeepAlive (context);
 			}
 		}
 

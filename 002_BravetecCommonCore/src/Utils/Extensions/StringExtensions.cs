@@ -408,12 +408,11 @@ namespace Bravetec.Common.Core.Utils.Extensions
         }
 
         /// <summary>
-        /// Trim with an empty char array removes whitespace, the same as the parameterless form.
         /// Unknown names fall back to Default, so this throws only on null.
         /// </summary>
         public static MinskDistrict ConvertToDistrict(this string value)
         {
-            switch (value.ToLower().TrimStart(new char[] { }).TrimEnd(new char[] { }))
+            switch (value.ToLower().TrimStart().TrimEnd())
             {
                 case "zavodski":
                 case "заводской":
@@ -468,7 +467,7 @@ namespace Bravetec.Common.Core.Utils.Extensions
         {
             // Same whitespace trim as ConvertToDistrict. Unknown materials throw
             // NotSupportedException instead of falling back.
-            switch (value.ToLower().TrimStart(new char[] { }).TrimEnd(new char[] { }))
+            switch (value.ToLower().TrimStart().TrimEnd())
             {
                 case "4":
                 case "блок-комнаты":
@@ -815,9 +814,8 @@ namespace Bravetec.Common.Core.Utils.Extensions
         {
             string convertedPrice = price.Substring(0, price.Length - 4);
             float.TryParse(convertedPrice, out var floatPrice);
-            float result = floatPrice;
 
-            return result;
+            return floatPrice;
         }
 
         public static string RemoveSymbol(this string value, char symbol)
@@ -846,12 +844,10 @@ namespace Bravetec.Common.Core.Utils.Extensions
 
             if (double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var coordinate))
             {
-                double result = Math.Round(coordinate, 5);
-                return result;
+                return Math.Round(coordinate, 5);
             }
 
-            double result2 = Math.Round(double.Parse(value, CultureInfo.InvariantCulture), 5);
-            return result2;
+            return Math.Round(double.Parse(value, CultureInfo.InvariantCulture), 5);
         }
 
         /// <summary>
@@ -911,9 +907,7 @@ namespace Bravetec.Common.Core.Utils.Extensions
 
             int length = endIndex - startIndex;
 
-            string result = value.Substring(startIndex, length);
-
-            return result;
+            return value.Substring(startIndex, length);
         }
 
         /// <summary>
@@ -1189,8 +1183,7 @@ namespace Bravetec.Common.Core.Utils.Extensions
                     var andIndex = tmp.IndexOf("&");
                     if (andIndex > 0)
                     {
-                        var tmpStr = tmp.Substring(0, andIndex);
-                        result.Append(tmpStr);
+                        result.Append(tmp.Substring(0, andIndex));
                         validCharsCount = andIndex;
                     }
                 }
@@ -1439,14 +1432,14 @@ namespace Bravetec.Common.Core.Utils.Extensions
         /// </summary>
         public static int ConvertToGumtreeId(this string value)
         {
-            var val = Convert.ToUInt64(value.Substring(0, 19));
+            var number = Convert.ToUInt64(value.Substring(0, 19));
 
-            while (val > int.MaxValue)
+            while (number > int.MaxValue)
             {
-                val /= 2;
+                number /= 2;
             }
 
-            return (int)val;
+            return (int)number;
         }
 
         public static bool ContainsOr(this string value, string param1, string param2)

@@ -10,8 +10,8 @@ namespace Bravetec.Common.Core.Utils.Extensions
         /// <summary>
         /// Use when you're not going to await a Task
         /// </summary>
-        /// <param name="s">task</param>
-        public static void Forget(this Task s)
+        /// <param name="task">task</param>
+        public static void Forget(this Task task)
         {
         }
     }

@@ -34,8 +34,8 @@ namespace ZenreMex.Droid
         /// Xamarin.Android calls this constructor when the Java side creates the application
         /// object.
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer) 
-            : base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer) 
+            : base(handle, transfer)
         { }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace ZenreMex.Droid.Renderers
 
             // API 29 and above use the blend-mode filter; older versions fall back to the
             // PorterDuff overload.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Q)
                 drawable.SetColorFilter(new Android.Graphics.BlendModeColorFilter(color, Android.Graphics.BlendMode.SrcIn));
             else
                 drawable.SetColorFilter(color, Android.Graphics.PorterDuff.Mode.SrcIn);

@@ -53,22 +53,22 @@ namespace ZenreMex.Droid.Renderers
             RectF rectF = new RectF(rect);
 
             //Count border in drawing area
-            RectF rect2 = new RectF(rect);
+            RectF borderRect = new RectF(rect);
             // Insets the border rectangle by the stroke width plus 3; with BorderWidth 4 each edge
             // moves 7 pixels.
-            rect2.Top += (int)fillPaint.StrokeWidth + 3;
-            rect2.Bottom -= (int)fillPaint.StrokeWidth + 3;
-            rect2.Left += (int)fillPaint.StrokeWidth + 3;
-            rect2.Right -= (int)fillPaint.StrokeWidth + 3;
+            borderRect.Top += (int)fillPaint.StrokeWidth + 3;
+            borderRect.Bottom -= (int)fillPaint.StrokeWidth + 3;
+            borderRect.Left += (int)fillPaint.StrokeWidth + 3;
+            borderRect.Right -= (int)fillPaint.StrokeWidth + 3;
 
             // The outer ring uses a fixed radius of 10 and a fixed 4-pixel stroke, regardless of
             // CornerRadius.
             canvas.DrawRoundRect(rectF, 10, 10, secondStrokePaint);
 
-            canvas.DrawRoundRect(rect2, customFrame.CornerRadius, customFrame.CornerRadius, strokePaint);
+            canvas.DrawRoundRect(borderRect, customFrame.CornerRadius, customFrame.CornerRadius, strokePaint);
 
             // Drawn after the border so the background-coloured stroke covers its middle.
-            canvas.DrawRoundRect(rect2, customFrame.CornerRadius, customFrame.CornerRadius, fillPaint);
+            canvas.DrawRoundRect(borderRect, customFrame.CornerRadius, customFrame.CornerRadius, fillPaint);
 
             base.OnDraw(canvas);
         }

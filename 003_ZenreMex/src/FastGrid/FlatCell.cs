@@ -342,12 +342,12 @@ namespace ZenreMex.FastGrid
             };
             // Icons in the address and last lines are 20 on screens wider than 480 and 15
             // otherwise. Several icons add 1, 4 or 5 to this size.
-            int distractIconSize = App.ScreenWidth > 480 ? 20 : 15;
+            int iconSize = App.ScreenWidth > 480 ? 20 : 15;
             _districtIconImage = new Image
             {
-                HeightRequest = distractIconSize + 1,
+                HeightRequest = iconSize + 1,
                 Margin = new Thickness(-2, 0, 0, 0),
-                WidthRequest = distractIconSize + 1,
+                WidthRequest = iconSize + 1,
                 Source = "pin.png"
             };
             _address = new LineSpacingLabel
@@ -372,7 +372,7 @@ namespace ZenreMex.FastGrid
                     _address
                 }
             };
-            _zashkvarImage = new Image { HeightRequest = distractIconSize, WidthRequest = distractIconSize, Source = "agentPic.png" };
+            _zashkvarImage = new Image { HeightRequest = iconSize, WidthRequest = iconSize, Source = "agentPic.png" };
             _zashkvar = new Label
             {
                 FontSize = App.FontSizeExtraBig,
@@ -385,8 +385,8 @@ namespace ZenreMex.FastGrid
             _floorImage = new Image
             {
                 Margin = App.IsAndroid ? new Thickness(0) : new Thickness(-1, 0, 0, 0),
-                HeightRequest = distractIconSize,
-                WidthRequest = distractIconSize,
+                HeightRequest = iconSize,
+                WidthRequest = iconSize,
                 Source = "floor.png"
             };
             _floor = new Label
@@ -402,8 +402,8 @@ namespace ZenreMex.FastGrid
             };
             _checkInImage = new Image
             {
-                HeightRequest = distractIconSize,
-                WidthRequest = distractIconSize,
+                HeightRequest = iconSize,
+                WidthRequest = iconSize,
                 IsVisible = false,
                 Source = "checkinanytime.png"
             };
@@ -434,61 +434,61 @@ namespace ZenreMex.FastGrid
             };
             _animalsImage = new Image
             {
-                HeightRequest = distractIconSize + 5,
-                WidthRequest = distractIconSize + 5,
+                HeightRequest = iconSize + 5,
+                WidthRequest = iconSize + 5,
                 Margin = new Thickness(0, -2, 5, 0),
                 Source = "animals.png",
                 IsVisible = false
             };
             _childrenImage = new Image
             {
-                HeightRequest = distractIconSize + 5,
-                WidthRequest = distractIconSize + 5,
+                HeightRequest = iconSize + 5,
+                WidthRequest = iconSize + 5,
                 Margin = new Thickness(0, -2, 5, 0),
                 Source = "children.png",
                 IsVisible = false
             };
             _foreignersImage = new Image
             {
-                HeightRequest = distractIconSize + 4,
-                WidthRequest = distractIconSize + 4,
+                HeightRequest = iconSize + 4,
+                WidthRequest = iconSize + 4,
                 Margin = new Thickness(0, -2, 5, 0),
                 Source = "foreigners.png",
                 IsVisible = false
             };
             _smokeImage = new Image
             {
-                HeightRequest = distractIconSize + 5,
-                WidthRequest = distractIconSize + 5,
+                HeightRequest = iconSize + 5,
+                WidthRequest = iconSize + 5,
                 Margin = new Thickness(0, -2, 5, 0),
                 IsVisible = false
             };
             _jakuziImage = new Image
             {
-                HeightRequest = distractIconSize + 5,
-                WidthRequest = distractIconSize + 5,
+                HeightRequest = iconSize + 5,
+                WidthRequest = iconSize + 5,
                 Source = "jakuzi.png",
                 Margin = new Thickness(0, -2, 5, 0),
                 IsVisible = false
             };
             _fireplaceImage = new Image
             {
-                HeightRequest = distractIconSize + 4,
-                WidthRequest = distractIconSize + 4,
+                HeightRequest = iconSize + 4,
+                WidthRequest = iconSize + 4,
                 Source = "fireplace.png",
                 Margin = new Thickness(0, -2, 5, 0),
                 IsVisible = false
             };
             _meterPriceImage = new Image
             {
-                HeightRequest = distractIconSize,
-                WidthRequest = distractIconSize,
+                HeightRequest = iconSize,
+                WidthRequest = iconSize,
                 Source = "price.png"
             };
             _squareImage = new Image
             {
-                HeightRequest = distractIconSize + 5,
-                WidthRequest = distractIconSize + 5,
+                HeightRequest = iconSize + 5,
+                WidthRequest = iconSize + 5,
                 Source = "square.png"
             };
             _meterPrice = new Label

@@ -22,7 +22,7 @@ namespace ZenreMex.Views.FlattyControls
             TopAddressGrid.ColumnDefinitions = new ColumnDefinitionCollection
             {
                 new ColumnDefinition {Width = GridLength.Auto},
-                new ColumnDefinition {Width = App.ScreenWidth >= 320 ? GridLength.Star : (GridLength) 40}
+                new ColumnDefinition {Width = App.ScreenWidth >= 320 ? GridLength.Star : 40}
             };
         }
 

@@ -19,7 +19,7 @@ using ZenreMex.Views;
 namespace ZenreMex.ViewModel
 {
     /// <summary>
-    /// The filter properties over the fields the first piece declares. Each setting follows one
+    /// The filter properties over the fields BaseSettingsPageViewModel.cs declares. Each setting follows one
     /// pattern: the field always takes the value, and only a user change (ChangeProgramatically
     /// false) forces a refresh and stores the value in SettingsSaver, which mirrors it into App.
     /// </summary>
@@ -28,7 +28,7 @@ namespace ZenreMex.ViewModel
         private ICommand _streetSearchCommand;
 
         /// <summary>
-        /// The setter pattern of the .3 piece. Returns true when a user change was stored.
+        /// The setter pattern of BaseSettingsPageViewModel.AmenitiesAndMetro.cs. Returns true when a user change was stored.
         /// </summary>
         private bool SaveSetting<T>(ref T field, T value, Action<T> save, [CallerMemberName] string propertyName = "")
         {
@@ -92,7 +92,7 @@ namespace ZenreMex.ViewModel
         public bool Capacity5IsChecked { get => _capacity5IsChecked; set => SaveSetting(ref _capacity5IsChecked, value, v => SettingsSaver.Capacity5IsChecked = v); }
 
         /// <summary>
-        /// Same rule as SleepPlaces2..5IsChecked in the .3 piece.
+        /// Same rule as SleepPlaces2..5IsChecked in BaseSettingsPageViewModel.AmenitiesAndMetro.cs.
         /// </summary>
         public bool SleepPlaces1IsChecked
         {

@@ -635,10 +635,9 @@ namespace ZenreMex.ViewModel
 		{
 			ChangeProgramatically = true;
 			
-			// Despite its name, this variable is true when some line is selected, in either city.
-			var savedLineFilterHasNoItems = MetroLineFilterItemsMinsk.Any(x => x.IsSelected) || MetroLineFilterItemsWarsaw.Any(x => x.IsSelected);
+			var anyLineSelected = MetroLineFilterItemsMinsk.Any(x => x.IsSelected) || MetroLineFilterItemsWarsaw.Any(x => x.IsSelected);
 
-			if (MetroLineFilterEnabled && !savedLineFilterHasNoItems)
+			if (MetroLineFilterEnabled && !anyLineSelected)
 			{
 				App.SendMessage(new SavedSearchesChangedMessage(), GetType());
 				MetroFilterEnabled = false;
@@ -649,9 +648,9 @@ namespace ZenreMex.ViewModel
 				SetMetroFilterType();
 			}
 
-            var savedFilterHasNoItems = MetroFilterItemsMinsk.Any(x => x.IsSelected) || MetroFilterItemsWarsaw.Any(x => x.IsSelected);
+            var anyStationSelected = MetroFilterItemsMinsk.Any(x => x.IsSelected) || MetroFilterItemsWarsaw.Any(x => x.IsSelected);
 
-			if (MetroStationsFilterEnabled && !savedFilterHasNoItems)
+			if (MetroStationsFilterEnabled && !anyStationSelected)
 			{
 				App.SendMessage(new SavedSearchesChangedMessage(), GetType());
 				MetroFilterEnabled = false;

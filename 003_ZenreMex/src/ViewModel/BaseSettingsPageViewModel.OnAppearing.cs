@@ -520,13 +520,13 @@ namespace ZenreMex.ViewModel
                 switch (App.AdType)
                 {
                     case AdType.Rent:
-                        SetAdTypeValues(_minRent, _maxRent, 5, _minMeterPriceDefault, _maxMeterPriceDefault);
+                        SetAdTypeValues(_minRent, _maxRent, StepRentShort, _minMeterPriceDefault, _maxMeterPriceDefault);
                         break;
                     case AdType.Sale:
                         SetAdTypeValues(_minSale, _maxSale, StepSale, _minMeterPriceDefault, _maxMeterPriceDefault);
                         break;
                     case AdType.Short:
-                        SetAdTypeValues(MinShort, MaxShort, 5, _minMeterPriceDefault, _maxMeterPriceDefault);
+                        SetAdTypeValues(MinShort, MaxShort, StepRentShort, _minMeterPriceDefault, _maxMeterPriceDefault);
                         // In short-term mode the Minsk entry is replaced by the short-term
                         // label. This requires Regions to hold the Minsk entry.
                         Regions[Regions.IndexOf("Minsk".ProvideValue())] = "MinskShort".ProvideValue();

@@ -65,7 +65,7 @@ namespace ZenreMex.ViewModel
         public bool IsMinsk => App.Region == Region.Minsk;
         public bool IsWarsaw => App.Region == Region.Warsaw;
         public bool IsPoland => App.IsPoland;
-        public bool IsBelarus => (int)App.Region <= 6;
+        public bool IsBelarus => App.Region <= Region.Mogilev;
         public bool IsRentMode => App.AdType == AdType.Rent;
         public bool IsSaleMode => App.AdType == AdType.Sale;
         public bool IsShort => App.IsShort;

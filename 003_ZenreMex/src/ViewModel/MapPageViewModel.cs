@@ -588,28 +588,25 @@ namespace ZenreMex.ViewModel
             {
                 if (App.Region == Region.Minsk)
                 {
-                    var isGreenProcecced = false;
-                    var isOrangeProcecced = false;
-                    var isBlueProcecced = false;
+                    var isGreenLineDrawn = false;
+                    var isBlueLineDrawn = false;
+                    var isRedLineDrawn = false;
                     foreach (var item in LiteDbEngine.GetSavedMetroFilterMinsk(false))
                     {
-                        // The blue-line check sets the variable named for orange, and the orange
-                        // check sets the one named for blue. Each flag still guards its own line,
-                        // so it works as written.
-                        if (!isOrangeProcecced && Metro.BlueLine.HasFlag(item.EnumValue))
+                        if (!isBlueLineDrawn && Metro.BlueLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.BlueLine);
-                            isOrangeProcecced = true;
+                            isBlueLineDrawn = true;
                         }
-                        if (!isBlueProcecced && Metro.RedLine.HasFlag(item.EnumValue))
+                        if (!isRedLineDrawn && Metro.RedLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.RedLine);
-                            isBlueProcecced = true;
+                            isRedLineDrawn = true;
                         }
-                        if (!isGreenProcecced && Metro.GreenLine.HasFlag(item.EnumValue))
+                        if (!isGreenLineDrawn && Metro.GreenLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.GreenLine);
-                            isGreenProcecced = true;
+                            isGreenLineDrawn = true;
                         }
                     }
                     savedPlygonsMessage.Reset = false;
@@ -617,19 +614,19 @@ namespace ZenreMex.ViewModel
                 if (App.Region == Region.Warsaw)
                 {
                     //warsaw
-                    var isM1Procecced = false;
-                    var isM2Procecced = false;
+                    var isM1Drawn = false;
+                    var isM2Drawn = false;
                     foreach (var item in LiteDbEngine.GetSavedMetroFilterWarsaw(false))
                     {
-                        if (!isM2Procecced && MetroWarsaw.RedLine.HasFlag(item.EnumValue))
+                        if (!isM2Drawn && MetroWarsaw.RedLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLineWarsaw(MetroWarsaw.RedLine);
-                            isM2Procecced = true;
+                            isM2Drawn = true;
                         }
-                        if (!isM1Procecced && MetroWarsaw.BlueLine.HasFlag(item.EnumValue))
+                        if (!isM1Drawn && MetroWarsaw.BlueLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLineWarsaw(MetroWarsaw.BlueLine);
-                            isM1Procecced = true;
+                            isM1Drawn = true;
                         }                        
                     }
                     savedPlygonsMessage.Reset = false;

@@ -535,11 +535,11 @@ namespace ZenreMex.ViewModel
                 foreach (var district in App.MinskDistrictsList)
                 {
                     var savedPolygon = DistrictsData.GetPolygonForDistrict(district);
-                    var savedFlatsList = new List<SqlItePosition>();
+                    var savedDistrictList = new List<SqlItePosition>();
                     var positionCounter = 0;
                     for (var i = 0; i <= savedPolygon.GetLength(0) - 1; i++)
                     {
-                        savedFlatsList.Add(new SqlItePosition
+                        savedDistrictList.Add(new SqlItePosition
                         (
                             new Position(savedPolygon[i, 0], savedPolygon[i, 1]),
                             positionCounter
@@ -547,7 +547,7 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedFlatsList);
+                    savedPlygonsMessage.Polygons.Add(savedDistrictList);
                     savedPlygonsMessage.Reset = false;
                 }
             }
@@ -556,11 +556,11 @@ namespace ZenreMex.ViewModel
                 foreach (var district in App.WarsawDistrictsList)
                 {
                     var savedPolygon = DistrictsData.GetPolygonForDistrict(district);
-                    var savedFlatsList = new List<SqlItePosition>();
+                    var savedDistrictList = new List<SqlItePosition>();
                     var positionCounter = 0;
                     for (var i = 0; i <= savedPolygon.GetLength(0) - 1; i++)
                     {
-                        savedFlatsList.Add(new SqlItePosition
+                        savedDistrictList.Add(new SqlItePosition
                         (
                             new Position(savedPolygon[i, 0], savedPolygon[i, 1]),
                             positionCounter
@@ -568,7 +568,7 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedFlatsList);
+                    savedPlygonsMessage.Polygons.Add(savedDistrictList);
                     savedPlygonsMessage.Reset = false;
                 }
             }
@@ -657,15 +657,15 @@ namespace ZenreMex.ViewModel
 
             void ProcessMetroLine(Metro line)
             {
-                var response = MetroData.GetPolygonForMetroLine(line);
-                var _savedMetroList =
+                var metroPolygon = MetroData.GetPolygonForMetroLine(line);
+                var savedMetroList =
                     new List<SqlItePosition>();
                 var positionCounterMetro = 0;
-                for (var i = 0; i <= response.GetLength(0) - 1; i++)
+                for (var i = 0; i <= metroPolygon.GetLength(0) - 1; i++)
                 {
-                    _savedMetroList.Add(new SqlItePosition
+                    savedMetroList.Add(new SqlItePosition
                     (
-                        new Position(response[i, 0], response[i, 1]),
+                        new Position(metroPolygon[i, 0], metroPolygon[i, 1]),
                         positionCounterMetro
                         ));
 
@@ -673,7 +673,7 @@ namespace ZenreMex.ViewModel
                 }
                 // The same line may come twice when more than one metro filter is enabled at once,
                 // for example the "any" filter together with station filters; it is drawn once.
-                savedPlygonsMessage.MetroPolygons[line] = _savedMetroList;
+                savedPlygonsMessage.MetroPolygons[line] = savedMetroList;
             }
 
             void ProcessMetroLineWarsaw(MetroWarsaw line)

@@ -145,8 +145,8 @@ namespace ZenreMex.ViewModel
             }
             _onAppearingInProgress = true;
             App.BeginMethod(GetType(), nameof(OnAppearing), 209);
-            var sw1 = new Stopwatch();
-            sw1.Start();
+            var sw = new Stopwatch();
+            sw.Start();
             if (App.CurrentPageType != PageType.MapPage)
             {
                 OnPageChanged("navbar_karta_click", PageType.MapPage);
@@ -375,7 +375,7 @@ namespace ZenreMex.ViewModel
             }
             InitEventHandlers();
             _onAppearingInProgress = false;
-            App.EndMethod(GetType(), sw1, nameof(OnAppearing), 511);
+            App.EndMethod(GetType(), sw, nameof(OnAppearing), 511);
         }
 
 

@@ -64,13 +64,13 @@ namespace ZenreMex.ViewModel
             SizeItems = new[] { "Room", "Flat1", "Flat2", "Flat3", "Flat4", "Flat5" }.Select(x => x.ProvideValue()).ToList();
 
             AppleLoginCommand = new Command(() => SignIn(AppleClientId, "https://appleid.apple.com/auth/authorize"));
-            GLoginCommand = new Command(() => SignIn(GoogleClientId, "https://accounts.google.com/o/oauth2/auth"));
+            GoogleLoginCommand = new Command(() => SignIn(GoogleClientId, "https://accounts.google.com/o/oauth2/auth"));
             VkLoginCommand = new Command(() => SignIn(VkClientId, "https://oauth.vk.com/authorize"));
             SendAbuseCommand = new Command(SendAbuse);
         }
 
         public ICommand AppleLoginCommand { get; }
-        public ICommand GLoginCommand { get; }
+        public ICommand GoogleLoginCommand { get; }
         public ICommand VkLoginCommand { get; }
         public ICommand SendAbuseCommand { get; }
 

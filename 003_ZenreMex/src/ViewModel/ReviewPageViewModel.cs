@@ -80,25 +80,25 @@ namespace ZenreMex.ViewModel
         /// </summary>
         private string GetHeader()
         {
-            string aClientId = null;
-            var aVersion = 0;
-            var aSessionsCount = 0;
-            string aDeviceModel = null;
-            string aOsVersion = null;
-            string aRunTimePlatform = null;
+            string clientId = null;
+            var version = 0;
+            var sessionsCount = 0;
+            string deviceModel = null;
+            string osVersion = null;
+            string runtimePlatform = null;
             try
             {
-                aVersion = SettingsSaver.Version;
-                aClientId = SettingsSaver.ClientId;
-                aDeviceModel = DependencyService.Get<IAppVersionAndBuild>().DeviceModel();
-                aOsVersion = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
-                aRunTimePlatform = Device.RuntimePlatform;
-                aSessionsCount = SettingsSaver.SessionsCount;
+                version = SettingsSaver.Version;
+                clientId = SettingsSaver.ClientId;
+                deviceModel = DependencyService.Get<IAppVersionAndBuild>().DeviceModel();
+                osVersion = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
+                runtimePlatform = Device.RuntimePlatform;
+                sessionsCount = SettingsSaver.SessionsCount;
             }
             catch (Exception)
             {
             }
-            return $"Runtime: #{aRunTimePlatform}. Os version: {aOsVersion}. ClientId: {aClientId}. Model: {aDeviceModel}. SessionsCount: {aSessionsCount}. #Version{aVersion}";
+            return $"Runtime: #{runtimePlatform}. Os version: {osVersion}. ClientId: {clientId}. Model: {deviceModel}. SessionsCount: {sessionsCount}. #Version{version}";
         }
 
         private void Later()

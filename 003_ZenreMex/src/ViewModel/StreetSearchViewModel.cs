@@ -139,10 +139,10 @@ namespace ZenreMex.ViewModel
             SearchText = string.Empty;
         }
 
-        public void SetSearchStreet(int eItemIndex)
+        public void SetSearchStreet(int promptIndex)
         {
             // The index must be within the current prompts; out of range throws.
-            SearchStreet = SearchPrompts[eItemIndex];
+            SearchStreet = SearchPrompts[promptIndex];
 
             SearchText = SearchStreet.Name;
         }

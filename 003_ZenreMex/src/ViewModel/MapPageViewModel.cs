@@ -808,17 +808,17 @@ namespace ZenreMex.ViewModel
         private int _holdsMapLocker;
 
         /// <summary>
-        /// Cuts the list into consecutive chunks of nSize, with the last chunk holding the
-        /// remainder. An empty list gives no chunks. nSize must be positive, or the loop never
+        /// Cuts the list into consecutive chunks of chunkSize, with the last chunk holding the
+        /// remainder. An empty list gives no chunks. chunkSize must be positive, or the loop never
         /// moves forward.
         /// </summary>
-        internal static IEnumerable<List<Pin>> SplitList(List<Pin> tokens, int nSize)
+        internal static IEnumerable<List<Pin>> SplitList(List<Pin> pins, int chunkSize)
         {
             var list = new List<List<Pin>>();
 
-            for (var i = 0; i < tokens.Count; i += nSize)
+            for (var i = 0; i < pins.Count; i += chunkSize)
             {
-                list.Add(tokens.GetRange(i, Math.Min(nSize, tokens.Count - i)));
+                list.Add(pins.GetRange(i, Math.Min(chunkSize, pins.Count - i)));
             }
 
             return list;

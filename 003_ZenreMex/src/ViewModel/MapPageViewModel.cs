@@ -504,7 +504,7 @@ namespace ZenreMex.ViewModel
         /// </summary>
         private void DrawPolygons(object obj)
         {
-            var savedPlygonsMessage = new SavedPolygonMessage(new List<List<SqlItePosition>>())
+            var polygonsMessage = new SavedPolygonMessage(new List<List<SqlItePosition>>())
             {
                 MetroPolygons =
                     new Dictionary<Metro, List<SqlItePosition>>(),
@@ -527,8 +527,8 @@ namespace ZenreMex.ViewModel
 
                     positionSubDisCounter++;
                 }
-                savedPlygonsMessage.Polygons.Add(savedSubDistrictsList);
-                savedPlygonsMessage.Reset = false;
+                polygonsMessage.Polygons.Add(savedSubDistrictsList);
+                polygonsMessage.Reset = false;
             }
             if (App.MinskDistrictsIsSet)
             {
@@ -547,8 +547,8 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedDistrictList);
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Polygons.Add(savedDistrictList);
+                    polygonsMessage.Reset = false;
                 }
             }
             if (App.WarsawDistrictsIsSet)
@@ -568,8 +568,8 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedDistrictList);
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Polygons.Add(savedDistrictList);
+                    polygonsMessage.Reset = false;
                 }
             }
             
@@ -580,7 +580,7 @@ namespace ZenreMex.ViewModel
                 ProcessMetroLine(Metro.RedLine);
                 ProcessMetroLine(Metro.GreenLine);
 
-                savedPlygonsMessage.Reset = false;
+                polygonsMessage.Reset = false;
             }
             // Each line is drawn at most once, however many saved stations lie on it. HasFlag
             // checks whether the station's flag belongs to the line's combined flag.
@@ -609,7 +609,7 @@ namespace ZenreMex.ViewModel
                             isGreenLineDrawn = true;
                         }
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
                 if (App.Region == Region.Warsaw)
                 {
@@ -629,7 +629,7 @@ namespace ZenreMex.ViewModel
                             isM1Drawn = true;
                         }                        
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
             }
             if (App.MetroLineFilterEnabled)
@@ -641,7 +641,7 @@ namespace ZenreMex.ViewModel
                     {
                         ProcessMetroLine(item.EnumValue);
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
                 if (App.Region == Region.Warsaw)
                 {
@@ -650,10 +650,10 @@ namespace ZenreMex.ViewModel
                     {
                         ProcessMetroLineWarsaw(item.EnumValue);
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
             }
-            App.SendMessage(savedPlygonsMessage, GetType(), nameof(DrawPolygons),840);
+            App.SendMessage(polygonsMessage, GetType(), nameof(DrawPolygons),840);
 
             void ProcessMetroLine(Metro line)
             {
@@ -673,7 +673,7 @@ namespace ZenreMex.ViewModel
                 }
                 // The same line may come twice when more than one metro filter is enabled at once,
                 // for example the "any" filter together with station filters; it is drawn once.
-                savedPlygonsMessage.MetroPolygons[line] = savedMetroList;
+                polygonsMessage.MetroPolygons[line] = savedMetroList;
             }
 
             void ProcessMetroLineWarsaw(MetroWarsaw line)

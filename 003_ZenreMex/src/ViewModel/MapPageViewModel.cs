@@ -196,7 +196,7 @@ namespace ZenreMex.ViewModel
                     _backgroundLoad2Interrupted = true;
                 }
                 // The paging offset starts again from zero for a fresh load.
-                _skipper = 0;
+                _pagingOffset = 0;
                 App.SendMessage(new MapSpinnerMessage(true), GetType(), nameof(OnAppearing), 255);
                 if (_backgroundLoad1Interrupted || _backgroundLoad2Interrupted)
                 {
@@ -493,7 +493,7 @@ namespace ZenreMex.ViewModel
         {
             _pins.Clear();
             _tags.Clear();
-            _skipper = 0;
+            _pagingOffset = 0;
         }
 
 
@@ -703,7 +703,7 @@ namespace ZenreMex.ViewModel
 
         private bool _interrupted;
         private bool _onAppearingInProgress;
-        private int _skipper;
+        private int _pagingOffset;
         private int _backgroundLoadings;
         /// <summary>
         /// _pins holds the Pin objects that have been sent to the map. _tags holds their flat ids,
@@ -863,7 +863,7 @@ namespace ZenreMex.ViewModel
                                       break;
                                   }
                                   App.BeginMethod(GetType(), nameof(OnAppearing), 447);
-                                  await App.AppDataSource.GetFlatsAsync(_skipper, true, batchSize, true);
+                                  await App.AppDataSource.GetFlatsAsync(_pagingOffset, true, batchSize, true);
                                   // The pause scales with the batch size, so a 50-item batch waits
                                   // 150 ms here and 350 ms after the offset update.
                                   Thread.Sleep(batchSize * 3);
@@ -878,9 +878,9 @@ namespace ZenreMex.ViewModel
                                       tagsDelta = _tags.Count - tagsCount;
                                       tagsCount = _tags.Count;
                                   }
-                                  if (_skipper == 0)
+                                  if (_pagingOffset == 0)
                                   {
-                                      _skipper = tagsCount;
+                                      _pagingOffset = tagsCount;
                                   }
                                   else
                                   {
@@ -889,7 +889,7 @@ namespace ZenreMex.ViewModel
                                       // added. Otherwise it moves by a full batchSize. For
                                       // example, with batchSize 50, adding 48 moves it by 48, and
                                       // adding 20 moves it by 50.
-                                      _skipper += tagsDelta > batchSize - 5 ? tagsDelta : batchSize;
+                                      _pagingOffset += tagsDelta > batchSize - 5 ? tagsDelta : batchSize;
                                   }
                                   App.InMethod(GetType(),sw,nameof(OnAppearing), 473, tagsCount.ToString());
                                   Thread.Sleep(batchSize * 7);

@@ -109,17 +109,17 @@ namespace ZenreMex.ViewModel
 
                 foreach (var district in districts)
                 {
-                    Enum.TryParse(district, true, out MinskSubDistrict currentEnum);
+                    Enum.TryParse(district, true, out MinskSubDistrict subDistrict);
 
                     // Default is a sentinel and never becomes a selectable item.
-                    if (currentEnum != MinskSubDistrict.Default)
+                    if (subDistrict != MinskSubDistrict.Default)
                     {
                         SubDistrictFilterItems.Add(new MinskSubDistrictMenuItem()
                         {
-                            EnumValue = currentEnum,
+                            EnumValue = subDistrict,
                             IsVisible = true,
                             Height = 1,
-                            IsSelected = subDistricts.Contains(currentEnum)
+                            IsSelected = subDistricts.Contains(subDistrict)
                         });
                     }
                 }

@@ -145,8 +145,8 @@ namespace ZenreMex.ViewModel
             }
             _onAppearingInProgress = true;
             App.BeginMethod(GetType(), nameof(OnAppearing), 209);
-            var sw1 = new Stopwatch();
-            sw1.Start();
+            var sw = new Stopwatch();
+            sw.Start();
             if (App.CurrentPageType != PageType.MapPage)
             {
                 OnPageChanged("navbar_karta_click", PageType.MapPage);
@@ -196,7 +196,7 @@ namespace ZenreMex.ViewModel
                     _backgroundLoad2Interrupted = true;
                 }
                 // The paging offset starts again from zero for a fresh load.
-                _skipper = 0;
+                _pagingOffset = 0;
                 App.SendMessage(new MapSpinnerMessage(true), GetType(), nameof(OnAppearing), 255);
                 if (_backgroundLoad1Interrupted || _backgroundLoad2Interrupted)
                 {
@@ -375,7 +375,7 @@ namespace ZenreMex.ViewModel
             }
             InitEventHandlers();
             _onAppearingInProgress = false;
-            App.EndMethod(GetType(), sw1, nameof(OnAppearing), 511);
+            App.EndMethod(GetType(), sw, nameof(OnAppearing), 511);
         }
 
 
@@ -493,7 +493,7 @@ namespace ZenreMex.ViewModel
         {
             _pins.Clear();
             _tags.Clear();
-            _skipper = 0;
+            _pagingOffset = 0;
         }
 
 
@@ -504,7 +504,7 @@ namespace ZenreMex.ViewModel
         /// </summary>
         private void DrawPolygons(object obj)
         {
-            var savedPlygonsMessage = new SavedPolygonMessage(new List<List<SqlItePosition>>())
+            var polygonsMessage = new SavedPolygonMessage(new List<List<SqlItePosition>>())
             {
                 MetroPolygons =
                     new Dictionary<Metro, List<SqlItePosition>>(),
@@ -527,19 +527,19 @@ namespace ZenreMex.ViewModel
 
                     positionSubDisCounter++;
                 }
-                savedPlygonsMessage.Polygons.Add(savedSubDistrictsList);
-                savedPlygonsMessage.Reset = false;
+                polygonsMessage.Polygons.Add(savedSubDistrictsList);
+                polygonsMessage.Reset = false;
             }
             if (App.MinskDistrictsIsSet)
             {
                 foreach (var district in App.MinskDistrictsList)
                 {
                     var savedPolygon = DistrictsData.GetPolygonForDistrict(district);
-                    var savedFlatsList = new List<SqlItePosition>();
+                    var savedDistrictList = new List<SqlItePosition>();
                     var positionCounter = 0;
                     for (var i = 0; i <= savedPolygon.GetLength(0) - 1; i++)
                     {
-                        savedFlatsList.Add(new SqlItePosition
+                        savedDistrictList.Add(new SqlItePosition
                         (
                             new Position(savedPolygon[i, 0], savedPolygon[i, 1]),
                             positionCounter
@@ -547,8 +547,8 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedFlatsList);
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Polygons.Add(savedDistrictList);
+                    polygonsMessage.Reset = false;
                 }
             }
             if (App.WarsawDistrictsIsSet)
@@ -556,11 +556,11 @@ namespace ZenreMex.ViewModel
                 foreach (var district in App.WarsawDistrictsList)
                 {
                     var savedPolygon = DistrictsData.GetPolygonForDistrict(district);
-                    var savedFlatsList = new List<SqlItePosition>();
+                    var savedDistrictList = new List<SqlItePosition>();
                     var positionCounter = 0;
                     for (var i = 0; i <= savedPolygon.GetLength(0) - 1; i++)
                     {
-                        savedFlatsList.Add(new SqlItePosition
+                        savedDistrictList.Add(new SqlItePosition
                         (
                             new Position(savedPolygon[i, 0], savedPolygon[i, 1]),
                             positionCounter
@@ -568,8 +568,8 @@ namespace ZenreMex.ViewModel
 
                         positionCounter++;
                     }
-                    savedPlygonsMessage.Polygons.Add(savedFlatsList);
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Polygons.Add(savedDistrictList);
+                    polygonsMessage.Reset = false;
                 }
             }
             
@@ -580,7 +580,7 @@ namespace ZenreMex.ViewModel
                 ProcessMetroLine(Metro.RedLine);
                 ProcessMetroLine(Metro.GreenLine);
 
-                savedPlygonsMessage.Reset = false;
+                polygonsMessage.Reset = false;
             }
             // Each line is drawn at most once, however many saved stations lie on it. HasFlag
             // checks whether the station's flag belongs to the line's combined flag.
@@ -588,51 +588,48 @@ namespace ZenreMex.ViewModel
             {
                 if (App.Region == Region.Minsk)
                 {
-                    var isGreenProcecced = false;
-                    var isOrangeProcecced = false;
-                    var isBlueProcecced = false;
+                    var isGreenLineDrawn = false;
+                    var isBlueLineDrawn = false;
+                    var isRedLineDrawn = false;
                     foreach (var item in LiteDbEngine.GetSavedMetroFilterMinsk(false))
                     {
-                        // The blue-line check sets the variable named for orange, and the orange
-                        // check sets the one named for blue. Each flag still guards its own line,
-                        // so it works as written.
-                        if (!isOrangeProcecced && Metro.BlueLine.HasFlag(item.EnumValue))
+                        if (!isBlueLineDrawn && Metro.BlueLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.BlueLine);
-                            isOrangeProcecced = true;
+                            isBlueLineDrawn = true;
                         }
-                        if (!isBlueProcecced && Metro.RedLine.HasFlag(item.EnumValue))
+                        if (!isRedLineDrawn && Metro.RedLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.RedLine);
-                            isBlueProcecced = true;
+                            isRedLineDrawn = true;
                         }
-                        if (!isGreenProcecced && Metro.GreenLine.HasFlag(item.EnumValue))
+                        if (!isGreenLineDrawn && Metro.GreenLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLine(Metro.GreenLine);
-                            isGreenProcecced = true;
+                            isGreenLineDrawn = true;
                         }
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
                 if (App.Region == Region.Warsaw)
                 {
                     //warsaw
-                    var isM1Procecced = false;
-                    var isM2Procecced = false;
+                    var isM1Drawn = false;
+                    var isM2Drawn = false;
                     foreach (var item in LiteDbEngine.GetSavedMetroFilterWarsaw(false))
                     {
-                        if (!isM2Procecced && MetroWarsaw.RedLine.HasFlag(item.EnumValue))
+                        if (!isM2Drawn && MetroWarsaw.RedLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLineWarsaw(MetroWarsaw.RedLine);
-                            isM2Procecced = true;
+                            isM2Drawn = true;
                         }
-                        if (!isM1Procecced && MetroWarsaw.BlueLine.HasFlag(item.EnumValue))
+                        if (!isM1Drawn && MetroWarsaw.BlueLine.HasFlag(item.EnumValue))
                         {
                             ProcessMetroLineWarsaw(MetroWarsaw.BlueLine);
-                            isM1Procecced = true;
+                            isM1Drawn = true;
                         }                        
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
             }
             if (App.MetroLineFilterEnabled)
@@ -644,7 +641,7 @@ namespace ZenreMex.ViewModel
                     {
                         ProcessMetroLine(item.EnumValue);
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
                 if (App.Region == Region.Warsaw)
                 {
@@ -653,22 +650,22 @@ namespace ZenreMex.ViewModel
                     {
                         ProcessMetroLineWarsaw(item.EnumValue);
                     }
-                    savedPlygonsMessage.Reset = false;
+                    polygonsMessage.Reset = false;
                 }
             }
-            App.SendMessage(savedPlygonsMessage, GetType(), nameof(DrawPolygons),840);
+            App.SendMessage(polygonsMessage, GetType(), nameof(DrawPolygons),840);
 
             void ProcessMetroLine(Metro line)
             {
-                var response = MetroData.GetPolygonForMetroLine(line);
-                var _savedMetroList =
+                var metroPolygon = MetroData.GetPolygonForMetroLine(line);
+                var savedMetroList =
                     new List<SqlItePosition>();
                 var positionCounterMetro = 0;
-                for (var i = 0; i <= response.GetLength(0) - 1; i++)
+                for (var i = 0; i <= metroPolygon.GetLength(0) - 1; i++)
                 {
-                    _savedMetroList.Add(new SqlItePosition
+                    savedMetroList.Add(new SqlItePosition
                     (
-                        new Position(response[i, 0], response[i, 1]),
+                        new Position(metroPolygon[i, 0], metroPolygon[i, 1]),
                         positionCounterMetro
                         ));
 
@@ -676,7 +673,7 @@ namespace ZenreMex.ViewModel
                 }
                 // The same line may come twice when more than one metro filter is enabled at once,
                 // for example the "any" filter together with station filters; it is drawn once.
-                savedPlygonsMessage.MetroPolygons[line] = _savedMetroList;
+                polygonsMessage.MetroPolygons[line] = savedMetroList;
             }
 
             void ProcessMetroLineWarsaw(MetroWarsaw line)
@@ -706,7 +703,7 @@ namespace ZenreMex.ViewModel
 
         private bool _interrupted;
         private bool _onAppearingInProgress;
-        private int _skipper;
+        private int _pagingOffset;
         private int _backgroundLoadings;
         /// <summary>
         /// _pins holds the Pin objects that have been sent to the map. _tags holds their flat ids,
@@ -811,17 +808,17 @@ namespace ZenreMex.ViewModel
         private int _holdsMapLocker;
 
         /// <summary>
-        /// Cuts the list into consecutive chunks of nSize, with the last chunk holding the
-        /// remainder. An empty list gives no chunks. nSize must be positive, or the loop never
+        /// Cuts the list into consecutive chunks of chunkSize, with the last chunk holding the
+        /// remainder. An empty list gives no chunks. chunkSize must be positive, or the loop never
         /// moves forward.
         /// </summary>
-        internal static IEnumerable<List<Pin>> SplitList(List<Pin> tokens, int nSize)
+        internal static IEnumerable<List<Pin>> SplitList(List<Pin> pins, int chunkSize)
         {
             var list = new List<List<Pin>>();
 
-            for (var i = 0; i < tokens.Count; i += nSize)
+            for (var i = 0; i < pins.Count; i += chunkSize)
             {
-                list.Add(tokens.GetRange(i, Math.Min(nSize, tokens.Count - i)));
+                list.Add(pins.GetRange(i, Math.Min(chunkSize, pins.Count - i)));
             }
 
             return list;
@@ -866,7 +863,7 @@ namespace ZenreMex.ViewModel
                                       break;
                                   }
                                   App.BeginMethod(GetType(), nameof(OnAppearing), 447);
-                                  await App.AppDataSource.GetFlatsAsync(_skipper, true, batchSize, true);
+                                  await App.AppDataSource.GetFlatsAsync(_pagingOffset, true, batchSize, true);
                                   // The pause scales with the batch size, so a 50-item batch waits
                                   // 150 ms here and 350 ms after the offset update.
                                   Thread.Sleep(batchSize * 3);
@@ -881,9 +878,9 @@ namespace ZenreMex.ViewModel
                                       tagsDelta = _tags.Count - tagsCount;
                                       tagsCount = _tags.Count;
                                   }
-                                  if (_skipper == 0)
+                                  if (_pagingOffset == 0)
                                   {
-                                      _skipper = tagsCount;
+                                      _pagingOffset = tagsCount;
                                   }
                                   else
                                   {
@@ -892,7 +889,7 @@ namespace ZenreMex.ViewModel
                                       // added. Otherwise it moves by a full batchSize. For
                                       // example, with batchSize 50, adding 48 moves it by 48, and
                                       // adding 20 moves it by 50.
-                                      _skipper += tagsDelta > batchSize - 5 ? tagsDelta : batchSize;
+                                      _pagingOffset += tagsDelta > batchSize - 5 ? tagsDelta : batchSize;
                                   }
                                   App.InMethod(GetType(),sw,nameof(OnAppearing), 473, tagsCount.ToString());
                                   Thread.Sleep(batchSize * 7);

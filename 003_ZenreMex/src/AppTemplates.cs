@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace ZenreMex
 {
     /// <summary>
-    /// The templates written in App.xaml (the VK post card).
+    /// The templates written in AppTemplates.xaml (the VK post card).
     /// </summary>
     public partial class AppTemplates : ResourceDictionary
     {

@@ -41,28 +41,28 @@ namespace ZenreMex {
 
             // The negative horizontal margin pulls the shadow 2 units into the 5-unit side padding
             // on each side.
-            var image_top = new CachedImage {
+            var topShadow = new CachedImage {
                 HeightRequest = 8,
                 Margin = new Thickness(-2, 0),
                 Aspect = Aspect.AspectFill,
                 Source = new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("shadow_top.png") as ImageSource
             };
-            card.Children.Add(image_top);
+            card.Children.Add(topShadow);
 
-            var tittles = new Label { FontAttributes = FontAttributes.Bold, Margin = 5, TextColor = Color.Black, LineBreakMode = LineBreakMode.WordWrap, FontSize = 20 };
-            tittles.SetBinding(Label.TextProperty, "Title");
+            var titleLabel = new Label { FontAttributes = FontAttributes.Bold, Margin = 5, TextColor = Color.Black, LineBreakMode = LineBreakMode.WordWrap, FontSize = 20 };
+            titleLabel.SetBinding(Label.TextProperty, "Title");
             // Only Android and iOS get a font family; other platforms keep the default.
-            tittles.FontFamily = new OnPlatform<string> {
+            titleLabel.FontFamily = new OnPlatform<string> {
                 Platforms = {
                     new On { Platform = new List<string> { Device.Android }, Value = "HelveticaBold" },
                     new On { Platform = new List<string> { Device.iOS }, Value = "Helvetica" }
                 }
             };
-            card.Children.Add(tittles);
+            card.Children.Add(titleLabel);
 
-            var descript = new LineSpacingLabel { FontSize = 18, LineSpacing = 1.15, Margin = new Thickness(5, 5, 5, 10), TextColor = Color.Black, LineBreakMode = LineBreakMode.WordWrap };
-            descript.SetBinding(Label.TextProperty, "Text");
-            card.Children.Add(descript);
+            var textLabel = new LineSpacingLabel { FontSize = 18, LineSpacing = 1.15, Margin = new Thickness(5, 5, 5, 10), TextColor = Color.Black, LineBreakMode = LineBreakMode.WordWrap };
+            textLabel.SetBinding(Label.TextProperty, "Text");
+            card.Children.Add(textLabel);
 
             var dateLabel = new Label { TextColor = Color.Gray, Margin = 5, HorizontalOptions = LayoutOptions.EndAndExpand };
             // The font size comes from the item, not a constant, so each item must expose
@@ -73,13 +73,13 @@ namespace ZenreMex {
 
             // The -3 top margin pulls this shadow up over the date label, and the sides stretch 3
             // units into the padding.
-            var image_bottom = new CachedImage {
+            var bottomShadow = new CachedImage {
                 HeightRequest = 5,
                 Margin = new Thickness(-3, -3, -3, 0),
                 Aspect = Aspect.AspectFill,
                 Source = new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("shadow_bottom.png") as ImageSource
             };
-            card.Children.Add(image_bottom);
+            card.Children.Add(bottomShadow);
 
             var content = new ContentView { Content = card };
 

@@ -17,9 +17,7 @@ namespace ZenreMex {
             check.SetBinding(VisualElement.IsVisibleProperty, "IsVisible");
             check.SetBinding(FlattyCheckBox.IsCheckedProperty, "IsSelected");
 
-            var content = new ContentView { BackgroundColor = Color.White, Content = check };
-
-            return content;
+            return new ContentView { BackgroundColor = Color.White, Content = check };
         });
 
         /// <summary>DataTemplate по умолчанию для Категорий</summary>
@@ -28,8 +26,7 @@ namespace ZenreMex {
             check.SetBinding(FlattyCheckBox.TextProperty, "Name");
             check.SetBinding(FlattyCheckBox.IsCheckedProperty, "IsSelected");
 
-            var content = new ContentView { BackgroundColor = Color.White, Content = check };
-            return content;
+            return new ContentView { BackgroundColor = Color.White, Content = check };
         });
 
         /// <summary>DataTemplate по умолчанию для Постов</summary>
@@ -81,9 +78,7 @@ namespace ZenreMex {
             };
             card.Children.Add(bottomShadow);
 
-            var content = new ContentView { Content = card };
-
-            return content;
+            return new ContentView { Content = card };
         });
     }
 }

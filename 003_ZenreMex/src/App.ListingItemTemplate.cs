@@ -173,7 +173,7 @@ namespace ZenreMex
                     Children = { sizeLabel, priceLabel, placedTimeLabel, sourceLabel }
                 };
 
-                var listingItemTemplate = new StackLayout()
+                var rowLayout = new StackLayout()
                 {
                     Spacing = 0,
                     BackgroundColor = Color.FromHex("#F2F2F2"),
@@ -204,7 +204,7 @@ namespace ZenreMex
                 // The row is wrapped in a ContentView so the factory returns a View rather than a
                 // bare layout.
                 var contentView = new ContentView();
-                contentView.Content = listingItemTemplate;
+                contentView.Content = rowLayout;
                 return contentView;
             });
 

@@ -82,14 +82,14 @@ namespace ZenreMex
             settingSwitchLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = new Binding("FontSizeExtraBig") });
             resources.Add("OptionsLabelStyle", settingSwitchLabelStyle);
 
-            var radioButtonDesignTagStyle = new Style(typeof(Plugin.InputKit.Shared.Controls.RadioButton));
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.TextFontSizeProperty, Value = 19d });
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.TextColorProperty, Value = Color.Black });
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = VisualElement.ScaleXProperty, Value = 0.8 });
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = VisualElement.ScaleYProperty, Value = 0.8 });
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Start });
-            radioButtonDesignTagStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.ColorProperty, Value = accentColor });
-            resources.Add("RadioButtonStyle", radioButtonDesignTagStyle);
+            var radioButtonStyle = new Style(typeof(Plugin.InputKit.Shared.Controls.RadioButton));
+            radioButtonStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.TextFontSizeProperty, Value = 19d });
+            radioButtonStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.TextColorProperty, Value = Color.Black });
+            radioButtonStyle.Setters.Add(new Setter { Property = VisualElement.ScaleXProperty, Value = 0.8 });
+            radioButtonStyle.Setters.Add(new Setter { Property = VisualElement.ScaleYProperty, Value = 0.8 });
+            radioButtonStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Start });
+            radioButtonStyle.Setters.Add(new Setter { Property = Plugin.InputKit.Shared.Controls.RadioButton.ColorProperty, Value = accentColor });
+            resources.Add("RadioButtonStyle", radioButtonStyle);
 
             var settingSectionOptionStyle = new Style(typeof(LineSpacingLabel));
             var lineSpacingLabelIosTrigger = new DataTrigger(typeof(LineSpacingLabel)) { Binding = new Binding("IsAndroid"), Value = "False" };

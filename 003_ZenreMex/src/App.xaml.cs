@@ -330,7 +330,7 @@ namespace ZenreMex
             }, typeof(App));
         }
 
-        public static void ShowLongToast(string text, string value = null, string text2 = null,
+        public static void ShowLongToast(string text, string value = null, string suffix = null,
             bool centerScreenStyle = false, bool showHeader = true)
         {
             // Declared outside the lambda so the failure report can include it. Because the text
@@ -342,7 +342,7 @@ namespace ZenreMex
                 {
                     BeginInvokeOnMainThread(() =>
                     {
-                        textToShow = $"{text.ProvideValue()}{value}{text2.ProvideValue()}";
+                        textToShow = $"{text.ProvideValue()}{value}{suffix.ProvideValue()}";
                         if (IsAndroid)
                         {
                             DependencyService.Get<IToast>()
@@ -359,7 +359,7 @@ namespace ZenreMex
             catch (Exception)
             {
                 new TgHelper().PostToChat(
-                    $"ShowLongToast: {text}, {value}, {text2}, textToShow: {textToShow}");
+                    $"ShowLongToast: {text}, {value}, {suffix}, textToShow: {textToShow}");
             }
         }
 

@@ -199,8 +199,6 @@ namespace ZenreMex
             MessagingCenter.Subscribe<SetMainPageMessage>(this, nameof(SetMainPageMessage),
                 message =>
                 {
-                    var sw = new Stopwatch();
-
                     try
                     {
                         Device.BeginInvokeOnMainThread(

@@ -109,8 +109,7 @@ namespace ZenreMex
                    ? (12 / FontScale)
                    : 9 / FontScale;
 
-                var osVersionInfo = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
-                var versionTemp = osVersionInfo;
+                var versionTemp = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
                 // Keeps only the major part of the OS version: "14.4.1" becomes "14". If the text
                 // does not parse, OsVersion keeps its previous value.
                 if (versionTemp.Split('.').Length > 1)

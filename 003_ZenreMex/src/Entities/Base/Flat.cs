@@ -46,17 +46,17 @@ namespace ZenreMex.Entities.Base
         /// </summary>
         public override bool Equals(object obj)
         {
-            Flat q = obj as Flat;
-            if (q == null)
+            Flat other = obj as Flat;
+            if (other == null)
                 return false;
 
-            if (Id.Equals(q.Id))
+            if (Id.Equals(other.Id))
             {
-                if (Size.Equals(q.Size))
+                if (Size.Equals(other.Size))
                 {
-                    if (PriceUsd.Equals(q.PriceUsd))
+                    if (PriceUsd.Equals(other.PriceUsd))
                     {
-                        if (Zashkvar.Equals(q.Zashkvar))
+                        if (Zashkvar.Equals(other.Zashkvar))
                             return true;
 
                         return false;

@@ -30,7 +30,7 @@ namespace ZenreMex.Messages
         /// The third argument only selects this overload so a news id can be passed; its value is
         /// ignored.
         /// </summary>
-        public ShowDetailsMessage(string newsId, bool isFromPush, bool b)
+        public ShowDetailsMessage(string newsId, bool isFromPush, bool isNews)
         {
             NewsId = newsId;
             IsFromPush = isFromPush;

@@ -10,9 +10,9 @@ namespace ZenreMex.Messages.Map.Pins
 
         public string FlatId { get; set; }
 
-        public AdOpenedMessage(string id)
+        public AdOpenedMessage(string flatId)
         {
-            FlatId = id;
+            FlatId = flatId;
         }
     }
 }

@@ -109,8 +109,7 @@ namespace ZenreMex
                    ? (12 / FontScale)
                    : 9 / FontScale;
 
-                var osVersionInfo = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
-                var versionTemp = osVersionInfo;
+                var versionTemp = DependencyService.Get<IAppVersionAndBuild>().GetOsVersion();
                 // Keeps only the major part of the OS version: "14.4.1" becomes "14". If the text
                 // does not parse, OsVersion keeps its previous value.
                 if (versionTemp.Split('.').Length > 1)
@@ -199,8 +198,6 @@ namespace ZenreMex
             MessagingCenter.Subscribe<SetMainPageMessage>(this, nameof(SetMainPageMessage),
                 message =>
                 {
-                    var sw = new Stopwatch();
-
                     try
                     {
                         Device.BeginInvokeOnMainThread(
@@ -330,7 +327,7 @@ namespace ZenreMex
             }, typeof(App));
         }
 
-        public static void ShowLongToast(string text, string value = null, string text2 = null,
+        public static void ShowLongToast(string text, string value = null, string suffix = null,
             bool centerScreenStyle = false, bool showHeader = true)
         {
             // Declared outside the lambda so the failure report can include it. Because the text
@@ -342,7 +339,7 @@ namespace ZenreMex
                 {
                     BeginInvokeOnMainThread(() =>
                     {
-                        textToShow = $"{text.ProvideValue()}{value}{text2.ProvideValue()}";
+                        textToShow = $"{text.ProvideValue()}{value}{suffix.ProvideValue()}";
                         if (IsAndroid)
                         {
                             DependencyService.Get<IToast>()
@@ -359,7 +356,7 @@ namespace ZenreMex
             catch (Exception)
             {
                 new TgHelper().PostToChat(
-                    $"ShowLongToast: {text}, {value}, {text2}, textToShow: {textToShow}");
+                    $"ShowLongToast: {text}, {value}, {suffix}, textToShow: {textToShow}");
             }
         }
 

@@ -21,7 +21,7 @@ using Region = Bravetec.Common.Core.Entities.Region;
 namespace ZenreMex.Views
 {
     /// <summary>
-    /// The members that MapPage.xaml wires and MapPage.2 calls: pins, the flat card, zoom, the
+    /// The members that MapPage.xaml wires and MapPage.Appearing calls: pins, the flat card, zoom, the
     /// spinners, the move to the app's city and drawing the area filter. The area is drawn on
     /// mapFilter (shown instead of the main map while setting up): every tap adds a corner, Undo
     /// drops the last one, Save stores three or more corners as SqlItePosition rows and turns the

@@ -1,6 +1,6 @@
 namespace ZenreMex.Views {
     public partial class AbusePage : ZenreMex.Views.BaseContentPage {
-        private sealed partial class oz {
+        private sealed partial class PriceTemplateLoader {
             internal object[] parentValues;
 
             internal object LoadDataTemplate() {

@@ -32,7 +32,7 @@ namespace ZenreMex.Views {
         [AbuseType.VkRent] = RentOptionalTemplate.CreateContent,
         [AbuseType.Agency] = LoadAgentDescriptionTemplate,
         [AbuseType.VkAgency] = LoadAgentDescriptionTemplate,
-        [AbuseType.Price] = () => new oz { parentValues = new object[] { this } }.LoadDataTemplate(),
+        [AbuseType.Price] = () => new PriceTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate(),
         [AbuseType.Size] = CreateSizeTemplate().CreateContent,
         [AbuseType.Phone] = CreatePhoneNumberTemplate().CreateContent,
         [AbuseType.Other] = CreateAbuseOtherTemplate().CreateContent,

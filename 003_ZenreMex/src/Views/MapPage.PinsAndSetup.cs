@@ -134,7 +134,7 @@ namespace ZenreMex.Views
 
         private void ProcessTopSpinner(bool show)
         {
-            _spinner2IsVisible = show;
+            _topSpinnerIsVisible = show;
             Spinner2.IsVisible = Spinner2.IsRunning = show;
         }
 

@@ -62,7 +62,7 @@ namespace ZenreMex.Views
 
         private string _flatIdInFrame;
 
-        private bool _spinner2IsVisible;
+        private bool _topSpinnerIsVisible;
 
         private bool _skippedBannerWasHiddenDuringSetup;
 

@@ -53,7 +53,7 @@ namespace ZenreMex.Views
                     {
                         SavedSearchesGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
-                        var deleteBtn = new Button
+                        var pinIconBtn = new Button
                         {
                             Text = "📍",
                             BackgroundColor = Color.Transparent,
@@ -73,7 +73,7 @@ namespace ZenreMex.Views
                             FontFamily = "Helvetica",
                         };
 
-                        var deleteBtn2 = new Button
+                        var deleteBtn = new Button
                         {
                             Text = "🗑\uFE0F",
                             BackgroundColor = Color.Transparent,
@@ -101,9 +101,9 @@ namespace ZenreMex.Views
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                             Children =
                                             {
-                                                deleteBtn,
+                                                pinIconBtn,
                                                 searchLabel,
-                                                deleteBtn2
+                                                deleteBtn
                                             }
                         };
 

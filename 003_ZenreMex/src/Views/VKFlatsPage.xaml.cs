@@ -81,10 +81,10 @@ namespace ZenreMex.Views
 
 			// The flag clears after 3 seconds, so single taps stay ignored for that span after a
 			// report.
-			dblTapTimer = new Timer(Callback, null, TimeSpan.FromSeconds(3), Timeout.InfiniteTimeSpan);
+			dblTapTimer = new Timer(ResetDoubleTap, null, TimeSpan.FromSeconds(3), Timeout.InfiniteTimeSpan);
 		}
 
-		private void Callback(object state)
+		private void ResetDoubleTap(object state)
 		{
 			DoubleTapInvoked = false;
 		}

@@ -54,10 +54,8 @@ namespace ZenreMex.Views
 		{
 			InitializeComponent ();
 
-            var viewModelBase = viewModel as BaseViewModel;
-
             MViewModel = viewModel;
-            BindingContext = viewModelBase;
+            BindingContext = viewModel;
 		}
 
         void NoTapped(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace ZenreMex.Views
                 promptLabel.SetDynamicResource(StyleProperty, "PromptLabelStyle");
                 var translate = new TranslateExtension { Text = "AbuseOtherDesc" };
                 // Resolved once at build time; the prompt won't follow later culture changes.
-                promptLabel.Text = (string)((IMarkupExtension)translate).ProvideValue(null);
+                promptLabel.Text = (string)translate.ProvideValue(null);
                 layout.Children.Add(promptLabel);
 
                 var descriptionEditor = new Editor();

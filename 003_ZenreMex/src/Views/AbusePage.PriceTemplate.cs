@@ -121,7 +121,7 @@ namespace ZenreMex.Views {
             /// </summary>
             private static string Translate(string key) {
                 var extension = new ZenreMex.Utils.Extensions.TranslateExtension { Text = key };
-                return (string)((global::Xamarin.Forms.Xaml.IMarkupExtension)extension).ProvideValue(null);
+                return (string)extension.ProvideValue(null);
             }
 
             /// <summary>

@@ -24,7 +24,7 @@ namespace ZenreMex.Views
             // resource.
             label.SetDynamicResource(VisualElement.StyleProperty, "PromptLabelStyle");
             // The key is translated once, when the view is built.
-            label.Text = (string)((IMarkupExtension)new TranslateExtension { Text = wordingKey }).ProvideValue(null);
+            label.Text = (string)new TranslateExtension { Text = wordingKey }.ProvideValue(null);
 
             var layout = new StackLayout();
             layout.Children.Add(label);

@@ -25,10 +25,10 @@ namespace ZenreMex.Utils.Extensions
                 var totalSeconds = timeSpan.TotalSeconds;
 
                 // Under a minute, the seconds component is shown. For example, 42 seconds gives
-                // "42" plus the word form that bog picks.
+                // "42" plus the word form that GetPluralForm picks.
                 if (totalSeconds < 60)
                 {
-                    var label = bog(
+                    var label = GetPluralForm(
                         timeSpan.Seconds,
                         TranslateExtension.ProvideValue("SecAgo"),
                         TranslateExtension.ProvideValue("Sec1Ago"),
@@ -38,7 +38,7 @@ namespace ZenreMex.Utils.Extensions
 
                 if (totalSeconds < 3600)
                 {
-                    var label = bog(
+                    var label = GetPluralForm(
                         timeSpan.Minutes,
                         TranslateExtension.ProvideValue("MinAgo"),
                         TranslateExtension.ProvideValue("Min1Ago"),
@@ -53,7 +53,7 @@ namespace ZenreMex.Utils.Extensions
                 // that is under 4 hours, so a span of 5 hours falls through to the date branches.
                 if (totalSeconds < 86400 && timeSpan.TotalHours < hour + 1)
                 {
-                    var label = bog(
+                    var label = GetPluralForm(
                         timeSpan.Hours,
                         TranslateExtension.ProvideValue("HourAgo"),
                         TranslateExtension.ProvideValue("Hour1Ago"),
@@ -91,33 +91,33 @@ namespace ZenreMex.Utils.Extensions
         }
 
         /// <summary>
-        /// Picks one of three word forms from the last digits: 1, 21, 31 take valOn1; 2–4, 22–24
-        /// take valOn2; 0, 5–9 and 25 take valOn.
+        /// Picks one of three word forms from the last digits: 1, 21, 31 take oneForm; 2–4, 22–24
+        /// take fewForm; 0, 5–9 and 25 take manyForm.
         /// </summary>
-        internal static string bog(int timeSpan, string valOn, string valOn1, string valOn2)
+        internal static string GetPluralForm(int count, string manyForm, string oneForm, string fewForm)
         {
-            var case1 = timeSpan % 10;
+            var lastDigit = count % 10;
             var result = string.Empty;
-            // The teens 11–19 always take valOn, even though they end in 1–4.
-            if (timeSpan == 1 || timeSpan > 11 && case1 == 1)
+            // The teens 11–19 always take manyForm, even though they end in 1–4.
+            if (count == 1 || count > 11 && lastDigit == 1)
             {
-                result = valOn1;
+                result = oneForm;
             }
-            else if (timeSpan > 10 && timeSpan < 20)
+            else if (count > 10 && count < 20)
             {
-                result = valOn;
+                result = manyForm;
             }
             else
             {
-                switch (case1)
+                switch (lastDigit)
                 {
                     case 1:
-                        result = valOn1;
+                        result = oneForm;
                         break;
                     case 2:
                     case 3:
                     case 4:
-                        result = valOn2;
+                        result = fewForm;
                         break;
                     case 0:
                     case 5:
@@ -125,7 +125,7 @@ namespace ZenreMex.Utils.Extensions
                     case 7:
                     case 8:
                     case 9:
-                        result = valOn;
+                        result = manyForm;
                         break;
                 }
             }

@@ -37,11 +37,11 @@ namespace ZenreMex.DataSource
         {
             LockLocker(GetType(), nameof(ClearAllExceptFavorites), 32, 3000);
 
-            var favorites = DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result
+            var notFavorites = DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result
                 .Where(item => !item.MustBeShown && !item.IsLiked)
                 .ToArray();
 
-            await App.DbInstance.RemoveMany(favorites).ConfigureAwait(false);
+            await App.DbInstance.RemoveMany(notFavorites).ConfigureAwait(false);
 
             Flats.Clear();
 
@@ -480,9 +480,9 @@ namespace ZenreMex.DataSource
                         // A fixed flat's id has the form "<source>_<siteId>": the first part must
                         // parse as a FlatSource name and the second as an integer, or this throws,
                         // e.g. "X_123" gives Source X and SiteId 123.
-                        var tmp = fixedFlat.Id.Split('_');
-                        fixedFlat.Source = (FlatSource)Enum.Parse(typeof(FlatSource), tmp[0]);
-                        fixedFlat.SiteId = Int32.Parse(tmp[1]);
+                        var idParts = fixedFlat.Id.Split('_');
+                        fixedFlat.Source = (FlatSource)Enum.Parse(typeof(FlatSource), idParts[0]);
+                        fixedFlat.SiteId = Int32.Parse(idParts[1]);
 
                         fixedFlat.IsLiked = existed.IsLiked;
                         fixedFlat.IsAdViewed = existed.IsAdViewed;
@@ -586,7 +586,7 @@ namespace ZenreMex.DataSource
 
             LockLocker(GetType(), nameof(GetFavoritesFlatsAsync));
 
-            var tmp = !App.IsShort
+            var favorites = !App.IsShort
                 ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
                     OrderByDescending(x => x.DateParsed).ToList()
                 : Flats.Where(f => f.IsLiked && !f.Hidden && f.IsActive).
@@ -594,13 +594,13 @@ namespace ZenreMex.DataSource
 
             // If no liked flat is found but saved likes exist, the like flag is restored from the
             // "$"-separated id list and saved, then the list is built again.
-            if (tmp.Count == 0 && SettingsSaver.Likes.Length > 0)
+            if (favorites.Count == 0 && SettingsSaver.Likes.Length > 0)
             {
                 var likedIds = SettingsSaver.Likes.Split('$');
 
-                foreach (var likedFlat in likedIds)
+                foreach (var likedId in likedIds)
                 {
-                    var f = Flats.FirstOrDefault(x => x.Id == likedFlat);
+                    var f = Flats.FirstOrDefault(x => x.Id == likedId);
 
                     if (f != null)
                     {
@@ -612,14 +612,14 @@ namespace ZenreMex.DataSource
                         await App.DbInstance.SaveChangesInTable(flat);
                     }
                 }
-                tmp = !App.IsShort ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
+                favorites = !App.IsShort ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
                     OrderByDescending(x => x.DateParsed).ToList() : Flats.Where(f => f.IsLiked && !f.Hidden && f.IsActive).
                     OrderByDescending(x => x.Rank).ToList();
             }
 
             ReleaseLocker(GetType(), nameof(GetFavoritesFlatsAsync));
 
-            return tmp;
+            return favorites;
         }
 
         public async Task<IEnumerable<FlatMobile>> GetFlatsAsync(int offset, bool forceRefresh = false, int limit = 9999, bool forMap = false)
@@ -725,7 +725,7 @@ namespace ZenreMex.DataSource
             }
         }
 
-        public void ChangeLike(string flatId, bool tmpVal)
+        public void ChangeLike(string flatId, bool value)
         {
             LockLocker(GetType(), nameof(ChangeLike));
 
@@ -734,7 +734,7 @@ namespace ZenreMex.DataSource
             if (flat != null)
             {
                 var clone = flat;
-                clone.IsLiked = tmpVal;
+                clone.IsLiked = value;
                 Flats.Remove(flat);
                 Flats.Add(clone);
 

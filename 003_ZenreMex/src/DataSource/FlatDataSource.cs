@@ -600,13 +600,12 @@ namespace ZenreMex.DataSource
 
                 foreach (var likedId in likedIds)
                 {
-                    var f = Flats.FirstOrDefault(x => x.Id == likedId);
+                    var flat = Flats.FirstOrDefault(x => x.Id == likedId);
 
-                    if (f != null)
+                    if (flat != null)
                     {
-                        var flat = f;
                         flat.IsLiked = true;
-                        Flats.Remove(f);
+                        Flats.Remove(flat);
                         Flats.Add(flat);
 
                         await App.DbInstance.SaveChangesInTable(flat);
@@ -733,10 +732,9 @@ namespace ZenreMex.DataSource
 
             if (flat != null)
             {
-                var clone = flat;
-                clone.IsLiked = value;
+                flat.IsLiked = value;
                 Flats.Remove(flat);
-                Flats.Add(clone);
+                Flats.Add(flat);
 
                 var likesBuilder = new System.Text.StringBuilder();
                 // The saved likes string is rebuilt from every liked flat in memory, each id

@@ -82,14 +82,12 @@ namespace ZenreMex.Helpers
 
         private static Dictionary<string, string> CreateParameters(string text, string source, string target)
         {
-            Dictionary<string, string> properties = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {"text", text},
                 {"source_lang", source},
                 {"target_lang", target}
             };
-
-            return properties;
         }
     }
 }

@@ -210,7 +210,7 @@ namespace ZenreMex.Helpers
                 var fileContent = InputFile.FromStream(value, path);
                 try
                 {
-                    var result = await bot.SendDocument(chatId, fileContent, caption: GetHeader());
+                    await bot.SendDocument(chatId, fileContent, caption: GetHeader());
                 }
                 catch (Exception e)
                 {

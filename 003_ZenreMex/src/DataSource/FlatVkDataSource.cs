@@ -158,10 +158,10 @@ namespace ZenreMex.DataSource
 
             try
             {
-                // True when the listing is new to the cache, despite the name; only new listings
+                // True when the listing is new to the cache; only new listings
                 // are saved and added.
-                var exists = FlatsVk.All(x => x.Id != flatVk.Id);
-                if (exists)
+                var isNew = FlatsVk.All(x => x.Id != flatVk.Id);
+                if (isNew)
                 {
                     flatVk.DatePostedRelative = flatVk.DatePosted.ToRelativeTimeString() ?? "";
 

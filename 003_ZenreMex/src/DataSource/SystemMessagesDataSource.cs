@@ -87,43 +87,43 @@ namespace ZenreMex.DataSource
 
             // With no news yet, one placeholder message in the display language explains the page;
             // it is neither saved nor cached, and an unlisted language gives empty title and text.
-            var start = string.Empty;
-            var middle = string.Empty;
+            var title = string.Empty;
+            var text = string.Empty;
             switch (App.DisplayLanguage)
             {
                 case Language.Russian:
-                    start = "Что это за страница?";
-                    middle = "Сюда будут приходить новости нашего проекта и результаты рассмотрения твоих жалоб. Напоминаем, если у тебя есть вопросы по приложению - на странице настроек есть ссылки на все наши площадки, где можно их задать! 😉";
+                    title = "Что это за страница?";
+                    text = "Сюда будут приходить новости нашего проекта и результаты рассмотрения твоих жалоб. Напоминаем, если у тебя есть вопросы по приложению - на странице настроек есть ссылки на все наши площадки, где можно их задать! 😉";
                     break;
                 case Language.Belarussian:
-                    start = "Што гэта за старонка?";
-                    middle = "Сюды будуць прыходзіць навіны нашага праекту і вынікі разгляду тваіх скаргаў. Нагадваем, калі ў цябе ёсць пытанні па дадатку - на старонцы настроек ёсць спасылкі на ўсе нашы пляцоўкі, дзе можна іх задаць! 😉";
+                    title = "Што гэта за старонка?";
+                    text = "Сюды будуць прыходзіць навіны нашага праекту і вынікі разгляду тваіх скаргаў. Нагадваем, калі ў цябе ёсць пытанні па дадатку - на старонцы настроек ёсць спасылкі на ўсе нашы пляцоўкі, дзе можна іх задаць! 😉";
                     break;
                 case Language.Belaruskaja:
-                    start = "Što heta za staronka?";
-                    middle = "Siudy buduć prychodzić naviny našaha prajektu i vyniki razhladu tvaich skarhaŭ. Nahadvajem, kali ŭ ciabie jość pytańni pa dadatku - na staroncy nastrojek jość spasyłki na ŭsie našy placoŭki, dzie možna ich zadać! 😉";
+                    title = "Što heta za staronka?";
+                    text = "Siudy buduć prychodzić naviny našaha prajektu i vyniki razhladu tvaich skarhaŭ. Nahadvajem, kali ŭ ciabie jość pytańni pa dadatku - na staroncy nastrojek jość spasyłki na ŭsie našy placoŭki, dzie možna ich zadać! 😉";
                     break;
                 case Language.English:
-                    start = "What is this page?";
-                    middle = "News of our project and the results of your complaints will be sent here. We remind you that if you have questions about the application - on the settings page there are links to all our sites where you can ask them! 😉";
+                    title = "What is this page?";
+                    text = "News of our project and the results of your complaints will be sent here. We remind you that if you have questions about the application - on the settings page there are links to all our sites where you can ask them! 😉";
                     break;
                 case Language.Georgian:
-                    start = "რა არის ეს გვერდი?";
-                    middle = "ჩვენი პროექტის სიახლეები და თქვენი საჩივრების შედეგები აქ გაიგზავნება. შეგახსენებთ, რომ თუ თქვენ გაქვთ შეკითხვები აპლიკაციასთან დაკავშირებით - პარამეტრების გვერდზე არის ბმულები ყველა ჩვენი საიტისკენ, სადაც შეგიძლიათ მათი დასმა! 😉";
+                    title = "რა არის ეს გვერდი?";
+                    text = "ჩვენი პროექტის სიახლეები და თქვენი საჩივრების შედეგები აქ გაიგზავნება. შეგახსენებთ, რომ თუ თქვენ გაქვთ შეკითხვები აპლიკაციასთან დაკავშირებით - პარამეტრების გვერდზე არის ბმულები ყველა ჩვენი საიტისკენ, სადაც შეგიძლიათ მათი დასმა! 😉";
                     break;
                 case Language.Polish:
-                    start = "Co to jest za strona?";
-                    middle = "Tutaj będą przesyłane wiadomości o naszym projekcie i wyniki twoich reklamacji. Przypominamy, że jeśli masz pytania dotyczące aplikacji - na stronie ustawień znajdują się linki do wszystkich naszych stron, na których możesz ich zadać! 😉";
+                    title = "Co to jest za strona?";
+                    text = "Tutaj będą przesyłane wiadomości o naszym projekcie i wyniki twoich reklamacji. Przypominamy, że jeśli masz pytania dotyczące aplikacji - na stronie ustawień znajdują się linki do wszystkich naszych stron, na których możesz ich zadać! 😉";
                     break;
                 case Language.Ukrainian:
-                    start = "Що це за сторінка?";
-                    middle = "Сюди приходитимуть новини нашого проекту та результати розгляду твоїх скарг. Нагадуємо, якщо у тебе є запитання щодо додатку - на сторінці налаштувань є посилання на всі наші соціальні мережі, де їх можна задати! 😉";
+                    title = "Що це за сторінка?";
+                    text = "Сюди приходитимуть новини нашого проекту та результати розгляду твоїх скарг. Нагадуємо, якщо у тебе є запитання щодо додатку - на сторінці налаштувань є посилання на всі наші соціальні мережі, де їх можна задати! 😉";
                     break;
             }
 
             return new List<SystemMessage>
             {
-                new SystemMessage { DatePosted = DateTime.Now, Text =  middle, Title = start }
+                new SystemMessage { DatePosted = DateTime.Now, Text =  text, Title = title }
             };
         }
 
@@ -159,10 +159,10 @@ namespace ZenreMex.DataSource
             try 
             {
                 LockLocker(GetType());
-                // True when the message is new, despite the name; duplicates pushed again are
+                // True when the message is new; duplicates pushed again are
                 // ignored.
-                var exists = SystemMessages.All(x => x.Id != systemMessage.Id);
-                if (exists)
+                var isNew = SystemMessages.All(x => x.Id != systemMessage.Id);
+                if (isNew)
                 {
                     // The server date is shifted to local time before saving, so stored and shown
                     // dates are local.

@@ -17,7 +17,7 @@ namespace ZenreMex.Helpers
 		/// <summary>
 		/// Sent as the authorization header value with every request.
 		/// </summary>
-		private const string He = "DeepL-Auth-Key <DEEPL_API_KEY>";
+		private const string AuthorizationHeader = "DeepL-Auth-Key <DEEPL_API_KEY>";
 
 
         public static async Task<string> TranslateText(Bravetec.Common.Core.Entities.Language sourceLanguage, Bravetec.Common.Core.Entities.Language targetLanguage, string text)
@@ -60,13 +60,13 @@ namespace ZenreMex.Helpers
                             Web.WebRequestsProcessor.MakePostRequestAsync(
                                                                           Url,
 												                          parameters,
-												                          He
+												                          AuthorizationHeader
                                 );
 
                 // Reads the first entry of the "translations" array; a response without that key
                 // falls through and returns null.
-                var p = JObject.Parse(result);
-                foreach (KeyValuePair<string, JToken> pair in p)
+                var json = JObject.Parse(result);
+                foreach (KeyValuePair<string, JToken> pair in json)
                     if (pair.Key == "translations")
                         return pair.Value[0]["text"].ToString();
             }

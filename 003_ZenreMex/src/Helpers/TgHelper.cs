@@ -76,10 +76,6 @@ namespace ZenreMex.Helpers
         public static string ChatId { get; set; } = "-1000000000001";
         public static string ReviewsChatId { get; set; } = "-1000000000002";
 
-        static string chatId => ChatId;
-        static string chatIdReviews => ReviewsChatId;
-        static string token => Token;
-
         Exception LastKnownEx;
 
         public void PostToChat(Exception ex, int line = 0)
@@ -111,7 +107,7 @@ namespace ZenreMex.Helpers
             var textToPost = GetHeader() + addition + Environment.NewLine + text;
             var escapedText = Uri.EscapeDataString(textToPost);
 
-            var url = string.Format(urlFormat, token, chatId, escapedText);
+            var url = string.Format(urlFormat, Token, ChatId, escapedText);
 
             var req = WebRequest.Create(url);
             try
@@ -130,7 +126,7 @@ namespace ZenreMex.Helpers
             textToPost = GetHeader() + Environment.NewLine + textToPost;
             var escapedText = Uri.EscapeDataString(textToPost);
 
-            var url = string.Format(urlFormat, token, chatId, escapedText);
+            var url = string.Format(urlFormat, Token, ChatId, escapedText);
 
             var req = WebRequest.Create(url);
             try
@@ -159,7 +155,7 @@ namespace ZenreMex.Helpers
         /// </summary>
         public void PostEscapedReview(string escapedText)
         {
-            var url = string.Format(urlFormat, token, chatIdReviews, escapedText);
+            var url = string.Format(urlFormat, Token, ReviewsChatId, escapedText);
 
             var req = WebRequest.Create(url);
             try
@@ -205,12 +201,12 @@ namespace ZenreMex.Helpers
         {
             if (App.IsAndroid)
             {
-                var bot = new TelegramBotClient(new TelegramBotClientOptions(token, BotApiUrl.TrimEnd('/')));
+                var bot = new TelegramBotClient(new TelegramBotClientOptions(Token, BotApiUrl.TrimEnd('/')));
                 var path = "Log_" + SettingsSaver.ClientId + ".txt";
                 var fileContent = InputFile.FromStream(value, path);
                 try
                 {
-                    await bot.SendDocument(chatId, fileContent, caption: GetHeader());
+                    await bot.SendDocument(ChatId, fileContent, caption: GetHeader());
                 }
                 catch (Exception e)
                 {
@@ -241,7 +237,7 @@ namespace ZenreMex.Helpers
                 var textToPost = $"{count}) {(count == 1 ? header : string.Empty)}{Environment.NewLine}{chunk}";
                 var escapedText = Uri.EscapeDataString(textToPost);
 
-                string url = string.Format(urlFormat, token, chatId, escapedText);
+                string url = string.Format(urlFormat, Token, ChatId, escapedText);
 
                 var req = WebRequest.Create(url);
                 try

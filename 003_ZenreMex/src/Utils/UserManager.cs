@@ -44,8 +44,8 @@ namespace ZenreMex.Utils
         /// </summary>
         public async Task DeleteUser()
         {
-            var user = await LiteDbEngine.ReadTable<User>();
-            await App.DbInstance.RemoveMany(user);
+            var users = await LiteDbEngine.ReadTable<User>();
+            await App.DbInstance.RemoveMany(users);
             mActiveUser = null;
         }
     }

@@ -231,8 +231,8 @@ namespace ZenreMex.Utils.Extensions
 
             var order = Array.ConvertAll(Enum.GetNames(myEnumType), n =>
             {
-                var obj = myEnumType.GetField(n).GetCustomAttributes(typeof(OrderAttribute), false)[0];
-                return ((OrderAttribute)obj).Order;
+                var orderAttribute = myEnumType.GetField(n).GetCustomAttributes(typeof(OrderAttribute), false)[0];
+                return ((OrderAttribute)orderAttribute).Order;
             });
 
             Array.Sort(order, myEnums);

@@ -263,14 +263,14 @@ namespace ZenreMex.Utils.Extensions
 
             if (insertSpaceBeforeHouse)
             {
-                var predLastComma = value.LastIndexOf(",", StringComparison.InvariantCulture);
-                if (predLastComma > 0)
+                var commaBeforeHouse = value.LastIndexOf(",", StringComparison.InvariantCulture);
+                if (commaBeforeHouse > 0)
                 {
-                    if (value.Length - predLastComma > 0)
+                    if (value.Length - commaBeforeHouse > 0)
                     {
-                        if (value[predLastComma + 1] != ' ')
+                        if (value[commaBeforeHouse + 1] != ' ')
                         {
-                            value = value.Insert(predLastComma + 1, " ");
+                            value = value.Insert(commaBeforeHouse + 1, " ");
                         }
                     }
                 }

@@ -138,7 +138,7 @@ namespace ZenreMex.Utils.Extensions
             if (!(App.MetroFilterEnabled && App.Region == Bravetec.Common.Core.Entities.Region.Minsk)) return true;
 
             // In "any metro" mode, every non-zero value passes.
-            if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
+            if (App.MetroAnyFilterEnabled) return (long)value != 0;
 
             if (value == Metro.Default) return false;
 
@@ -156,7 +156,7 @@ namespace ZenreMex.Utils.Extensions
         {
             if (!(App.MetroFilterEnabled && App.Region == Bravetec.Common.Core.Entities.Region.Warsaw)) return true;
 
-            if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
+            if (App.MetroAnyFilterEnabled) return (long)value != 0;
 
             if (value == MetroWarsaw.Default) return false;
 

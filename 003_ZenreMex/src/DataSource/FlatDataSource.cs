@@ -430,16 +430,16 @@ namespace ZenreMex.DataSource
             return false;
         }
 
-        internal async Task<bool> ProcessArchivedItem(string archivedItem)
+        internal async Task<bool> ProcessArchivedItem(string archivedId)
         {
             var removed = false;
             try
             {
                 // An archived id is removed only if it is both in memory and in the database; ids
                 // unknown here are ignored and return false.
-                if (Flats.Any(x => x.Id == archivedItem))
+                if (Flats.Any(x => x.Id == archivedId))
                 {
-                    var archivedFlat = await App.DbInstance.LookupFlatById(archivedItem);
+                    var archivedFlat = await App.DbInstance.LookupFlatById(archivedId);
 
                     if (archivedFlat != null)
                     {
@@ -447,13 +447,13 @@ namespace ZenreMex.DataSource
 
                         await App.DbInstance.Remove(archivedFlat);
 
-                        Flats.Remove(Flats.FirstOrDefault(x => x.Id == archivedItem));
+                        Flats.Remove(Flats.FirstOrDefault(x => x.Id == archivedId));
                     }
                 }
             }
             catch (Exception e)
             {
-                Log.E(this, $"ProcessArchivedItem {archivedItem}", e);
+                Log.E(this, $"ProcessArchivedItem {archivedId}", e);
             }
 
             return removed;

@@ -172,8 +172,8 @@ namespace ZenreMex.Utils.Extensions
             {
                 return filter.Any(lineFilter => lineFilter.EnumValue.HasFlag(value))
                        || WarsawMetros
-                           .Where(allMetro => value.HasFlag(allMetro))
-                           .Any(allMetro => filter.Any(line => line.EnumValue.HasFlag(allMetro)));
+                           .Where(metro => value.HasFlag(metro))
+                           .Any(metro => filter.Any(line => line.EnumValue.HasFlag(metro)));
             }
 
             // Station mode passes when value contains all bits of some saved entry, and stops at

@@ -37,11 +37,11 @@ namespace ZenreMex.DataSource
         {
             LockLocker(GetType(), nameof(ClearAllExceptFavorites), 32, 3000);
 
-            var favorites = DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result
+            var notFavorites = DataBase.LiteDbEngine.ReadTable<FlatMobile>().Result
                 .Where(item => !item.MustBeShown && !item.IsLiked)
                 .ToArray();
 
-            await App.DbInstance.RemoveMany(favorites).ConfigureAwait(false);
+            await App.DbInstance.RemoveMany(notFavorites).ConfigureAwait(false);
 
             Flats.Clear();
 
@@ -430,16 +430,16 @@ namespace ZenreMex.DataSource
             return false;
         }
 
-        internal async Task<bool> ProcessArchivedItem(string archivedItem)
+        internal async Task<bool> ProcessArchivedItem(string archivedId)
         {
             var removed = false;
             try
             {
                 // An archived id is removed only if it is both in memory and in the database; ids
                 // unknown here are ignored and return false.
-                if (Flats.Any(x => x.Id == archivedItem))
+                if (Flats.Any(x => x.Id == archivedId))
                 {
-                    var archivedFlat = await App.DbInstance.LookupFlatById(archivedItem);
+                    var archivedFlat = await App.DbInstance.LookupFlatById(archivedId);
 
                     if (archivedFlat != null)
                     {
@@ -447,13 +447,13 @@ namespace ZenreMex.DataSource
 
                         await App.DbInstance.Remove(archivedFlat);
 
-                        Flats.Remove(Flats.FirstOrDefault(x => x.Id == archivedItem));
+                        Flats.Remove(Flats.FirstOrDefault(x => x.Id == archivedId));
                     }
                 }
             }
             catch (Exception e)
             {
-                Log.E(this, $"ProcessArchivedItem {archivedItem}", e);
+                Log.E(this, $"ProcessArchivedItem {archivedId}", e);
             }
 
             return removed;
@@ -480,9 +480,9 @@ namespace ZenreMex.DataSource
                         // A fixed flat's id has the form "<source>_<siteId>": the first part must
                         // parse as a FlatSource name and the second as an integer, or this throws,
                         // e.g. "X_123" gives Source X and SiteId 123.
-                        var tmp = fixedFlat.Id.Split('_');
-                        fixedFlat.Source = (FlatSource)Enum.Parse(typeof(FlatSource), tmp[0]);
-                        fixedFlat.SiteId = Int32.Parse(tmp[1]);
+                        var idParts = fixedFlat.Id.Split('_');
+                        fixedFlat.Source = (FlatSource)Enum.Parse(typeof(FlatSource), idParts[0]);
+                        fixedFlat.SiteId = Int32.Parse(idParts[1]);
 
                         fixedFlat.IsLiked = existed.IsLiked;
                         fixedFlat.IsAdViewed = existed.IsAdViewed;
@@ -586,7 +586,7 @@ namespace ZenreMex.DataSource
 
             LockLocker(GetType(), nameof(GetFavoritesFlatsAsync));
 
-            var tmp = !App.IsShort
+            var favorites = !App.IsShort
                 ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
                     OrderByDescending(x => x.DateParsed).ToList()
                 : Flats.Where(f => f.IsLiked && !f.Hidden && f.IsActive).
@@ -594,32 +594,31 @@ namespace ZenreMex.DataSource
 
             // If no liked flat is found but saved likes exist, the like flag is restored from the
             // "$"-separated id list and saved, then the list is built again.
-            if (tmp.Count == 0 && SettingsSaver.Likes.Length > 0)
+            if (favorites.Count == 0 && SettingsSaver.Likes.Length > 0)
             {
                 var likedIds = SettingsSaver.Likes.Split('$');
 
-                foreach (var likedFlat in likedIds)
+                foreach (var likedId in likedIds)
                 {
-                    var f = Flats.FirstOrDefault(x => x.Id == likedFlat);
+                    var flat = Flats.FirstOrDefault(x => x.Id == likedId);
 
-                    if (f != null)
+                    if (flat != null)
                     {
-                        var flat = f;
                         flat.IsLiked = true;
-                        Flats.Remove(f);
+                        Flats.Remove(flat);
                         Flats.Add(flat);
 
                         await App.DbInstance.SaveChangesInTable(flat);
                     }
                 }
-                tmp = !App.IsShort ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
+                favorites = !App.IsShort ? Flats.Where(f => f.IsLiked && !f.Hidden && f.AdType == App.AdType).
                     OrderByDescending(x => x.DateParsed).ToList() : Flats.Where(f => f.IsLiked && !f.Hidden && f.IsActive).
                     OrderByDescending(x => x.Rank).ToList();
             }
 
             ReleaseLocker(GetType(), nameof(GetFavoritesFlatsAsync));
 
-            return tmp;
+            return favorites;
         }
 
         public async Task<IEnumerable<FlatMobile>> GetFlatsAsync(int offset, bool forceRefresh = false, int limit = 9999, bool forMap = false)
@@ -725,7 +724,7 @@ namespace ZenreMex.DataSource
             }
         }
 
-        public void ChangeLike(string flatId, bool tmpVal)
+        public void ChangeLike(string flatId, bool value)
         {
             LockLocker(GetType(), nameof(ChangeLike));
 
@@ -733,10 +732,9 @@ namespace ZenreMex.DataSource
 
             if (flat != null)
             {
-                var clone = flat;
-                clone.IsLiked = tmpVal;
+                flat.IsLiked = value;
                 Flats.Remove(flat);
-                Flats.Add(clone);
+                Flats.Add(flat);
 
                 var likesBuilder = new System.Text.StringBuilder();
                 // The saved likes string is rebuilt from every liked flat in memory, each id

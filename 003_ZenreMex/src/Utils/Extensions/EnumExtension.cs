@@ -138,7 +138,7 @@ namespace ZenreMex.Utils.Extensions
             if (!(App.MetroFilterEnabled && App.Region == Bravetec.Common.Core.Entities.Region.Minsk)) return true;
 
             // In "any metro" mode, every non-zero value passes.
-            if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
+            if (App.MetroAnyFilterEnabled) return (long)value != 0;
 
             if (value == Metro.Default) return false;
 
@@ -156,7 +156,7 @@ namespace ZenreMex.Utils.Extensions
         {
             if (!(App.MetroFilterEnabled && App.Region == Bravetec.Common.Core.Entities.Region.Warsaw)) return true;
 
-            if (App.MetroAnyFilterEnabled) return (ulong)(long)value != 0;
+            if (App.MetroAnyFilterEnabled) return (long)value != 0;
 
             if (value == MetroWarsaw.Default) return false;
 
@@ -172,8 +172,8 @@ namespace ZenreMex.Utils.Extensions
             {
                 return filter.Any(lineFilter => lineFilter.EnumValue.HasFlag(value))
                        || WarsawMetros
-                           .Where(allMetro => value.HasFlag(allMetro))
-                           .Any(allMetro => filter.Any(line => line.EnumValue.HasFlag(allMetro)));
+                           .Where(metro => value.HasFlag(metro))
+                           .Any(metro => filter.Any(line => line.EnumValue.HasFlag(metro)));
             }
 
             // Station mode passes when value contains all bits of some saved entry, and stops at
@@ -231,8 +231,8 @@ namespace ZenreMex.Utils.Extensions
 
             var order = Array.ConvertAll(Enum.GetNames(myEnumType), n =>
             {
-                var obj = myEnumType.GetField(n).GetCustomAttributes(typeof(OrderAttribute), false)[0];
-                return ((OrderAttribute)obj).Order;
+                var orderAttribute = myEnumType.GetField(n).GetCustomAttributes(typeof(OrderAttribute), false)[0];
+                return ((OrderAttribute)orderAttribute).Order;
             });
 
             Array.Sort(order, myEnums);
